@@ -17,7 +17,7 @@ public partial class DatabaseManager : MonoBehaviour
 		for (int i = 0; i < 15; i++) {
 			DataStorage.plantTimeToProduceFruit.Add(1);
 			DataStorage.treeSecondsAlive.Add(1);
-			DataStorage.plantFruitsReady.Add(false);
+			DataStorage.plantFruitsReady.Add(0);
 		}
 		DataStorage.plantTimeToProduceFruit[0] = 20;
 		DataStorage.plantTimeToProduceFruit[1] = 40;
@@ -38,8 +38,8 @@ public partial class DatabaseManager : MonoBehaviour
 		foreach (int i in DataStorage.plantTimeToProduceFruit) {
 			Debug.Log ("Time Produce " + i);
 			if (seconds > i) {
-				DataStorage.plantFruitsReady [0] = true;
-				DataStorage.plantFruitsReady [i] = true;
+				DataStorage.plantFruitsReady [0] = 1;
+				DataStorage.plantFruitsReady [i] = 1;
 				Debug.Log ("Fruits Ready " + i);
 			}
 		}
@@ -54,7 +54,7 @@ public partial class DatabaseManager : MonoBehaviour
 		for (int i = 0; i < 15; i++) {
 			DataStorage.plantTimeToProduceFruit.Add(1);
 			DataStorage.treeSecondsAlive.Add(1);
-			DataStorage.plantFruitsReady.Add(false);
+			DataStorage.plantFruitsReady.Add(0);
 		}
 		DataStorage.plantTimeToProduceFruit[0] = 20;
 		DataStorage.plantTimeToProduceFruit[1] = 40;
@@ -75,8 +75,8 @@ public partial class DatabaseManager : MonoBehaviour
 		foreach (int i in DataStorage.plantTimeToProduceFruit) {
 			Debug.Log ("Time Produce " + i);
 			if (seconds > i) {
-				DataStorage.plantFruitsReady [0] = true;
-				DataStorage.plantFruitsReady [i] = true;
+				DataStorage.plantFruitsReady [0] = 1;
+				DataStorage.plantFruitsReady [i] = 1;
 				Debug.Log ("Fruits Ready " + i);
 			}
 		}
@@ -103,6 +103,73 @@ public partial class DatabaseManager : MonoBehaviour
 
     public string[] glyphs;
     public string codedMinute, codedHour;
+    public static bool abandonDragon, addFriend, addFriendResponse, addFriendStatus, cancelFriendRequest,
+        cancelFriendRequestResponse, claimAllMarketSales, claimAllMarketSalesResponse,
+        claimAllMarketSalesSuccess, claimAllMinigamesNotificationsPrizes,
+        claimAllMinigamesNotificationsPrizesResponse, collectMinigameNotification,
+        collectMinigameNotificationPrizeResponse, collectMinigameNotificationPrizeSuccess,
+        createMarketOffer, createMarketOfferResponse, createMarketOfferSuccess, createNewTree,
+        createRandomKey, crystalPurchaseOnStoreRequest, deleteOfferFromMarket,
+        deleteOfferFromMarketResponse, deleteOfferFromMarketSuccess, deleteTreeInfo,
+        dragonForDuelsuccessfulyLoaded, errorLoadingAccount, errorUsingCrystals, errorUsingItem,
+        forceToLoadOpponents, gasPurchaseOnGlobalMarket, getActualPlayerRankOnLeaderboard,
+        getActualPlayerUserRankOnLeaderboard, incrementUserProfileAmount,
+        inventoryCrystalRequest, inventoryCrystalRequestResponse, inventoryItemRequest,
+        inventoryItemRequestResponse, inventoryReloadedFromDatabase, isCreatingRandomKey,
+        isReloadingData, itemPurchaseOnStoreRequest, itemPurchaseOnStoreResponse,
+        itemPurchaseOnStoreSuccess, loadAllDragonsInfo, loadAllMinigamesNotificationsInfo,
+        loadDailyTaskInfo, loadDragonDuelMoves, loadDragonForDuelMinigame, loadDragonHighscore,
+        loadGameVersion, loadMarketNotificationsIds, loadMinigamesNotificationsIds,
+        loadMinigamesNotificationsIdsResponse, loadMinigamesNotificationSuccess,
+        loadNewTimedTaskFromDatabase, loadPendingFriendRequestResponse,
+        loadPendingFriendRequests, loadSentFriendRequests, loadTimedTaskFromDatabase,
+        loadUserHighscores, purchaseOnGlobalMarketRequest, purchaseOnGlobalMarketResponse,
+        purchaseOnGlobalMarketSuccess, purchaseWithEmeralds, purchaseWithEmeraldsResponse,
+        purchaseWithEmeraldsSuccess, reloadCoinsData, reloadCoinsDataStatus, reloadCrystalsData,
+        reloadCystalDataStatus, reloadEmeraldDataStatus, reloadEmeraldsData,
+        reloadNotificationIcon, saveDragonEggInitialData, saveDragonStatsProgress,
+        saveDragonVitalsData, saveDuelReward, saveFeedback, saveTutorialProgress,
+        searchUsersOnDatabase, searchUsersOnDatabaseResponse, searchUsersOnDatabaseStatus,
+        sendFriendRequest, sendRecoveryKeyToAnAccount, signOut, updateAdvancedTutorialProgress,
+        updateBundleMultiplier, updateButton1, updateDailyCrateDate, updateDailyTaskProgress,
+        updateDailyTaskProgressResponse, updateDailyTaskStatus, updateDragonHunger,
+        updateDragonInitialInfo, updateDragonLives, updateDragonVariables, updateEmeralds,
+        updateLastAccountSessionActivity, updateLastLogin, updateNewPassword,
+        updatePickUpItemsDate, updateSickStatus, updateTouchedEggsResponse, updateTreeInfo,
+        updateUserInventory, validateAvailableUsername, verifyRecoveryKeyCode;
+    public static int coinsClaimedOnMinigames, dailyTaskToUpdateID, deleteFriendRequestID, deleteTreeID,
+        flyCrystalsClaimedOnMinigames, getNewsRetries, leaderboardInfoStatus, loadHighscoreStatus,
+        offlineAdditionEmeralds, offlineAdditionGems, profileAmountIDToIncrement,
+        purchaseWithEmeraldsIdTransaction, purchaseWithEmeraldsSpendAmount,
+        runCrystalsClaimedOnMinigames, sendFriendRequestStatus, sendRecoveryKeyToAccountStatus,
+        swimCrystalsClaimedOnMinigames, updateNewPasswordStatus, userFoundIdSelected,
+        validateAvailableUsernameResponse = -1, verifyRecoveryKeyCodeStatus;
+    public static float offlineAdditionHunger, offlineHunger;
+    public static string loginAccountNameValue, loginAccountPasswordValue, newUserProfileName,
+        otherPlayerUserID, playerRankOnLeaderboard = string.Empty, searchValue;
+    public static int[] userRarityDisplayed = new int[10];
+    public static List<int> badgeHighscoreRarity = new List<int>(), treeIDsToSave = new List<int>();
+    public static List<bool> badgeHighscoreIsMaxGuild = new List<bool>();
+    public static List<string> badgeHighscoreAmountOnShowcase = new List<string>(), badgeHighscoreMemebers = new
+        List<string>(), badgeHighscorePoints = new List<string>(), guildHighscoreName =
+        new List<string>(), highscoreDragonDutyWins = new List<string>(),
+        highscoreDragonEyesMeshID = new List<string>(), highscoreDragonFirstColor = new
+        List<string>(), highscoreDragonFly = new List<string>(),
+        highscoreDragonFourthColor = new List<string>(), highscoreDragonLevel = new
+        List<string>(), highscoreDragonMathWins = new List<string>(),
+        highscoreDragonMemoryWins = new List<string>(), highscoreDragonName = new
+        List<string>(), highscoreDragonRun = new List<string>(),
+        highscoreDragonSecondColor = new List<string>(), highscoreDragonStage = new
+        List<string>(), highscoreDragonSwim = new List<string>(),
+        highscoreDragonThirdColor = new List<string>(), highscoreDragonType = new
+        List<string>(), highscorePoints = new List<string>(), userHighscoreName = new
+        List<string>(), userHighscorePoints = new List<string>();
+    public List<int> inventoryItemID = new List<int>(), inventoryItemAmount = new List<int>();
+    WWWForm form;
+    string key = "", randomKey = "";
+    public WindowManager windowManager;
+    public RegisterAd registerAd;
+    public Network_Info net;
 
     private void Start()
     {
@@ -151,13 +218,13 @@ public partial class DatabaseManager : MonoBehaviour
             {
                 if(seconds >DataStorage.plantTimeToProduceFruit[i])
                 {
-                    DataStorage.plantFruitsReady[0] = true;
-                    DataStorage.plantFruitsReady[i] = true;
+                    DataStorage.plantFruitsReady[0] = 1;
+                    DataStorage.plantFruitsReady[i] = 1;
                 }
                 else
                 {
-                    DataStorage.plantFruitsReady[0] = false;
-                    DataStorage.plantFruitsReady[i] = false;
+                    DataStorage.plantFruitsReady[0] = 0;
+                    DataStorage.plantFruitsReady[i] = 0;
                 }
             }
             
@@ -648,7 +715,7 @@ public partial class DatabaseManager : MonoBehaviour
         return (int)(BitConverter.ToUInt32(bytes, 0) % (uint)maxExclusive);
     }
 
-    string userName;
+    string username;
     IEnumerator CreateAccount()
     {
 
@@ -695,7 +762,7 @@ public partial class DatabaseManager : MonoBehaviour
                 form.AddField("userName", username);
                 form.AddField("code", id);
                 form.AddField("randomKey", this.codedHour + this.codedMinute + DataStorage.randomKey);
-                form.AddField("soundValue", DataStorage.soundVolume);
+                form.AddField("soundValue", DataStorage.soundVolume.ToString());
                 form.AddField("Id_Game", 2);
                 form.AddField("Key_Session", validationKey);
                 WWW w2 = new WWW(DataStorage.server + "/UsernameInfo.php", form);
@@ -779,7 +846,7 @@ public partial class DatabaseManager : MonoBehaviour
                     form.AddField("userName", loginAccountNameValue);
                     form.AddField("code", id);
                     form.AddField("randomKey", this.codedHour + this.codedMinute + DataStorage.randomKey);
-                    form.AddField("soundValue", DataStorage.soundVolume);
+                    form.AddField("soundValue", DataStorage.soundVolume.ToString());
                     form.AddField("Id_Game", 2);
                     form.AddField("Key_Session", validationKey);
                     WWW w2 = new WWW(DataStorage.server + "/UsernameInfo.php", form);

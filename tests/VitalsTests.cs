@@ -1,0 +1,54 @@
+using UnityEngine;
+using Xunit;
+
+public class VitalsTests
+{
+    // M3: the one-second vitals tick of GlobalTimer, run through the engine's frames.
+    [Fact]
+    public void TickDrainsHungerLosesAHeartBelowZeroAndRestoresEnergyEveryFiveMinutes()
+    {
+        Game.Reset();
+        DataStorage.isLogged = true;
+        DataStorage.dragonHunger = 0.0012f;
+        DataStorage.dragonLives = 2;
+        DataStorage.dragonEnergy = 50;
+        new GameObject("Timer").AddComponent<GlobalTimer>();
+
+        Host.Run(1.01f);
+        Assert.Equal(0.0004f, DataStorage.dragonHunger, 4);
+        Assert.Equal("04:59", DataStorage.energyTimer);
+        Assert.False(DataStorage.displayDragonLoseHeart);
+
+        Host.Run(1f);
+        Assert.Equal(1, DataStorage.dragonLives);
+        Assert.Equal(0.1f, DataStorage.dragonHunger, 4);
+        Assert.True(DataStorage.displayDragonLoseHeart);
+        Assert.True(DatabaseManager.saveDragonVitalsData);
+        Assert.False(DataStorage.dragonIsDead);
+
+        DataStorage.dragonHunger = 50f;
+        Host.Run(298f);
+        Assert.Equal(51, DataStorage.dragonEnergy);
+        Assert.Equal("00:00", DataStorage.energyTimer);
+        Assert.False(DatabaseManager.updateDragonVariables);
+        Host.Run(1f);
+        Assert.True(DatabaseManager.updateDragonVariables);
+    }
+
+    [Fact]
+    public void LastHeartLostKillsTheDragonAndStopsTheTick()
+    {
+        Game.Reset();
+        DataStorage.isLogged = true;
+        DataStorage.dragonHunger = 0.0001f;
+        DataStorage.dragonLives = 1;
+        new GameObject("Timer").AddComponent<GlobalTimer>();
+
+        Host.Run(1.01f);
+        Assert.True(DataStorage.dragonIsDead);
+        Assert.Equal(-1, DataStorage.dragonStage);
+        int seconds = DataStorage.secondsOnline;
+        Host.Run(3f);
+        Assert.Equal(seconds, DataStorage.secondsOnline);
+    }
+}
