@@ -9,13 +9,16 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Test helper: a fresh engine and the game's statics (DataStorage, request flags) back at their
-/// initial values for each test. The runtime runs a static constructor once, so the initial values
+/// Test helper: a fresh engine, the game's statics (DataStorage, request flags) back at their
+/// initial values, the backend stand-in reseeded and the scenes registered, for each test. The runtime runs a static constructor once, so the initial values
 /// are kept from the first use and collections are restored as fresh copies.
 /// </summary>
 public static class Game
 {
     static readonly List<(FieldInfo field, object value)> initial = new List<(FieldInfo, object)>();
+
+    // One backend stand-in for the whole run, reseeded for each test.
+    public static readonly GameServer.Server Server = new GameServer.Server();
 
     static Game()
     {
@@ -34,6 +37,7 @@ public static class Game
                 }
             }
         }
+        Server.Start();
     }
 
     static object Copy(object value)
@@ -56,5 +60,8 @@ public static class Game
         {
             field.SetValue(null, Copy(value));
         }
+        Server.Reset();
+        DataStorage.server = Server.Url;
+        Scenes.Register();
     }
 }

@@ -3,7 +3,7 @@ using Xunit;
 
 public class VitalsTests
 {
-    // M3: the one-second vitals tick of GlobalTimer, run through the engine's frames.
+    // M3: the one-second vitals tick of the persistent GlobalTimer, run through the engine's frames.
     [Fact]
     public void TickDrainsHungerLosesAHeartBelowZeroAndRestoresEnergyEveryFiveMinutes()
     {
@@ -12,7 +12,6 @@ public class VitalsTests
         DataStorage.dragonHunger = 0.0012f;
         DataStorage.dragonLives = 2;
         DataStorage.dragonEnergy = 50;
-        new GameObject("Timer").AddComponent<GlobalTimer>();
 
         Host.Run(1.01f);
         Assert.Equal(0.0004f, DataStorage.dragonHunger, 4);
@@ -42,7 +41,6 @@ public class VitalsTests
         DataStorage.isLogged = true;
         DataStorage.dragonHunger = 0.0001f;
         DataStorage.dragonLives = 1;
-        new GameObject("Timer").AddComponent<GlobalTimer>();
 
         Host.Run(1.01f);
         Assert.True(DataStorage.dragonIsDead);
