@@ -8,6 +8,12 @@ public static partial class Scenes
 
     static void BuildMain()
     {
+        BuildMainUI();
         BuildWorld();
+        BuildDragonCare();
+    }
+
+    static void BuildMainUI()
+    {
     }
 }
