@@ -351,7 +351,315 @@ public partial class DatabaseManager : MonoBehaviour
 
         if (updateBundleMultiplier)
         {
+            updateBundleMultiplier = false;
             StartCoroutine(UpdateBundleMultiplier());
+        }
+
+        // Session and login screen
+        if (createRandomKey)
+        {
+            StartCoroutine(CreateRandomKey());
+        }
+
+        if (loadGameVersion)
+        {
+            StartCoroutine(LoadGameVersion());
+        }
+
+        if (DataStorage.verifyInternetConnection)
+        {
+            StartCoroutine(VerifyInternetConnection());
+        }
+
+        if (sendRecoveryKeyToAnAccount)
+        {
+            StartCoroutine(SendRecoveryKeyToAnAccount());
+        }
+
+        if (verifyRecoveryKeyCode)
+        {
+            StartCoroutine(VerifyRecoveryKeyCode());
+        }
+
+        if (updateNewPassword)
+        {
+            StartCoroutine(UpdateNewPassword());
+        }
+
+        if (updateLastLogin)
+        {
+            StartCoroutine(UpdateLastLogin());
+        }
+
+        // The session ping of the main scene is the last-login update.
+        if (updateLastAccountSessionActivity)
+        {
+            updateLastAccountSessionActivity = false;
+            StartCoroutine(UpdateLastLogin());
+        }
+
+        if (signOut)
+        {
+            StartCoroutine(SignOut());
+        }
+
+        // Dragon
+        if (saveDragonEggInitialData)
+        {
+            StartCoroutine(SaveDragonEggInitialData());
+        }
+
+        if (saveDragonVitalsData)
+        {
+            StartCoroutine(SaveDragonVitalAfterOfflineTimesData());
+        }
+
+        if (updateDragonVariables)
+        {
+            StartCoroutine(UpdateDragonVariables());
+        }
+
+        if (saveDragonStatsProgress)
+        {
+            StartCoroutine(SaveDragonStatsProgress());
+        }
+
+        if (updateDragonLives)
+        {
+            StartCoroutine(UpdateDragonLives());
+        }
+
+        if (updateSickStatus)
+        {
+            StartCoroutine(UpdateSickStatus());
+        }
+
+        if (updateDragonInitialInfo)
+        {
+            updateDragonInitialInfo = false;
+            StartCoroutine(UpdateDragonInitialInfo());
+        }
+
+        if (loadDragonDuelMoves)
+        {
+            StartCoroutine(LoadDragonDuelMoves());
+        }
+
+        if (abandonDragon)
+        {
+            StartCoroutine(AbandonDragon());
+        }
+
+        if (updateEmeralds)
+        {
+            StartCoroutine(UpdateEmeralds());
+        }
+
+        if (updateButton1)
+        {
+            StartCoroutine(UpdateButton1());
+        }
+
+        if (saveTutorialProgress)
+        {
+            StartCoroutine(UpdateTutorialProgress());
+        }
+
+        if (updateAdvancedTutorialProgress)
+        {
+            StartCoroutine(UpdateAdvancedTutorialProgress());
+        }
+
+        if (saveFeedback)
+        {
+            StartCoroutine(SaveFeedback());
+        }
+
+        // Daily pickups, crate, tasks and profile counters
+        if (updatePickUpItemsDate)
+        {
+            StartCoroutine(UpdatePickUpItemsDate());
+        }
+
+        if (updateDailyCrateDate)
+        {
+            StartCoroutine(UpdateDailyCrateDate());
+        }
+
+        if (loadDailyTaskInfo)
+        {
+            StartCoroutine(LoadDailyTaskInfo());
+        }
+
+        if (incrementUserProfileAmount)
+        {
+            StartCoroutine(IncrementUserProfileAmount());
+        }
+
+        // Inventory, crystals, store and market
+        if (updateUserInventory)
+        {
+            StartCoroutine(UpdateUserInventory());
+        }
+
+        if (inventoryItemRequest)
+        {
+            StartCoroutine(InventoryItemRequest());
+        }
+
+        if (inventoryCrystalRequest)
+        {
+            StartCoroutine(InventoryCrystalRequest());
+        }
+
+        if (reloadCrystalsData)
+        {
+            StartCoroutine(ReloadCrystalsData());
+        }
+
+        if (reloadCoinsData)
+        {
+            StartCoroutine(ReloadCoinsData());
+        }
+
+        if (reloadEmeraldsData)
+        {
+            StartCoroutine(ReloadEmeraldsData());
+        }
+
+        if (itemPurchaseOnStoreRequest)
+        {
+            StartCoroutine(ItemPurchaseOnStoreRequest());
+        }
+
+        if (crystalPurchaseOnStoreRequest)
+        {
+            StartCoroutine(CrystalPurchaseOnStoreRequest());
+        }
+
+        if (purchaseWithEmeralds)
+        {
+            StartCoroutine(PurchaseWithEmeralds());
+        }
+
+        if (createMarketOffer)
+        {
+            StartCoroutine(CreateMarketOffer());
+        }
+
+        if (deleteOfferFromMarket)
+        {
+            StartCoroutine(DeleteOfferFromMarket());
+        }
+
+        if (purchaseOnGlobalMarketRequest)
+        {
+            StartCoroutine(PurchaseOnGlobalMarketTask());
+        }
+
+        if (gasPurchaseOnGlobalMarket)
+        {
+            StartCoroutine(PurchaseOnGlobalMarket());
+        }
+
+        if (claimAllMarketSales)
+        {
+            StartCoroutine(ClaimAllMarketSales());
+        }
+
+        // Duels and minigame opponents
+        if (saveDuelReward)
+        {
+            StartCoroutine(SaveDuelReward());
+        }
+
+        if (loadAllDragonsInfo)
+        {
+            StartCoroutine(LoadAllDragonsWithSameStageMinigame());
+        }
+
+        if (loadDragonForDuelMinigame)
+        {
+            SetDragonForDuelMinigame();
+        }
+
+        // Trees
+        if (createNewTree)
+        {
+            StartCoroutine(CreateNewTree());
+        }
+
+        if (updateTreeInfo)
+        {
+            StartCoroutine(UpdateTreesInfo());
+        }
+
+        if (deleteTreeInfo)
+        {
+            StartCoroutine(DeleteTreeInfo());
+        }
+
+        // Leaderboards
+        if (loadDragonHighscore)
+        {
+            StartCoroutine(LoadDragonHighscoreTask());
+        }
+
+        if (loadUserHighscores)
+        {
+            StartCoroutine(LoadUserHighscoreTask());
+        }
+
+        if (getActualPlayerRankOnLeaderboard)
+        {
+            StartCoroutine(GetActualPlayerRankOnLeaderboard());
+        }
+
+        if (getActualPlayerUserRankOnLeaderboard)
+        {
+            StartCoroutine(GetActualPlayerUserRankOnLeaderboard());
+        }
+
+        // Notifications
+        if (loadAllMinigamesNotificationsInfo)
+        {
+            StartCoroutine(LoadAllMinigamesNotificationsInfo());
+        }
+
+        if (loadMinigamesNotificationsIds)
+        {
+            StartCoroutine(LoadMinigamesNotificationsIds());
+        }
+
+        if (loadMarketNotificationsIds)
+        {
+            StartCoroutine(LoadMarketNotificationsIds());
+        }
+
+        if (collectMinigameNotification)
+        {
+            StartCoroutine(CollectMinigameNotification());
+        }
+
+        if (claimAllMinigamesNotificationsPrizes)
+        {
+            StartCoroutine(ClaimAllMinigamesNotificationsPrizes());
+        }
+
+        // Friends and the profile name
+        if (sendFriendRequest)
+        {
+            StartCoroutine(SendFriendRequest());
+        }
+
+        if (cancelFriendRequest)
+        {
+            StartCoroutine(CancelFriendRequest());
+        }
+
+        if (validateAvailableUsername)
+        {
+            StartCoroutine(ValidateAvailableUsername());
         }
     }
 
@@ -824,6 +1132,7 @@ public partial class DatabaseManager : MonoBehaviour
 
         if (result.Contains("error") || result == "-1")
         {
+            DataStorage.Account_Status_Info1 = "Username or password is incorrect, please try again";
             loginAccountResponse = true;
             loginAccountStatus = false;
         }

@@ -66,7 +66,8 @@ public partial class DatabaseManager : MonoBehaviour
         DataStorage.dragonEyeMaterialIndex = int.Parse(d[8]);
         DataStorage.dragonGender = int.Parse(d[9]);
         DataStorage.nature = int.Parse(d[10]);
-        DataStorage.dragonFavoriteFoodName = d[11];
+        DataStorage.dragonFavoriteFood = int.Parse(d[11]);
+        DataStorage.dragonFavoriteFoodName = DataStorage.InventoryItems[DataStorage.dragonFavoriteFood].Name;
         DataStorage.dragonBornDate = d[12];
         DataStorage.dragonLives = int.Parse(d[13]);
         DataStorage.dragonHunger = float.Parse(d[14], CultureInfo.InvariantCulture);
@@ -112,6 +113,7 @@ public partial class DatabaseManager : MonoBehaviour
         string text = www.text.Trim();
         if (text == string.Empty || text == "error")
         {
+            yield return new WaitForSeconds(1f);
             StartCoroutine(LoadAccountData());
             yield break;
         }
@@ -153,6 +155,7 @@ public partial class DatabaseManager : MonoBehaviour
         string text = www.text.Trim();
         if (text == string.Empty || text == "error")
         {
+            yield return new WaitForSeconds(1f);
             StartCoroutine(LoadTreesData());
             yield break;
         }
@@ -206,5 +209,336 @@ public partial class DatabaseManager : MonoBehaviour
         }
         DataStorage.dataSuccessfullyLoaded[5] = true;
         updateDailyTaskProgressResponse = true;
+    }
+
+    // The server's game version and windows download link, for the login screen's check. With no
+    // answer the screen shows its no-internet panel; once a retry reaches the server, it asks again.
+    IEnumerator LoadGameVersion()
+    {
+        loadGameVersion = false;
+        WWW www = new WWW(DataStorage.server + "/LoadGameVersion.php", new WWWForm());
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (www.error != null || text == string.Empty || text == "error")
+        {
+            DataStorage.internetConnectionStatus = false;
+            yield return new WaitUntil(() => DataStorage.internetConnectionStatus);
+            loadGameVersion = true;
+            yield break;
+        }
+        string[] d = text.Split(',');
+        DataStorage.actualGameVersion = d[0];
+        DataStorage.windowsDownloadLink = d[1];
+        Loader.verifyGameVersion = true;
+    }
+
+    // Asks the server whether it answers; raised by the retry button and by failed requests.
+    IEnumerator VerifyInternetConnection()
+    {
+        DataStorage.verifyInternetConnection = false;
+        WWW www = new WWW(DataStorage.server + "/VerifyInternetConnection.php", new WWWForm());
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        DataStorage.internetConnectionStatus = www.error == null && www.text.Trim() == "success";
+    }
+
+    // Ends the session on the server, then forgets its key.
+    IEnumerator SignOut()
+    {
+        signOut = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        WWW www = new WWW(DataStorage.server + "/SignOut.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        DataStorage.randomKey = string.Empty;
+        key = "";
+    }
+
+    // The indexes of the duel moves the dragon has learned, "a,b,c,".
+    IEnumerator LoadDragonDuelMoves()
+    {
+        loadDragonDuelMoves = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        WWW www = new WWW(DataStorage.server + "/LoadDragonDuelMoves.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (text.Contains("error"))
+        {
+            loadDragonDuelMoves = true;
+            yield break;
+        }
+        DataStorage.dragonAvailableDuelMoves.Clear();
+        string[] moves = text.Split(',');
+        for (int i = 0; i < moves.Length - 1; i++)
+        {
+            DataStorage.dragonAvailableDuelMoves.Add(int.Parse(moves[i]));
+        }
+        DataStorage.dragonAvailableDuelMovesSTR = text;
+    }
+
+    // Saves each plant place in treeIDsToSave, one after the other.
+    IEnumerator UpdateTreesInfo()
+    {
+        updateTreeInfo = false;
+        foreach (int id in treeIDsToSave.ToArray())
+        {
+            yield return StartCoroutine(UpdateTreeInfo(id));
+        }
+    }
+
+    // Rows "id,description,coins,crystals,crystal id*" of the prizes won while away.
+    IEnumerator LoadAllMinigamesNotificationsInfo()
+    {
+        loadAllMinigamesNotificationsInfo = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        WWW www = new WWW(DataStorage.server + "/LoadMinigamesNotificationsInfo.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (text.Contains("error"))
+        {
+            loadAllMinigamesNotificationsInfo = true;
+            yield break;
+        }
+        DataStorage.minigameNotificationID.Clear();
+        DataStorage.minigameNotificationIDTemp.Clear();
+        DataStorage.minigameNotificationDescription.Clear();
+        DataStorage.minigameNotificationCoinsAmount.Clear();
+        DataStorage.minigameNotificationCrystalAmout.Clear();
+        DataStorage.minigameNotificationCrystalID.Clear();
+        string[] rows = text.Split('*');
+        for (int i = 0; i < rows.Length - 1; i++)
+        {
+            string[] d = rows[i].Split(',');
+            DataStorage.minigameNotificationID.Add(int.Parse(d[0]));
+            DataStorage.minigameNotificationIDTemp.Add(int.Parse(d[0]));
+            DataStorage.minigameNotificationDescription.Add(d[1]);
+            DataStorage.minigameNotificationCoinsAmount.Add(int.Parse(d[2]));
+            DataStorage.minigameNotificationCrystalAmout.Add(int.Parse(d[3]));
+            DataStorage.minigameNotificationCrystalID.Add(int.Parse(d[4]));
+        }
+        loadMinigamesNotificationSuccess = true;
+    }
+
+    // The ids of the prizes won while away, "a,b,", for the notification icons.
+    IEnumerator LoadMinigamesNotificationsIds()
+    {
+        loadMinigamesNotificationsIds = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        WWW www = new WWW(DataStorage.server + "/LoadMinigamesNotificationsIds.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (text.Contains("error"))
+        {
+            loadMinigamesNotificationsIds = true;
+            yield break;
+        }
+        DataStorage.minigameNotificationIDTemp.Clear();
+        string[] ids = text.Split(',');
+        for (int i = 0; i < ids.Length - 1; i++)
+        {
+            DataStorage.minigameNotificationIDTemp.Add(int.Parse(ids[i]));
+        }
+        loadMinigamesNotificationsIdsResponse = true;
+    }
+
+    // How many own market offers have sales to claim; the icons are then redrawn.
+    IEnumerator LoadMarketNotificationsIds()
+    {
+        loadMarketNotificationsIds = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        WWW www = new WWW(DataStorage.server + "/LoadMarketNotificationsIds.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (text == string.Empty || text.Contains("error"))
+        {
+            loadMarketNotificationsIds = true;
+            yield break;
+        }
+        DataStorage.marketNotificationsTempAmount = int.Parse(text);
+        reloadNotificationIcon = true;
+    }
+
+    // Every prize won while away at once: "coins,run,fly,swim" crystals, added to the player's.
+    IEnumerator ClaimAllMinigamesNotificationsPrizes()
+    {
+        claimAllMinigamesNotificationsPrizes = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        WWW www = new WWW(DataStorage.server + "/ClaimAllMinigamesNotificationsPrizes.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (text == string.Empty || text.Contains("error"))
+        {
+            claimAllMinigamesNotificationsPrizes = true;
+            yield break;
+        }
+        string[] d = text.Split(',');
+        coinsClaimedOnMinigames = int.Parse(d[0]);
+        runCrystalsClaimedOnMinigames = int.Parse(d[1]);
+        flyCrystalsClaimedOnMinigames = int.Parse(d[2]);
+        swimCrystalsClaimedOnMinigames = int.Parse(d[3]);
+        DataStorage.userCoins += coinsClaimedOnMinigames;
+        DataStorage.crystalAmount[6] += runCrystalsClaimedOnMinigames;
+        DataStorage.crystalAmount[0] += flyCrystalsClaimedOnMinigames;
+        DataStorage.crystalAmount[9] += swimCrystalsClaimedOnMinigames;
+        claimAllMinigamesNotificationsPrizesResponse = true;
+    }
+
+    // The new profile name: 1 error (or too few coins), 2 taken, 3 changed; the server answers
+    // the coins left after its charge.
+    IEnumerator ValidateAvailableUsername()
+    {
+        validateAvailableUsername = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        form.AddField("sendData", FramedValue(newUserProfileName));
+        WWW www = new WWW(DataStorage.server + "/ValidateAvailableUsername.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (text == string.Empty || text.Contains("error"))
+        {
+            validateAvailableUsernameResponse = 1;
+        }
+        else if (text == "taken")
+        {
+            validateAvailableUsernameResponse = 2;
+        }
+        else
+        {
+            DataStorage.userCoins = int.Parse(text);
+            validateAvailableUsernameResponse = 3;
+        }
+    }
+
+    // A friend request to the player of search row userFoundIdSelected: 1 error, 2 already
+    // invited, 3 sent.
+    IEnumerator SendFriendRequest()
+    {
+        sendFriendRequest = false;
+        int id = DataStorage.usersFoundID[userFoundIdSelected];
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        form.AddField("sendData", FramedValue(id.ToString()));
+        WWW www = new WWW(DataStorage.server + "/SendFriendRequest.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        string text = www.text.Trim();
+        if (text == string.Empty || text.Contains("error"))
+        {
+            sendFriendRequestStatus = 1;
+        }
+        else if (text == "invited")
+        {
+            sendFriendRequestStatus = 2;
+        }
+        else
+        {
+            DataStorage.playerSentFriendsRequestID.Add(id);
+            sendFriendRequestStatus = 3;
+        }
+    }
+
+    // Withdraws a sent request or declines a received one, of player deleteFriendRequestID.
+    IEnumerator CancelFriendRequest()
+    {
+        cancelFriendRequest = false;
+        int id = deleteFriendRequestID;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        form.AddField("sendData", FramedValue(id.ToString()));
+        WWW www = new WWW(DataStorage.server + "/CancelFriendRequest.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        if (!www.text.Contains("error"))
+        {
+            DataStorage.playerSentFriendsRequestID.Remove(id);
+            int pending = DataStorage.pendingFriendRequestID.IndexOf(id);
+            if (pending >= 0)
+            {
+                DataStorage.pendingFriendRequestID.RemoveAt(pending);
+                DataStorage.pendingFriendRequestCode.RemoveAt(pending);
+                DataStorage.pendingFriendRequestProfileName.RemoveAt(pending);
+                DataStorage.pendingFriendRequestPoints.RemoveAt(pending);
+            }
+        }
+        cancelFriendRequestResponse = true;
+    }
+
+    // Marks tutorial tutorialIDToUpdate (1 minigames, 2 stores) as seen.
+    IEnumerator UpdateAdvancedTutorialProgress()
+    {
+        updateAdvancedTutorialProgress = false;
+        CreateRandomKeyBasedOnTime();
+        WWWForm form = new WWWForm();
+        form.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        form.AddField("sendData", FramedValue(DataStorage.tutorialIDToUpdate.ToString()));
+        WWW www = new WWW(DataStorage.server + "/UpdateAdvancedTutorialProgress.php", form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        Debug.Log("ADVANCED TUTORIAL " + www.text.Trim());
+    }
+
+    // One value in the nine-slot frame: its length, then slot 4 holds it and the other eight
+    // slots one random glyph each.
+    string FramedValue(string value)
+    {
+        string data = value.Length.ToString();
+        for (int i = 0; i < 9; i++)
+        {
+            if (i == 4)
+            {
+                data += value;
+            }
+            else
+            {
+                data += glyphs[Random.Range(0, glyphs.Length)];
+            }
+        }
+        return data;
     }
 }

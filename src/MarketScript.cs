@@ -1,11 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// The global market screen; reloaded after a purchase on it.
+/// The global market screen; after a purchase on it, it shows its loading panel for waitTime
+/// seconds while the offers change, then is ready again.
 /// </summary>
 public class MarketScript : MonoBehaviour
 {
     public static MarketScript instance;
+    public GameObject loadingPanel;
+    public float waitTime = 1f;
 
     void Awake()
     {
@@ -14,5 +17,12 @@ public class MarketScript : MonoBehaviour
 
     public void ReloadWithWaitTime()
     {
+        loadingPanel.SetActive(true);
+        Invoke("Reload", waitTime);
+    }
+
+    void Reload()
+    {
+        loadingPanel.SetActive(false);
     }
 }

@@ -2,7 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Reports of market purchases.
+/// Reports of market purchases: each upload posts the bought offer (market id, item type and id,
+/// seller) to the server.
 /// </summary>
 public class ReportUploader : MonoBehaviour
 {
@@ -15,11 +16,26 @@ public class ReportUploader : MonoBehaviour
 
     public IEnumerator UploadMarketPlantPurchaseReport()
     {
-        yield break;
+        return Upload("/UploadMarketPlantPurchaseReport.php");
     }
 
     public IEnumerator UploadMarketCratePurchaseReport()
     {
-        yield break;
+        return Upload("/UploadMarketCratePurchaseReport.php");
+    }
+
+    IEnumerator Upload(string path)
+    {
+        WWWForm form = new WWWForm();
+        form.AddField("marketID", DataStorage.selectedOptionID);
+        form.AddField("itemType", DataStorage.selectedMarketItemType);
+        form.AddField("itemId", DataStorage.selectedMarketItemID);
+        form.AddField("sellerUserId", DataStorage.selectedMarketItemFromUserID);
+        WWW www = new WWW(DataStorage.server + path, form);
+        while (!www.isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        Debug.Log("MARKET REPORT " + www.text.Trim());
     }
 }

@@ -22,16 +22,16 @@ public class VitalsTests
         Assert.Equal(1, DataStorage.dragonLives);
         Assert.Equal(0.1f, DataStorage.dragonHunger, 4);
         Assert.True(DataStorage.displayDragonLoseHeart);
-        Assert.True(DatabaseManager.saveDragonVitalsData);
+        Assert.Equal(1, Game.Server.Player.Lives);
         Assert.False(DataStorage.dragonIsDead);
 
         DataStorage.dragonHunger = 50f;
         Host.Run(298f);
         Assert.Equal(51, DataStorage.dragonEnergy);
         Assert.Equal("00:00", DataStorage.energyTimer);
-        Assert.False(DatabaseManager.updateDragonVariables);
+        Assert.Equal(50, Game.Server.Player.Energy);
         Host.Run(1f);
-        Assert.True(DatabaseManager.updateDragonVariables);
+        Assert.Equal(51, Game.Server.Player.Energy);
     }
 
     [Fact]

@@ -1,0 +1,475 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Jobs D1-D5: DatabaseManager's requests, started by their flags, against the backend stand-in.
+// Each test runs the first frame before raising flags, as DatabaseManager.Start clears some.
+public class DatabaseTests
+{
+    static Player Server => Game.Server.Player;
+
+    // A request raised now is started by the next frame's Update and answered a frame later;
+    // a few frames let chained requests finish too.
+    static void Frames()
+    {
+        Host.Run(0.1f);
+    }
+
+    static DatabaseManager Manager => GameObject.Find("DatabaseManager").GetComponent<DatabaseManager>();
+
+    // D1: the session key, the six data sets, an hour offline applied, then the main scene.
+    [Fact]
+    public void SessionLoadsTheDataSetsAppliesTheOfflineHourAndOpensTheMainScene()
+    {
+        Game.Reset();
+        Host.Frame();
+        Server.LastSaved = DateTime.Now.AddMinutes(-60).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        DataStorage.userID = Server.Id;
+        DatabaseManager.createRandomKey = true;
+
+        Assert.True(Host.RunUntil(() => ScenesLoader.loadMainScene, 1f));
+        Assert.Equal(Server.RandomKey, DataStorage.randomKey);
+        Assert.Equal(0, DataStorage.clientServerDiffMinutes);
+        Assert.All(DataStorage.dataSuccessfullyLoaded, Assert.True);
+        Assert.Equal(("Ember", "Banana", 1200, "The spring festival starts today"), (DataStorage.dragonName, DataStorage.dragonFavoriteFoodName, DataStorage.userCoins, DataStorage.announcementDescription));
+        Assert.Equal(new[] { "Apple x5", "Random Crate x1" }, DataStorage.Inventory.Select(i => i.Name + " x" + i.Amount));
+        Assert.Equal(3, DataStorage.crystalAmount[6]);
+        Assert.Equal((1, 2), (DataStorage.dailyTasksStatus[14], DataStorage.dailyTasksProgress[0]));
+        Assert.Equal(60, DataStorage.minutesFromLastLogin);
+        Assert.Equal(77f, DataStorage.dragonHunger, 3);
+        Assert.Equal(72, DataStorage.dragonEnergy);
+        // The fruit due in 300 s, then one every 600 s, up to the tree's three.
+        Assert.Equal((4200, 3, 300), (DataStorage.treeSecondsAlive[0], DataStorage.plantFruitsReady[0], DataStorage.plantTimeToProduceFruit[0]));
+        Assert.Equal("60 Minutes has passed since your last login", DataStorage.offlineNotificationDescription[0]);
+        Host.Frame();
+        Assert.Equal(77f, Server.Hunger, 3);
+        Assert.Equal(72, Server.Energy);
+    }
+
+    // D1 branch: a heart lost offline was the last one, so the dragon is buried and the egg scene opens.
+    [Fact]
+    public void DragonStarvedOfflineGoesToTheGraveyardAndTheEggSceneOpens()
+    {
+        Game.Reset();
+        Host.Frame();
+        Server.LastSaved = DateTime.Now.AddMinutes(-60).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        Server.Lives = 1;
+        Server.Hunger = 1;
+        DataStorage.userID = Server.Id;
+        DatabaseManager.createRandomKey = true;
+
+        Assert.True(Host.RunUntil(() => ScenesLoader.loadEggScene, 1f));
+        Assert.False(ScenesLoader.loadMainScene);
+        Assert.True(DataStorage.dragonIsDead);
+        Assert.Equal(new[] { "Ember" }, Server.Graveyard);
+        Host.Frame();
+        Assert.Equal((0, -1), (Server.Lives, Server.DragonStage));
+    }
+
+    // D2: the profile blob (hex) into DataStorage, the save back, and the news.
+    [Fact]
+    public void ProfileLoadsAndSavesAndTheNewsReachTheNewsComponent()
+    {
+        Game.Reset();
+        Host.Frame();
+        Server.ProfileSave[4] = "42";
+        Server.ProfileSave[8] = "3";
+        DataStorage.profileID = Server.Id;
+        DatabaseManager.loadProfile = true;
+        Frames();
+        Assert.True(DatabaseManager.loadProfileResponse && DatabaseManager.loadProfileStatus);
+        Assert.Equal((42, 2), (DataStorage.userEmeralds, DataStorage.env_Style));
+
+        DataStorage.tutorialStep = 9;
+        DatabaseManager.saveProfile = true;
+        Frames();
+        Assert.True(DatabaseManager.saveProfileResponse);
+        Assert.Equal(("9", "True,True,True,True"), (Server.ProfileSave[0], Server.ProfileSave[10]));
+
+        DatabaseManager.getNewsFromServer = true;
+        Assert.True(Host.RunUntil(() => DatabaseManager.newsReady, 1f));
+        GetNewsFromServer news = Manager.GetComponent<GetNewsFromServer>();
+        Assert.Equal((1, "Welcome, dragon raiser!\nNew trees grow in the garden."), (news.status, news.content));
+    }
+
+    // D3: LoadTimedTasks keeps the first task with time left, LoadNewTimedTasks the last one.
+    [Fact]
+    public void TimedTasksLoadTheFirstTaskWithTimeLeftOrTheLastTask()
+    {
+        Game.Reset();
+        Host.Frame();
+        Server.TimedTasks.Insert(0, new TimedTask { Id = 2, TimeToRefreshAgain = 60 });
+        Server.TimedTasks.Add(new TimedTask { Id = 5, Paid = true, TimeLeftToPlay = 300, TimeToRefreshAgain = 900, TotalTimeToPlay = 300 });
+        DatabaseManager.loadTimedTaskFromDatabase = true;
+        Frames();
+        Assert.Equal((3, false, 600, 3600, 600), (DataStorage.dailyTaskTimedID, DataStorage.dailyTaskTimedPaid, DataStorage.dailyTaskTimedTimeLeftToPlay, DataStorage.dailyTaskTimedTimeToRefreshAgain, DataStorage.dailyTaskTimedTotalTimeToPlay));
+
+        DatabaseManager.loadNewTimedTaskFromDatabase = true;
+        Frames();
+        Assert.Equal((5, true, 300), (DataStorage.dailyTaskTimedID, DataStorage.dailyTaskTimedPaid, DataStorage.dailyTaskTimedTimeLeftToPlay));
+    }
+
+    // D4: the saves Update starts when DataStorage values change, decoded from their glyph frames.
+    [Fact]
+    public void DataStorageChangesAreSavedOnTheServer()
+    {
+        Game.Reset();
+        Host.Frame();
+        DataStorage.bgMusicChanged = true;
+        DataStorage.bgSounds = true;
+        DataStorage.mainMusicVolume = 40;
+        DataStorage.tutorialStepChanged = true;
+        DataStorage.tutorialStep = 12;
+        DataStorage.tutorialCompletedSteps = 3;
+        DataStorage.endOfNewbieProtection = true;
+        DataStorage.newPlayerProtection = 2;
+        DataStorage.dragonHarvestTimeChanged = true;
+        DataStorage.dragonLives = 2;
+        DataStorage.userEmeraldsChanged = true;
+        DataStorage.userEmeralds = 77;
+        DataStorage.specialEggsTouched.AddRange(new[] { 4, 9 });
+        DataStorage.timesFed = 5;
+        DataStorage.dragonTemplate = 2;
+        DataStorage.modifier6 = 11;
+        DataStorage.dragonSick = DataStorage.dragonIsSick = true;
+        DataStorage.epochTime = 1700000000;
+        DatabaseManager.updateBundleMultiplier = true;
+        DataStorage.bundlesMultiplier = 2;
+        DataStorage.doubleBundleTimer = 30;
+        DatabaseManager.updateDragonHunger = true;
+        DataStorage.currentLocalHunger = 55.5f;
+        DataStorage.randomFood = 3;
+        DataStorage.keyName = "Apple";
+        Frames();
+
+        Assert.Equal((1, 0, 40), (Server.Music, Server.Sounds, Server.MusicVolume));
+        Assert.Equal((12, 3, 2), (Server.TutorialStep, Server.TutorialCompletedSteps, Server.Protection));
+        Assert.Equal((2, 77, 2, true), (Server.Lives, Server.Emeralds, Server.TouchedEggs, Server.Button1Used));
+        Assert.Equal((2, 11), (Server.Template, Server.Modifiers[5]));
+        // A ten-digit timer has a two-digit length in the frame.
+        Assert.Equal((true, 1700028795), (Server.Sick, Server.SickTimer));
+        Assert.Equal((2, 30), (Server.BundlesMultiplier, Server.DoubleBundleTimer));
+        Assert.Equal((55.5f, 3, "Apple"), (Server.Hunger, Server.RandomFood, Server.KeyName));
+        Assert.False(DatabaseManager.updateBundleMultiplier);
+    }
+
+    // D4: the saves other scripts raise by flag.
+    [Fact]
+    public void SaveFlagsStoreTheDragonInventoryTutorialFeedbackAndEndTheSession()
+    {
+        Game.Reset();
+        Host.Frame();
+        DataStorage.dragonHunger = 33.25f;
+        DataStorage.dragonEnergy = 44;
+        DataStorage.dragonMood = 55;
+        DataStorage.userProfilePoints = 66;
+        DataStorage.secondsOnline = 1234;
+        DatabaseManager.updateDragonVariables = true;
+        DataStorage.flyLevel = 4;
+        DataStorage.flyExp = 450;
+        DataStorage.dragonLevel = 5;
+        DatabaseManager.saveDragonStatsProgress = true;
+        DataStorage.Inventory.Add(new Item { ItemID = 3, Amount = 17 });
+        DatabaseManager.updateUserInventory = true;
+        Server.LastLogin = "2020-01-01 00:00:00";
+        DatabaseManager.updateLastAccountSessionActivity = true;
+        DataStorage.tutorialStep = 16;
+        DatabaseManager.saveTutorialProgress = true;
+        Settings.feedbackContent = "More trees please";
+        DatabaseManager.saveFeedback = true;
+        Server.RandomKey = DataStorage.randomKey = "5a5a";
+        DatabaseManager.signOut = true;
+        Frames();
+
+        Assert.Equal((33.25f, 44, 55, 66, 1234), (Server.Hunger, Server.Energy, Server.Mood, Server.Points, Server.SecondsOnline));
+        Assert.Equal((4, 450, 5, 450), (Server.FlyLevel, Server.FlyExp, Server.Level, Server.TotalExp));
+        Assert.Equal((3, 17, -1), (Server.ItemID[0], Server.ItemAmount[0], Server.ItemID[1]));
+        Assert.NotEqual("2020-01-01 00:00:00", Server.LastLogin);
+        Assert.Equal(16, Server.TutorialStep);
+        Assert.Equal(new[] { "More trees please" }, Game.Server.Feedback);
+        Assert.Equal(("", ""), (Server.RandomKey, DataStorage.randomKey));
+    }
+
+    // D5: market offers out, back and bought, a tree bought on the other market, sales claimed.
+    [Fact]
+    public void MarketOffersAreMadeWithdrawnBoughtAndTheirSalesClaimed()
+    {
+        Game.Reset();
+        Host.Frame();
+        DataStorage.offerOnMarketIsItem = true;
+        DataStorage.offerOnMarketItemID = 0;
+        DataStorage.offerOnMarketItemAmount = 2;
+        DataStorage.offerOnMarketItemPricePerUnit = 7;
+        DatabaseManager.createMarketOffer = true;
+        Frames();
+        Offer offer = Game.Server.Market.Last();
+        Assert.True(DatabaseManager.createMarketOfferSuccess);
+        Assert.Equal((Server.Id, 2, 7), (offer.SellerId, offer.Amount, offer.Price));
+        Assert.Equal(3, DataStorage.Inventory[0].Amount);
+
+        DataStorage.ownMarketOfferID = offer.Id;
+        DatabaseManager.deleteOfferFromMarket = true;
+        Frames();
+        Assert.True(DatabaseManager.deleteOfferFromMarketSuccess);
+        Assert.Equal(5, DataStorage.Inventory[0].Amount);
+
+        DataStorage.idOfMarketPurchase = 1;
+        DataStorage.itemSelectedOnMarketAmount = 2;
+        DatabaseManager.purchaseOnGlobalMarketRequest = true;
+        Frames();
+        Assert.True(DatabaseManager.purchaseOnGlobalMarketSuccess);
+        Assert.Equal("Banana x2", DataStorage.Inventory.Select(i => i.Name + " x" + i.Amount).Last());
+        Assert.Equal((1180, 5), (Server.Coins, DataStorage.userProfilePoints));
+
+        GameObject market = new GameObject("Market");
+        MarketScript screen = market.AddComponent<MarketScript>();
+        market.AddComponent<ReportUploader>();
+        DataStorage.selectedOptionID = 3;
+        DataStorage.selectedMarketItemType = "tree";
+        DataStorage.selectedMarketItemFromUserID = Game.Server.Others[4].Id;
+        DatabaseManager.gasPurchaseOnGlobalMarket = true;
+        Frames();
+        Assert.True(DataStorage.isSelectingPlantPosition);
+        Assert.Equal(880, DataStorage.userCoins);
+        Assert.StartsWith("plant,marketID=3,itemType=tree", Game.Server.Reports.Single());
+        Assert.True(screen.loadingPanel.activeSelf);
+        Host.Run(1f);
+        Assert.False(screen.loadingPanel.activeSelf);
+
+        DatabaseManager.claimAllMarketSales = true;
+        Frames();
+        Assert.Equal((40, 920, 920), (DataStorage.selectedMarketNotificationCoinsAmount, DataStorage.userCoins, Server.Coins));
+    }
+
+    // D5: items and crystals used, bought and reloaded; duel reward and counters.
+    [Fact]
+    public void InventoryAndCrystalsAreUsedBoughtAndReloaded()
+    {
+        Game.Reset();
+        Host.Frame();
+        DataStorage.Inventory.Add(new Item { ItemID = 0, Amount = 5 });
+        DataStorage.usedItemFromInventoryID = 0;
+        DatabaseManager.inventoryItemRequest = true;
+        Frames();
+        Assert.True(DatabaseManager.inventoryItemRequestResponse);
+        Assert.Equal((4, 4), (Server.ItemAmount[0], DataStorage.Inventory[0].Amount));
+
+        DataStorage.usedItemFromInventoryID = 6;
+        DataStorage.usedItemFromInventoryAmount = 2;
+        DatabaseManager.inventoryCrystalRequest = true;
+        Frames();
+        Assert.Equal((1, 1), (Server.Crystals[6], DataStorage.crystalAmount[6]));
+
+        DataStorage.itemSelectedOnShopID = 2;
+        DataStorage.itemSelectedOnShopAmount = 3;
+        DataStorage.purchaseOnShopTotal = 30;
+        DataStorage.coinsCurrency = true;
+        DatabaseManager.itemPurchaseOnStoreRequest = true;
+        Frames();
+        Assert.True(DatabaseManager.itemPurchaseOnStoreSuccess);
+        Assert.Equal("Banana x3", DataStorage.Inventory.Select(i => i.Name + " x" + i.Amount).Last());
+        DataStorage.itemSelectedOnShopID = 9;
+        DatabaseManager.crystalPurchaseOnStoreRequest = true;
+        Frames();
+        Assert.Equal((3, 1140), (DataStorage.crystalAmount[9], Server.Coins));
+
+        DataStorage.coinsWonOnDuelReward = 25;
+        DataStorage.crystalWonOnDuelRewardType = 9;
+        DataStorage.crystalsWonOnDuelRewardAmount = 2;
+        DatabaseManager.saveDuelReward = true;
+        DatabaseManager.profileAmountIDToIncrement = 1;
+        DataStorage.duelsPlayedAmount = 4;
+        DataStorage.duelsWonAmount = 3;
+        DatabaseManager.incrementUserProfileAmount = true;
+        Frames();
+        Server.Emeralds = 12;
+        DatabaseManager.reloadCoinsData = DatabaseManager.reloadEmeraldsData = DatabaseManager.reloadCrystalsData = true;
+        Frames();
+        Assert.Equal((1165, 12, 5), (DataStorage.userCoins, DataStorage.userEmeralds, DataStorage.crystalAmount[9]));
+        Assert.Equal((4, 3), (Server.DuelsPlayed, Server.DuelsWon));
+    }
+
+    // D5: opponents at the minigame stage, one duel opponent's points, the trees saved.
+    [Fact]
+    public void OpponentsLoadAndTreesArePlantedSavedAndDeleted()
+    {
+        Game.Reset();
+        Host.Frame();
+        DatabaseManager.loadAllDragonsInfo = true;
+        Frames();
+        Assert.Equal(new[] { "Blazewing", "Emberwing", "Hydrawing", "Kestrelwing" }, DataStorage.dragonsSimilarStageNames);
+
+        Player rival = Game.Server.Others[1];
+        DataStorage.dragonsForMinigamesDatabaseID.Add(rival.Id);
+        DatabaseManager.loadDragonForDuelMinigame = true;
+        Frames();
+        Assert.True(DatabaseManager.dragonForDuelsuccessfulyLoaded);
+        Assert.Equal((rival.Health, rival.PowerLevel, rival.RunLevel), (DataStorage.opponentDragonHealthPoints, DataStorage.opponentDragonPowerPoints, DataStorage.opponentDragonRunPoints));
+        Assert.Equal(rival.DuelMoves, DataStorage.opponentDragonForDuelAvailableDuelMoves);
+
+        DataStorage.treePlantedID = 2;
+        DataStorage.treePlantedPlaceIndex = 3;
+        DatabaseManager.createNewTree = true;
+        DatabaseManager.deleteTreeID = 0;
+        DatabaseManager.deleteTreeInfo = true;
+        Frames();
+        Assert.Equal((0, 2), (Server.TreeType[0], Server.TreeType[3]));
+
+        DataStorage.treeSecondsAlive[3] = 125;
+        DataStorage.plantTimeToProduceFruit[3] = 475;
+        DataStorage.plantFruitsReady[3] = 1;
+        DataStorage.treeSecondsAlive[12] = 10;
+        DatabaseManager.treeIDsToSave.AddRange(new[] { 3, 12 });
+        DatabaseManager.updateTreeInfo = true;
+        Frames();
+        Assert.Equal((125, 475, 1, 10), (Server.TreeSecondsAlive[3], Server.TreeSecondsToFruit[3], Server.TreeFruits[3], Server.TreeSecondsAlive[12]));
+    }
+
+    // D5: the public coroutines no flag starts run when started.
+    [Fact]
+    public void PublicCoroutinesWithoutAFlagRunWhenStarted()
+    {
+        Game.Reset();
+        Host.Frame();
+        DatabaseManager manager = Manager;
+        manager.StartCoroutine(manager.LoadDragonHighscore());
+        manager.StartCoroutine(manager.LoadUserHighscores());
+        DataStorage.selectedMarketItemType = "crate";
+        DataStorage.selectedMarketItemID = 14;
+        DataStorage.selectedMarketItemPrice = 120;
+        DataStorage.selectedMarketItemAmount = 1;
+        manager.StartCoroutine(manager.CreateMarketOfferForItem());
+        Frames();
+
+        Assert.Equal((1, "Aurorawing", "12"), (DatabaseManager.loadHighscoreStatus, DatabaseManager.highscoreDragonName[0], DatabaseManager.highscoreDragonLevel[0]));
+        Assert.Equal(12, DatabaseManager.highscoreDragonName.Count);
+        Assert.Equal((1, "Guest5000001", 10), (UserInventory.loadAllUserHighscoreStatus, DatabaseManager.userHighscoreName[0], DatabaseManager.userHighscoreName.Count));
+        Offer offer = Game.Server.Market.Last();
+        Assert.Equal(("crate", 14, 120), (offer.Kind, offer.ItemID, offer.Price));
+
+        manager.StartCoroutine(manager.CreateDragonOnGraveyard());
+        Assert.Equal(new[] { "Ember" }, Server.Graveyard);
+    }
+
+    // The coroutines written for the flags no code served: notifications, duel moves, the
+    // profile name's rules, friend requests and the advanced tutorials.
+    [Fact]
+    public void NewRequestsMeetTheirCallersContracts()
+    {
+        Game.Reset();
+        Host.Frame();
+        DatabaseManager.loadMinigamesNotificationsIds = true;
+        DatabaseManager.loadMarketNotificationsIds = true;
+        DatabaseManager.loadAllMinigamesNotificationsInfo = true;
+        DatabaseManager.loadDragonDuelMoves = true;
+        Frames();
+        Assert.True(DatabaseManager.loadMinigamesNotificationsIdsResponse && DatabaseManager.loadMinigamesNotificationSuccess);
+        Assert.Equal(new[] { 1, 2 }, DataStorage.minigameNotificationIDTemp);
+        Assert.Equal(new[] { "Your dragon won a flying race", "Your dragon won a duel" }, DataStorage.minigameNotificationDescription);
+        Assert.Equal(1, DataStorage.marketNotificationsTempAmount);
+        Assert.Equal("0,1,", DataStorage.dragonAvailableDuelMovesSTR);
+        Assert.Equal(new[] { 0, 1 }, DataStorage.dragonAvailableDuelMoves);
+
+        DatabaseManager.claimAllMinigamesNotificationsPrizes = true;
+        Frames();
+        Assert.True(DatabaseManager.claimAllMinigamesNotificationsPrizesResponse);
+        Assert.Equal((80, 2, 1, 0), (DatabaseManager.coinsClaimedOnMinigames, DatabaseManager.runCrystalsClaimedOnMinigames, DatabaseManager.flyCrystalsClaimedOnMinigames, DatabaseManager.swimCrystalsClaimedOnMinigames));
+        Assert.Equal((5, 1280), (Server.Crystals[6], Server.Coins));
+
+        // The first name change is free, the next costs 750 coins, a taken name is refused.
+        string[] names = { "firestarter", "blaze", "coalheart", "ashwing" };
+        int[] answers = new int[4];
+        for (int i = 0; i < 4; i++)
+        {
+            Server.Coins = i == 3 ? 700 : 1000;
+            DatabaseManager.newUserProfileName = names[i];
+            DatabaseManager.validateAvailableUsername = true;
+            Frames();
+            answers[i] = DatabaseManager.validateAvailableUsernameResponse;
+        }
+        Assert.Equal(new[] { 3, 2, 3, 1 }, answers);
+        Assert.Equal(("coalheart", 250), (Server.ProfileName, DataStorage.userCoins));
+
+        DataStorage.usersFoundID.AddRange(new[] { Game.Server.Others[5].Id, Game.Server.Others[0].Id });
+        int[] status = new int[3];
+        for (int i = 0; i < 3; i++)
+        {
+            DatabaseManager.userFoundIdSelected = i == 2 ? 1 : 0;
+            DatabaseManager.sendFriendRequest = true;
+            Frames();
+            status[i] = DatabaseManager.sendFriendRequestStatus;
+        }
+        Assert.Equal(new[] { 3, 2, 3 }, status);
+        DatabaseManager.deleteFriendRequestID = Game.Server.Others[5].Id;
+        DatabaseManager.cancelFriendRequest = true;
+        Frames();
+        Assert.True(DatabaseManager.cancelFriendRequestResponse);
+        Assert.Equal(new[] { Game.Server.Others[0].Id }, DataStorage.playerSentFriendsRequestID);
+        Assert.Empty(Game.Server.Others[5].PendingRequests);
+
+        DataStorage.tutorialIDToUpdate = 2;
+        DatabaseManager.updateAdvancedTutorialProgress = true;
+        Frames();
+        Assert.True(Server.StoresTutorial);
+    }
+
+    // The failure answers of the requests with a failure branch.
+    [Fact]
+    public void FailureAnswersReachTheFailureBranches()
+    {
+        Game.Reset();
+        Host.Frame();
+        DataStorage.profileID = 99;
+        DatabaseManager.loadProfile = true;
+        Game.Server.News = null;
+        DatabaseManager.getNewsFromServer = true;
+        Server.TimedTasks.Clear();
+        DatabaseManager.loadTimedTaskFromDatabase = true;
+        Assert.True(Host.RunUntil(() => DatabaseManager.newsReady, 1f));
+        Assert.True(DatabaseManager.loadProfileResponse);
+        Assert.False(DatabaseManager.loadProfileStatus);
+        GetNewsFromServer news = Manager.GetComponent<GetNewsFromServer>();
+        Assert.Equal((-1, ""), (news.status, news.content));
+        Assert.Equal(-1, DataStorage.dailyTaskTimedID);
+        Assert.False(DatabaseManager.loadTimedTaskFromDatabase);
+
+        // More than owned or affordable.
+        DataStorage.offerOnMarketIsItem = false;
+        DataStorage.offerOnMarketItemID = 6;
+        DataStorage.offerOnMarketItemAmount = 9;
+        DatabaseManager.createMarketOffer = true;
+        DataStorage.ownMarketOfferID = 1;
+        DatabaseManager.deleteOfferFromMarket = true;
+        DataStorage.idOfMarketPurchase = 2;
+        DataStorage.itemSelectedOnMarketAmount = 4;
+        Server.Coins = 99;
+        DatabaseManager.purchaseOnGlobalMarketRequest = true;
+        DataStorage.itemSelectedOnShopID = 2;
+        DataStorage.purchaseOnShopTotal = 100;
+        DataStorage.coinsCurrency = true;
+        DatabaseManager.itemPurchaseOnStoreRequest = true;
+        DataStorage.usedItemFromInventoryID = 0;
+        DataStorage.usedItemFromInventoryAmount = 4;
+        DatabaseManager.inventoryCrystalRequest = true;
+        DatabaseManager.purchaseWithEmeraldsSpendAmount = 31;
+        DatabaseManager.purchaseWithEmeralds = true;
+        Frames();
+        Assert.True(DatabaseManager.createMarketOfferResponse && DatabaseManager.deleteOfferFromMarketResponse && DatabaseManager.purchaseOnGlobalMarketResponse);
+        Assert.False(DatabaseManager.createMarketOfferSuccess || DatabaseManager.deleteOfferFromMarketSuccess || DatabaseManager.purchaseOnGlobalMarketSuccess);
+        Assert.True(DatabaseManager.itemPurchaseOnStoreResponse && !DatabaseManager.itemPurchaseOnStoreSuccess);
+        Assert.True(DatabaseManager.errorUsingCrystals && !DatabaseManager.inventoryCrystalRequestResponse);
+        Assert.True(DatabaseManager.purchaseWithEmeraldsResponse && !DatabaseManager.purchaseWithEmeraldsSuccess);
+        Assert.Equal((99, 30, 2), (Server.Coins, Server.Emeralds, Server.Crystals[0]));
+
+        // An item the server does not hold: "error on amount", and the inventory is reloaded.
+        DataStorage.Inventory.Add(new Item { ItemID = 7, Amount = 1 });
+        DatabaseManager.inventoryItemRequest = true;
+        Frames();
+        Assert.False(DatabaseManager.inventoryItemRequestResponse);
+        Assert.True(DatabaseManager.inventoryReloadedFromDatabase);
+        Assert.Equal(new[] { 0, 14 }, DataStorage.Inventory.Select(i => i.ItemID));
+    }
+}
