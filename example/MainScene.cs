@@ -1,9 +1,32 @@
+using MalbersAnimations;
 using UnityEngine;
 
 public static partial class Scenes
 {
+    static readonly string[] EggColours = { "Black", "Blue", "Green", "Grey", "Orange", "Pink", "Purple", "Red", "White", "Yellow" };
+
+    // The dragons InstantiateDragon loads by dragonType and the eggs it loads by eggSelectedIndex.
     static void RegisterDragonPrefabs()
     {
+        foreach (string type in new[] { "Tiger", "Sea", "Mouse" })
+        {
+            GameObject dragon = new GameObject(type);
+            dragon.tag = "Player";
+            GameObject mesh = new GameObject("PlayerDragonSkinnedMesh");
+            mesh.transform.SetParent(dragon.transform);
+            mesh.AddComponent<SkinnedMeshRenderer>();
+            dragon.AddComponent<Animal>();
+            GameObject eyes = dragon.AddComponent<DragonGrowth>().dragonEyes;
+            eyes.SetActive(true);
+            eyes.AddComponent<MeshRenderer>();
+            Host.RegisterPrefab("Prefabs/Dragons/" + type, dragon);
+        }
+        foreach (string colour in EggColours)
+        {
+            GameObject egg = new GameObject(colour + " Egg");
+            egg.AddComponent<DragonEgg>();
+            Host.RegisterPrefab("Prefabs/Dragon Eggs/" + colour + " Egg", egg);
+        }
     }
 
     static void BuildMain()
@@ -13,7 +36,35 @@ public static partial class Scenes
         BuildDragonCare();
     }
 
+    // The object named "ScriptManager" with the main UI and the panels' scripts, the name validator
+    // and the dragon spawner.
     static void BuildMainUI()
     {
+        GameObject manager = new GameObject("ScriptManager");
+        MainSceneUI ui = manager.AddComponent<MainSceneUI>();
+        UserProfile profile = manager.AddComponent<UserProfile>();
+        Notifications notifications = manager.AddComponent<Notifications>();
+        AccountProfile account = manager.AddComponent<AccountProfile>();
+        ui.userProfileScript = profile;
+        ui.notificationsScript = notifications;
+        ui.inventoryItemsScript = manager.AddComponent<InventoryItems>();
+        ui.advancedTutorialScript = manager.AddComponent<AdvancedTutorial>();
+        notifications.storesPanelScript = manager.AddComponent<StoresPanel>();
+        manager.AddComponent<DragonAnimations>();
+        profile.mainUI = ui;
+        // Goals of the 15 daily tasks; task 13 counts the four crystal kinds used.
+        profile.dailyTaskGoals = new[] { 3, 5, 10, 5, 3, 3, 3, 1, 1, 3, 5, 500, 50, 4, 10 };
+
+        GameObject validator = new GameObject("DragonNameValidator");
+        DragonNameValidator validatorScript = validator.AddComponent<DragonNameValidator>();
+        validatorScript.thisGO = validator;
+        account.dragonNameValidatorScript = validatorScript;
+
+        // The leaderboards object, hidden until MainSceneUI shows it.
+        ui.leaderboardScriptGO.AddComponent<Leaderboards>();
+
+        // The dragon and a stage-0 egg spawn at the spawner's place.
+        GameObject spawner = new GameObject("InstantiateDragon");
+        spawner.AddComponent<InstantiateDragon>().thisGo = spawner;
     }
 }
