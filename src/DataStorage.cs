@@ -418,7 +418,7 @@ public static class DataStorage
     public static int userProfilePoints;
     public static string accountDateCreated;
 
-    // Skill exp: level L needs 100 * L exp to reach L + 1 (skill 0 fly, 1 power, 2 run, 3 swim).
+    // Skill exp: level L needs 100 * (L + 1) exp to reach L + 1 (skill 0 fly, 1 power, 2 run, 3 swim).
     static int GetSkillLevel(int skill)
     {
         if (skill == 0) { return flyLevel; }
@@ -429,13 +429,13 @@ public static class DataStorage
 
     public static int GetExpToNextSkillLevel(int skill)
     {
-        return 100 * Mathf.Max(1, GetSkillLevel(skill));
+        return 100 * (GetSkillLevel(skill) + 1);
     }
 
     public static int GetExpFromPreviousLevels(int skill)
     {
-        int level = Mathf.Max(1, GetSkillLevel(skill));
-        return 50 * level * (level - 1);
+        int level = GetSkillLevel(skill);
+        return 50 * level * (level + 1);
     }
 
     /// <summary>
@@ -452,7 +452,7 @@ public static class DataStorage
         int exp = skill == 0 ? flyExp : skill == 1 ? powerExp : skill == 2 ? runExp : swimExp;
         while (exp - GetExpFromPreviousLevels(skill) >= GetExpToNextSkillLevel(skill))
         {
-            int level = Mathf.Max(1, GetSkillLevel(skill)) + 1;
+            int level = GetSkillLevel(skill) + 1;
             if (skill == 0) { flyLevel = level; }
             else if (skill == 1) { powerLevel = level; }
             else if (skill == 2) { runLevel = level; }
