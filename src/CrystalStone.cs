@@ -95,7 +95,6 @@ public class CrystalStone : MonoBehaviour
         }
 
         mainSceneUIScript.receivedItemImage.sprite = Resources.Load<Sprite>(DataStorage.crystalsImagePath + itemName);
-        DatabaseManager.itemPurchaseOnStoreRequest = true;
         // Pluralises the name with "s" for every amount except 1, including 0.
         if (DataStorage.itemSelectedOnShopAmount == 1)
         {

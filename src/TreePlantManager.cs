@@ -19,8 +19,16 @@ public class TreePlantManager : MonoBehaviour {
 	public static int treeSelectedIndex;
 	GameObject dragonPlayer;
 	public static Transform treeSelectedTransform;
+	// The plant places, indexed like the DataStorage tree arrays.
+	public TreePlantedInfo[] plantPlaces;
 
 	void Update () {
+		// Raised by the dragon's scene start: the trees saved in DataStorage go back on their places.
+		if (DataStorage.plantTreesFromDatabase) {
+			DataStorage.plantTreesFromDatabase = false;
+			PlantTreesFromDatabase ();
+		}
+
 		// SecondsTimer and SaveTreeInfo each reschedule themselves, so starting them twice would
 		// double their rate. The flag, set in the Inspector, lets them start once, when the first
 		// tree registers.
@@ -79,6 +87,32 @@ public class TreePlantManager : MonoBehaviour {
 					DatabaseManager.updateTreeInfo = true;
 				}
 			}
+		}
+	}
+
+	/// <summary>
+	/// Each live saved tree is put back grown on its plant place, with its type's values and the
+	/// saved seconds alive, time to the next fruit and fruits ready. Type n bears fruit item n-1,
+	/// whose name names the tree's prefab.
+	/// </summary>
+	void PlantTreesFromDatabase(){
+		for (int a = 0; a < DataStorage.treeTypeID.Count; a++) {
+			if (DataStorage.treeTypeID [a] == 0 || DataStorage.treeIsDead [a]) {
+				continue;
+			}
+			int type = DataStorage.treeTypeID [a] - 1;
+			TreePlantedInfo place = plantPlaces [a];
+			place.treeName = DataStorage.InventoryItems [type].Name + " Tree";
+			place.secondsToProduceFruit = DataStorage.treeMinutesToProduceFruit [type] * 60;
+			place.secondsTimerForTreeToDie = DataStorage.treeMinutesOfLive [type] * 60;
+			place.fruitCapacity = DataStorage.treeMaxFruitsCapacity [type];
+			place.secondsOfTreeAlive = DataStorage.treeSecondsAlive [a];
+			place.secondsLeftToProduceNextFruit = DataStorage.plantTimeToProduceFruit [a];
+			place.instantiatedTree = Instantiate (Resources.Load ("Prefabs/Trees, Plants/" + place.treeName)) as GameObject;
+			place.instantiatedTree.transform.position = place.transform.position;
+			place.instantiatedTree.transform.parent = place.transform;
+			place.instantiatedTree.GetComponent<TreeInfo> ().treePlantedParent = place;
+			place.PlantFromDatabase ();
 		}
 	}
 }
