@@ -33,15 +33,18 @@ namespace UnityEngine
         }
     }
 
-    // The request runs at once and synchronously, so isDone is true when the constructor returns.
+    // The request runs at once and synchronously; as with a real download, isDone turns true on the
+    // next frame, so a polling loop or a retry waits a frame.
     public class WWW
     {
+        readonly int frame = Host.frames;
+
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false })
         {
             Timeout = TimeSpan.FromSeconds(15)
         };
 
-        public bool isDone { get; }
+        public bool isDone => Host.frames > frame;
         public string text { get; } = "";
         public string error { get; }
 
@@ -64,7 +67,6 @@ namespace UnityEngine
                 text = "";
                 error = e.Message;
             }
-            isDone = true;
         }
     }
 }
