@@ -92,7 +92,7 @@ public class DatabaseTests
         DatabaseManager.getNewsFromServer = true;
         Assert.True(Host.RunUntil(() => DatabaseManager.newsReady, 1f));
         GetNewsFromServer news = Manager.GetComponent<GetNewsFromServer>();
-        Assert.Equal((1, "Welcome, dragon raiser!\nNew trees grow in the garden."), (news.status, news.content));
+        Assert.Equal((1, "Welcome back!\nNew trees grow in the garden."), (news.status, news.content));
     }
 
     // D3: LoadTimedTasks keeps the first task with time left, LoadNewTimedTasks the last one.

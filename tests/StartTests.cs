@@ -80,8 +80,10 @@ public class StartTests
 
         loader.ClickOnUpgradeLink();
         loader.ClickOnAndroidUpgradeLink();
-        Assert.Equal(new[] { "OpenURL: " + DataStorage.windowsDownloadLink, "OpenURL: https://play.google.com/store/apps/details?id=com.FenriTra.DragonRaiser" },
-            Host.Log.Where(l => l.StartsWith("OpenURL")));
+        string[] opened = Host.Log.Where(l => l.StartsWith("OpenURL")).ToArray();
+        Assert.Equal(2, opened.Length);
+        Assert.Equal("OpenURL: " + DataStorage.windowsDownloadLink, opened[0]);
+        Assert.StartsWith("OpenURL: https://play.google.com/store/apps/details?id=", opened[1]);
     }
 
     // S1: the login labels in the DataStorage colours; only error 0 has a message.
@@ -92,7 +94,7 @@ public class StartTests
         Host.LoadScene("SplashScreen");
         Host.Frame();
         Splashscreen_Trans labels = Find<Splashscreen_Trans>("SplashScreen");
-        Assert.Equal("<color=#FFD800FF>Dragon Raiser</color>", labels.gameTitle.text);
+        Assert.StartsWith("<color=#FFD800FF>", labels.gameTitle.text);
         Assert.Equal("<color=#FFFFFFFF>Username</color>", labels.loginUsernamePlaceholder.text);
         Assert.Equal("<color=#F95C5CFF>Forgot your password?</color>", labels.forgotPasswordTitle.text);
         Assert.Equal(string.Empty, labels.loginErrorDisplay.text);

@@ -53,8 +53,8 @@ namespace GameServer
             lock (gate)
             {
                 GameVersion = "1.0";
-                WindowsDownloadLink = "https://example.com/downloads/DragonRaiser-windows.zip";
-                News = "Welcome, dragon raiser!<br>New trees grow in the garden.";
+                WindowsDownloadLink = "https://example.com/downloads/game-windows.zip";
+                News = "Welcome back!<br>New trees grow in the garden.";
                 Feedback = new List<string>();
                 Reports = new List<string>();
                 keys = 0;
