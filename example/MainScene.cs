@@ -51,6 +51,9 @@ public static partial class Scenes
         ui.advancedTutorialScript = manager.AddComponent<AdvancedTutorial>();
         notifications.storesPanelScript = manager.AddComponent<StoresPanel>();
         manager.AddComponent<DragonAnimations>();
+        // The market tab's reload and the purchase reports of the global market.
+        manager.AddComponent<MarketScript>();
+        manager.AddComponent<ReportUploader>();
         profile.mainUI = ui;
         // Goals of the 15 daily tasks; task 13 counts the four crystal kinds used.
         profile.dailyTaskGoals = new[] { 3, 5, 10, 5, 3, 3, 3, 1, 1, 3, 5, 500, 50, 4, 10 };

@@ -69,6 +69,26 @@ public class DatabaseTests
         Assert.Equal((0, -1), (Server.Lives, Server.DragonStage));
     }
 
+    // D1 branch: the dragon data set fails, so loading waits until the 20 s watchdog loads it again.
+    [Fact]
+    public void LoadingWatchdogLoadsAFailedDragonDataSetAgain()
+    {
+        Game.Reset();
+        Host.Frame();
+        string[] colors = Server.Colors;
+        Server.Colors = null;
+        DataStorage.userID = Server.Id;
+        DatabaseManager.createRandomKey = true;
+        Host.Run(5f);
+        Assert.Equal(new[] { false, true, true, true, true, true }, DataStorage.dataSuccessfullyLoaded);
+        Assert.False(ScenesLoader.loadMainScene);
+
+        Server.Colors = colors;
+        Assert.True(Host.RunUntil(() => ScenesLoader.loadMainScene, 16f));
+        Assert.True(DatabaseManager.errorLoadingAccount);
+        Assert.Equal("Ember", DataStorage.dragonName);
+    }
+
     // D2: the profile blob (hex) into DataStorage, the save back, and the news.
     [Fact]
     public void ProfileLoadsAndSavesAndTheNewsReachTheNewsComponent()
@@ -224,9 +244,8 @@ public class DatabaseTests
         Assert.Equal("Banana x2", DataStorage.Inventory.Select(i => i.Name + " x" + i.Amount).Last());
         Assert.Equal((1180, 5), (Server.Coins, DataStorage.userProfilePoints));
 
-        GameObject market = new GameObject("Market");
-        MarketScript screen = market.AddComponent<MarketScript>();
-        market.AddComponent<ReportUploader>();
+        Host.LoadScene("Main");
+        MarketScript screen = MarketScript.instance;
         DataStorage.selectedOptionID = 3;
         DataStorage.selectedMarketItemType = "tree";
         DataStorage.selectedMarketItemFromUserID = Game.Server.Others[4].Id;
