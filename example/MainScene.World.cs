@@ -77,10 +77,6 @@ public static partial class Scenes
             manager.plantPlaces[i] = info;
         }
 
-        // The tree panel's bars run from 0 to 100.
-        mainUI.treeSelectedHealthBar.maxValue = 100f;
-        mainUI.treeSelectedTimeLeftToFruitBar.maxValue = 100f;
-
         // Random pickups: the generator is the parent of the mushroom places, so it hides them
         // when random spawning is off, and it starts before them.
         GameObject items = new GameObject("RandomItemsOnWorld");

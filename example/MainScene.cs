@@ -1,5 +1,6 @@
 using MalbersAnimations;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -57,6 +58,26 @@ public static partial class Scenes
         profile.mainUI = ui;
         // Goals of the 15 daily tasks; task 13 counts the four crystal kinds used.
         profile.dailyTaskGoals = new[] { 3, 5, 10, 5, 3, 3, 3, 1, 1, 3, 5, 500, 50, 4, 10 };
+
+        // Inspector ranges: the bars show percentages (the tree panel's too), the energy timer its
+        // 300 seconds and the mood -100 to 100.
+        Slider[] percentages =
+        {
+            ui.dragonHungerSlider, ui.SliderDragonEnergySlider, ui.dragonInfoPanelHungerSlider, ui.dragonInfoPanelEnergySlider,
+            ui.dragonInfoFlySlider, ui.dragonInfoPowerSlider, ui.dragonInfoRunSlider, ui.dragonInfoSwimSlider,
+            ui.crystalUsedFlySlider, ui.crystalUsedPowerSlider, ui.crystalUsedRunSlider, ui.crystalUsedSwimSlider,
+            ui.treeSelectedHealthBar, ui.treeSelectedTimeLeftToFruitBar
+        };
+        foreach (Slider bar in percentages)
+        {
+            bar.maxValue = 100;
+        }
+        ui.dragonEnergyTimerSlider.maxValue = 300;
+        foreach (Slider mood in new[] { ui.dragonMoodSliderTop, ui.dragonMoodSlider })
+        {
+            mood.minValue = -100;
+            mood.maxValue = 100;
+        }
 
         GameObject validator = new GameObject("DragonNameValidator");
         DragonNameValidator validatorScript = validator.AddComponent<DragonNameValidator>();
