@@ -9,13 +9,6 @@ using Xunit;
 public class BoardsTests
 {
     // The server's player as the initial load leaves him, with a hatched dragon; the Main scene loaded.
-    // A request raised now is started by the next frame's Update and answered a frame later;
-    // a few frames let chained requests finish too.
-    static void Frames()
-    {
-        Host.Run(0.1f);
-    }
-
     static MainSceneUI Load()
     {
         GameServer.Player player = Game.Server.Player;
@@ -32,9 +25,7 @@ public class BoardsTests
         DataStorage.dragonLives = 3;
         DataStorage.dragonGender = 1;
         DataStorage.announcementAlreadyDisplayed = true;
-        Host.LoadScene("Main");
-        Host.Run(0.6f);
-        return GameObject.Find("ScriptManager").GetComponent<MainSceneUI>();
+        return Game.LoadMain();
     }
 
     // M22
@@ -119,14 +110,14 @@ public class BoardsTests
         // Collect the first prize: 50 coins and 2 run crystals.
         int runCrystals = DataStorage.crystalAmount[6];
         notifications.ClickCollectMinigameNotification(0);
-        Frames();
+        Game.Frames();
         Assert.Equal(1250, DataStorage.userCoins);
         Assert.Equal(runCrystals + 2, DataStorage.crystalAmount[6]);
         Assert.Equal(2, Game.Server.Player.Notifications.Single().Id);
 
         // Claim the rest, then the list reloads empty.
         notifications.ClickOnClaimAllMinigamePrizes();
-        Frames();
+        Game.Frames();
         Assert.True(notifications.receivedMultipleItemFromNotificationPanel.activeSelf);
         Assert.Equal("You received 30 coins, 1 fly crystals", notifications.receivedMultipleItemFromNotificationDescription.text);
         Assert.True(notifications.receivedMultipleItemFromNotificationCrystalImage[1].activeSelf);
@@ -187,7 +178,7 @@ public class BoardsTests
 
         // The daily crate.
         profile.ClickCollectDailyReward(0);
-        Frames();
+        Game.Frames();
         Assert.Equal(1, DataStorage.Inventory.Single(item => item.ItemID == 14).Amount);
         Assert.StartsWith("You received <color=#ffff00ff>1</color> ", ui.receivedItemDescription.text);
         Assert.False(profile.collectDailyCrateButton.gameObject.activeSelf);
@@ -196,7 +187,7 @@ public class BoardsTests
 
         // Coins (task 0), crystals (task 4) and a crate (task 7).
         profile.ClickCollectDailyReward(1);
-        Frames();
+        Game.Frames();
         Assert.Equal(1220, DataStorage.userCoins);
         Assert.Equal("You collected <color=#ffff00ff>20</color> gold coins from your daily task.", ui.receivedItemDescription.text);
         Assert.Equal("CoinIcon", ui.receivedItemImage.sprite.name);
@@ -206,14 +197,14 @@ public class BoardsTests
 
         int runCrystals = DataStorage.crystalAmount[6];
         profile.ClickCollectDailyReward(5);
-        Frames();
+        Game.Frames();
         Assert.Equal(1260, DataStorage.userCoins);
         Assert.Equal(runCrystals + 3, DataStorage.crystalAmount[6]);
         Assert.Equal("You collected <color=#ffff00ff> 3 Run Crystals and 40 gold coins</color> from your daily task.", ui.receivedItemDescription.text);
         Assert.Equal("Run Crystal", ui.receivedItemImage.sprite.name);
 
         profile.ClickCollectDailyReward(8);
-        Frames();
+        Game.Frames();
         Assert.Equal(2, DataStorage.Inventory.Single(item => item.ItemID == 14).Amount);
         Assert.Equal(-1, Game.Server.Player.TaskStatus[7]);
         Assert.Equal(2, Game.Server.Player.ItemAmount[System.Array.IndexOf(Game.Server.Player.ItemID, 14)]);
@@ -270,13 +261,13 @@ public class BoardsTests
         }
         account.accountProfileNameInputfield.text = "Aurora";
         account.ClickOnSaveProfileName();
-        Frames();
+        Game.Frames();
         Assert.Equal("The selected profile name is not available, please try with another name", account.changeNameCostDescription.text);
         Assert.Equal(-1, DatabaseManager.validateAvailableUsernameResponse);
 
         account.accountProfileNameInputfield.text = "Skyfire";
         account.ClickOnSaveProfileName();
-        Frames();
+        Game.Frames();
         Assert.Equal("Skyfire", DataStorage.userProfileName);
         Assert.Equal("Skyfire", account.accountProfileName.text);
         Assert.True(account.setAccountProfileNamePanel.activeSelf && !account.editAccountProfileNamePanel.activeSelf);
@@ -290,7 +281,7 @@ public class BoardsTests
         account.ConfirmCostOfChangeName();
         account.accountProfileNameInputfield.text = "Stormcrest";
         account.ClickOnSaveProfileName();
-        Frames();
+        Game.Frames();
         Assert.Equal("stormcrest", Game.Server.Player.ProfileName);
         Assert.Equal(450, Game.Server.Player.Coins);
         Assert.Equal(450, DataStorage.userCoins);
@@ -305,7 +296,7 @@ public class BoardsTests
         account.ConfirmCostOfChangeName();
         account.accountProfileNameInputfield.text = "Nightglow";
         account.ClickOnSaveProfileName();
-        Frames();
+        Game.Frames();
         Assert.Equal("An error occurred, please try again", account.changeNameCostDescription.text);
         Assert.Equal("Stormcrest", DataStorage.userProfileName);
     }
@@ -332,13 +323,13 @@ public class BoardsTests
         {
             account.searchUserInputfield.text = text;
             account.ClickOnSearchUsers();
-            Frames();
+            Game.Frames();
             Assert.Equal(error, account.erronOnSearchFriends.text);
             Assert.False(account.userSearchPanel.activeSelf);
         }
         account.searchUserInputfield.text = "Blaze";
         account.ClickOnSearchUsers();
-        Frames();
+        Game.Frames();
         Assert.True(account.userSearchPanel.activeSelf && account.searchUserGo[0].activeSelf && !account.searchUserGo[1].activeSelf);
         Assert.Equal("code: 5000002", account.searchUserCode[0].text);
         Assert.Equal("Blaze", account.searchUserProfileName[0].text);
@@ -352,14 +343,14 @@ public class BoardsTests
             account.ClickOnAddFriend(0);
             Assert.Equal("Are you sure you want to send a friend request to Blaze?", account.addingFriendDescription.text);
             account.ConfirmAddFriend();
-            Frames();
+            Game.Frames();
             Assert.True(account.friendRequestSentPanel.activeSelf);
             Assert.Equal(answer, account.friendRequestDescription.text);
             Assert.True(!account.addFriendButton[0].activeSelf && account.cancelFriendRequestButton[0].activeSelf);
         }
         Assert.Contains(player.Id, blaze.PendingRequests);
         account.ClickOnCancelFriendRequest(0);
-        Frames();
+        Game.Frames();
         Assert.True(account.addFriendButton[0].activeSelf && !account.cancelFriendRequestButton[0].activeSelf);
         Assert.Empty(player.SentRequests);
         Assert.Empty(blaze.PendingRequests);
@@ -367,11 +358,11 @@ public class BoardsTests
         // A request already sent shows Cancel on a new search.
         player.SentRequests.Add(blaze.Id);
         account.DisplayFriendsPanel();
-        Frames();
+        Game.Frames();
         account.DisplaySearchFriensPanel();
         account.searchUserInputfield.text = "Blaze";
         account.ClickOnSearchUsers();
-        Frames();
+        Game.Frames();
         Assert.True(!account.addFriendButton[0].activeSelf && account.cancelFriendRequestButton[0].activeSelf);
 
         // Ten friends are the limit.
@@ -382,14 +373,14 @@ public class BoardsTests
 
         // Aurora's request is pending: accept it; a second one from Cinder is declined.
         account.DisplayPendingFriendRequestPanel();
-        Frames();
+        Game.Frames();
         Assert.True(account.pendingFriendRequestPanel.activeSelf && account.pendingFriendsRequestsContentPanel.activeSelf);
         Assert.Equal("Aurora", account.pendingFriendRequestUserProfileName[0].text);
         Assert.Equal("code: 5000001", account.pendingFriendRequestUserCode[0].text);
         Assert.Equal("point: 900", account.pendingFriendRequestUserPoints[0].text);
         Assert.False(account.pendingFriendRequestUserGo[1].activeSelf);
         account.ClickOnConfirmFriendRequest(0);
-        Frames();
+        Game.Frames();
         Assert.Equal("A new friend has been added.", account.friendAddedResponseDescription.text);
         Assert.Contains(aurora.Id, player.Friends);
         account.DisplayFriendsPanel();
@@ -402,10 +393,10 @@ public class BoardsTests
         player.PendingRequests.Add(cinder.Id);
         cinder.SentRequests.Add(player.Id);
         account.DisplayPendingFriendRequestPanel();
-        Frames();
+        Game.Frames();
         Assert.Equal("Cinder", account.pendingFriendRequestUserProfileName[0].text);
         account.ClickOnDeleteFriendRequest(0);
-        Frames();
+        Game.Frames();
         Assert.Empty(player.PendingRequests);
         Assert.Empty(cinder.SentRequests);
     }

@@ -11,13 +11,6 @@ public class DatabaseTests
 {
     static Player Server => Game.Server.Player;
 
-    // A request raised now is started by the next frame's Update and answered a frame later;
-    // a few frames let chained requests finish too.
-    static void Frames()
-    {
-        Host.Run(0.1f);
-    }
-
     static DatabaseManager Manager => GameObject.Find("DatabaseManager").GetComponent<DatabaseManager>();
 
     // D1: the session key, the six data sets, an hour offline applied, then the main scene.
@@ -99,13 +92,13 @@ public class DatabaseTests
         Server.ProfileSave[8] = "3";
         DataStorage.profileID = Server.Id;
         DatabaseManager.loadProfile = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.loadProfileResponse && DatabaseManager.loadProfileStatus);
         Assert.Equal((42, 2), (DataStorage.userEmeralds, DataStorage.env_Style));
 
         DataStorage.tutorialStep = 9;
         DatabaseManager.saveProfile = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.saveProfileResponse);
         Assert.Equal(("9", "True,True,True,True"), (Server.ProfileSave[0], Server.ProfileSave[10]));
 
@@ -124,11 +117,11 @@ public class DatabaseTests
         Server.TimedTasks.Insert(0, new TimedTask { Id = 2, TimeToRefreshAgain = 60 });
         Server.TimedTasks.Add(new TimedTask { Id = 5, Paid = true, TimeLeftToPlay = 300, TimeToRefreshAgain = 900, TotalTimeToPlay = 300 });
         DatabaseManager.loadTimedTaskFromDatabase = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((3, false, 600, 3600, 600), (DataStorage.dailyTaskTimedID, DataStorage.dailyTaskTimedPaid, DataStorage.dailyTaskTimedTimeLeftToPlay, DataStorage.dailyTaskTimedTimeToRefreshAgain, DataStorage.dailyTaskTimedTotalTimeToPlay));
 
         DatabaseManager.loadNewTimedTaskFromDatabase = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((5, true, 300), (DataStorage.dailyTaskTimedID, DataStorage.dailyTaskTimedPaid, DataStorage.dailyTaskTimedTimeLeftToPlay));
     }
 
@@ -163,7 +156,7 @@ public class DatabaseTests
         DataStorage.currentLocalHunger = 55.5f;
         DataStorage.randomFood = 3;
         DataStorage.keyName = "Apple";
-        Frames();
+        Game.Frames();
 
         Assert.Equal((1, 0, 40), (Server.Music, Server.Sounds, Server.MusicVolume));
         Assert.Equal((12, 3, 2), (Server.TutorialStep, Server.TutorialCompletedSteps, Server.Protection));
@@ -202,7 +195,7 @@ public class DatabaseTests
         DatabaseManager.saveFeedback = true;
         Server.RandomKey = DataStorage.randomKey = "5a5a";
         DatabaseManager.signOut = true;
-        Frames();
+        Game.Frames();
 
         Assert.Equal((33.25f, 44, 55, 66, 1234), (Server.Hunger, Server.Energy, Server.Mood, Server.Points, Server.SecondsOnline));
         Assert.Equal((4, 450, 5, 450), (Server.FlyLevel, Server.FlyExp, Server.Level, Server.TotalExp));
@@ -224,7 +217,7 @@ public class DatabaseTests
         DataStorage.offerOnMarketItemAmount = 2;
         DataStorage.offerOnMarketItemPricePerUnit = 7;
         DatabaseManager.createMarketOffer = true;
-        Frames();
+        Game.Frames();
         Offer offer = Game.Server.Market.Last();
         Assert.True(DatabaseManager.createMarketOfferSuccess);
         Assert.Equal((Server.Id, 2, 7), (offer.SellerId, offer.Amount, offer.Price));
@@ -232,14 +225,14 @@ public class DatabaseTests
 
         DataStorage.ownMarketOfferID = offer.Id;
         DatabaseManager.deleteOfferFromMarket = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.deleteOfferFromMarketSuccess);
         Assert.Equal(5, DataStorage.Inventory[0].Amount);
 
         DataStorage.idOfMarketPurchase = 1;
         DataStorage.itemSelectedOnMarketAmount = 2;
         DatabaseManager.purchaseOnGlobalMarketRequest = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.purchaseOnGlobalMarketSuccess);
         Assert.Equal("Banana x2", DataStorage.Inventory.Select(i => i.Name + " x" + i.Amount).Last());
         Assert.Equal((1180, 5), (Server.Coins, DataStorage.userProfilePoints));
@@ -250,7 +243,7 @@ public class DatabaseTests
         DataStorage.selectedMarketItemType = "tree";
         DataStorage.selectedMarketItemFromUserID = Game.Server.Others[4].Id;
         DatabaseManager.gasPurchaseOnGlobalMarket = true;
-        Frames();
+        Game.Frames();
         Assert.True(DataStorage.isSelectingPlantPosition);
         Assert.Equal(880, DataStorage.userCoins);
         Assert.StartsWith("plant,marketID=3,itemType=tree", Game.Server.Reports.Single());
@@ -259,7 +252,7 @@ public class DatabaseTests
         Assert.False(screen.loadingPanel.activeSelf);
 
         DatabaseManager.claimAllMarketSales = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((40, 920, 920), (DataStorage.selectedMarketNotificationCoinsAmount, DataStorage.userCoins, Server.Coins));
     }
 
@@ -272,14 +265,14 @@ public class DatabaseTests
         DataStorage.Inventory.Add(new Item { ItemID = 0, Amount = 5 });
         DataStorage.usedItemFromInventoryID = 0;
         DatabaseManager.inventoryItemRequest = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.inventoryItemRequestResponse);
         Assert.Equal((4, 4), (Server.ItemAmount[0], DataStorage.Inventory[0].Amount));
 
         DataStorage.usedItemFromInventoryID = 6;
         DataStorage.usedItemFromInventoryAmount = 2;
         DatabaseManager.inventoryCrystalRequest = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((1, 1), (Server.Crystals[6], DataStorage.crystalAmount[6]));
 
         DataStorage.itemSelectedOnShopID = 2;
@@ -287,12 +280,12 @@ public class DatabaseTests
         DataStorage.purchaseOnShopTotal = 30;
         DataStorage.coinsCurrency = true;
         DatabaseManager.itemPurchaseOnStoreRequest = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.itemPurchaseOnStoreSuccess);
         Assert.Equal("Banana x3", DataStorage.Inventory.Select(i => i.Name + " x" + i.Amount).Last());
         DataStorage.itemSelectedOnShopID = 9;
         DatabaseManager.crystalPurchaseOnStoreRequest = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((3, 1140), (DataStorage.crystalAmount[9], Server.Coins));
 
         DataStorage.coinsWonOnDuelReward = 25;
@@ -303,10 +296,10 @@ public class DatabaseTests
         DataStorage.duelsPlayedAmount = 4;
         DataStorage.duelsWonAmount = 3;
         DatabaseManager.incrementUserProfileAmount = true;
-        Frames();
+        Game.Frames();
         Server.Emeralds = 12;
         DatabaseManager.reloadCoinsData = DatabaseManager.reloadEmeraldsData = DatabaseManager.reloadCrystalsData = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((1165, 12, 5), (DataStorage.userCoins, DataStorage.userEmeralds, DataStorage.crystalAmount[9]));
         Assert.Equal((4, 3), (Server.DuelsPlayed, Server.DuelsWon));
     }
@@ -318,13 +311,13 @@ public class DatabaseTests
         Game.Reset();
         Host.Frame();
         DatabaseManager.loadAllDragonsInfo = true;
-        Frames();
+        Game.Frames();
         Assert.Equal(new[] { "Blazewing", "Emberwing", "Hydrawing", "Kestrelwing" }, DataStorage.dragonsSimilarStageNames);
 
         Player rival = Game.Server.Others[1];
         DataStorage.dragonsForMinigamesDatabaseID.Add(rival.Id);
         DatabaseManager.loadDragonForDuelMinigame = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.dragonForDuelsuccessfulyLoaded);
         Assert.Equal((rival.Health, rival.PowerLevel, rival.RunLevel), (DataStorage.opponentDragonHealthPoints, DataStorage.opponentDragonPowerPoints, DataStorage.opponentDragonRunPoints));
         Assert.Equal(rival.DuelMoves, DataStorage.opponentDragonForDuelAvailableDuelMoves);
@@ -334,7 +327,7 @@ public class DatabaseTests
         DatabaseManager.createNewTree = true;
         DatabaseManager.deleteTreeID = 0;
         DatabaseManager.deleteTreeInfo = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((0, 2), (Server.TreeType[0], Server.TreeType[3]));
 
         DataStorage.treeSecondsAlive[3] = 125;
@@ -343,7 +336,7 @@ public class DatabaseTests
         DataStorage.treeSecondsAlive[12] = 10;
         DatabaseManager.treeIDsToSave.AddRange(new[] { 3, 12 });
         DatabaseManager.updateTreeInfo = true;
-        Frames();
+        Game.Frames();
         Assert.Equal((125, 475, 1, 10), (Server.TreeSecondsAlive[3], Server.TreeSecondsToFruit[3], Server.TreeFruits[3], Server.TreeSecondsAlive[12]));
     }
 
@@ -361,7 +354,7 @@ public class DatabaseTests
         DataStorage.selectedMarketItemPrice = 120;
         DataStorage.selectedMarketItemAmount = 1;
         manager.StartCoroutine(manager.CreateMarketOfferForItem());
-        Frames();
+        Game.Frames();
 
         Assert.Equal((1, "Aurorawing", "12"), (DatabaseManager.loadHighscoreStatus, DatabaseManager.highscoreDragonName[0], DatabaseManager.highscoreDragonLevel[0]));
         Assert.Equal(12, DatabaseManager.highscoreDragonName.Count);
@@ -384,7 +377,7 @@ public class DatabaseTests
         DatabaseManager.loadMarketNotificationsIds = true;
         DatabaseManager.loadAllMinigamesNotificationsInfo = true;
         DatabaseManager.loadDragonDuelMoves = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.loadMinigamesNotificationsIdsResponse && DatabaseManager.loadMinigamesNotificationSuccess);
         Assert.Equal(new[] { 1, 2 }, DataStorage.minigameNotificationIDTemp);
         Assert.Equal(new[] { "Your dragon won a flying race", "Your dragon won a duel" }, DataStorage.minigameNotificationDescription);
@@ -393,7 +386,7 @@ public class DatabaseTests
         Assert.Equal(new[] { 0, 1 }, DataStorage.dragonAvailableDuelMoves);
 
         DatabaseManager.claimAllMinigamesNotificationsPrizes = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.claimAllMinigamesNotificationsPrizesResponse);
         Assert.Equal((80, 2, 1, 0), (DatabaseManager.coinsClaimedOnMinigames, DatabaseManager.runCrystalsClaimedOnMinigames, DatabaseManager.flyCrystalsClaimedOnMinigames, DatabaseManager.swimCrystalsClaimedOnMinigames));
         Assert.Equal((5, 1280), (Server.Crystals[6], Server.Coins));
@@ -406,7 +399,7 @@ public class DatabaseTests
             Server.Coins = i == 3 ? 700 : 1000;
             DatabaseManager.newUserProfileName = names[i];
             DatabaseManager.validateAvailableUsername = true;
-            Frames();
+            Game.Frames();
             answers[i] = DatabaseManager.validateAvailableUsernameResponse;
         }
         Assert.Equal(new[] { 3, 2, 3, 1 }, answers);
@@ -418,20 +411,20 @@ public class DatabaseTests
         {
             DatabaseManager.userFoundIdSelected = i == 2 ? 1 : 0;
             DatabaseManager.sendFriendRequest = true;
-            Frames();
+            Game.Frames();
             status[i] = DatabaseManager.sendFriendRequestStatus;
         }
         Assert.Equal(new[] { 3, 2, 3 }, status);
         DatabaseManager.deleteFriendRequestID = Game.Server.Others[5].Id;
         DatabaseManager.cancelFriendRequest = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.cancelFriendRequestResponse);
         Assert.Equal(new[] { Game.Server.Others[0].Id }, DataStorage.playerSentFriendsRequestID);
         Assert.Empty(Game.Server.Others[5].PendingRequests);
 
         DataStorage.tutorialIDToUpdate = 2;
         DatabaseManager.updateAdvancedTutorialProgress = true;
-        Frames();
+        Game.Frames();
         Assert.True(Server.StoresTutorial);
     }
 
@@ -475,7 +468,7 @@ public class DatabaseTests
         DatabaseManager.inventoryCrystalRequest = true;
         DatabaseManager.purchaseWithEmeraldsSpendAmount = 31;
         DatabaseManager.purchaseWithEmeralds = true;
-        Frames();
+        Game.Frames();
         Assert.True(DatabaseManager.createMarketOfferResponse && DatabaseManager.deleteOfferFromMarketResponse && DatabaseManager.purchaseOnGlobalMarketResponse);
         Assert.False(DatabaseManager.createMarketOfferSuccess || DatabaseManager.deleteOfferFromMarketSuccess || DatabaseManager.purchaseOnGlobalMarketSuccess);
         Assert.True(DatabaseManager.itemPurchaseOnStoreResponse && !DatabaseManager.itemPurchaseOnStoreSuccess);
@@ -486,7 +479,7 @@ public class DatabaseTests
         // An item the server does not hold: "error on amount", and the inventory is reloaded.
         DataStorage.Inventory.Add(new Item { ItemID = 7, Amount = 1 });
         DatabaseManager.inventoryItemRequest = true;
-        Frames();
+        Game.Frames();
         Assert.False(DatabaseManager.inventoryItemRequestResponse);
         Assert.True(DatabaseManager.inventoryReloadedFromDatabase);
         Assert.Equal(new[] { 0, 14 }, DataStorage.Inventory.Select(i => i.ItemID));

@@ -64,4 +64,19 @@ public static class Game
         DataStorage.server = Server.Url;
         Scenes.Register();
     }
+
+    // A request raised now is started by the next frame's Update and answered a frame later;
+    // a few frames let chained requests finish too.
+    public static void Frames()
+    {
+        Host.Run(0.1f);
+    }
+
+    // The Main scene after its start, and its main UI.
+    public static MainSceneUI LoadMain()
+    {
+        Host.LoadScene("Main");
+        Host.Run(0.6f);
+        return GameObject.Find("ScriptManager").GetComponent<MainSceneUI>();
+    }
 }

@@ -22,13 +22,6 @@ public class MainSceneTests
         DataStorage.announcementAlreadyDisplayed = true;
     }
 
-    static MainSceneUI Load()
-    {
-        Host.LoadScene("Main");
-        Host.Run(0.6f);
-        return GameObject.Find("ScriptManager").GetComponent<MainSceneUI>();
-    }
-
     static string Sprite(Image image)
     {
         return image.sprite.name;
@@ -45,7 +38,7 @@ public class MainSceneTests
         DataStorage.dragonIsSick = true;
         DataStorage.dragonMood = 40;
         Game.Server.Player.LastLogin = null;
-        Load();
+        Game.LoadMain();
 
         // Stage 0: the dragon and its egg, which holds it; the new egg's state is reset.
         GameObject dragon = InstantiateDragon.dragonInstantiated;
@@ -66,7 +59,7 @@ public class MainSceneTests
         Hatched();
         DataStorage.dragonType = 0;
         DataStorage.tutorialStep = 17;
-        Load();
+        Game.LoadMain();
         Assert.Equal("Tiger", InstantiateDragon.dragonInstantiated.name);
         Assert.Null(GameObject.Find("Black Egg(Clone)"));
         Assert.False(DataStorage.freezeDragonMovement || DataStorage.freezeDragonFly);
@@ -79,7 +72,7 @@ public class MainSceneTests
     {
         Game.Reset();
         // Stage 0, the unnamed dragon: the main UI waits for the name.
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
         Assert.False(ui.mainUIPanel.activeSelf);
 
         MainSceneUI.displayNameDragonPanel = true;
@@ -124,7 +117,7 @@ public class MainSceneTests
         DataStorage.userCoins = 1200;
         DataStorage.userEmeralds = 7;
         DataStorage.dragonMood = 70;
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
         Host.Run(1f);
 
         Assert.Equal(25f, ui.dragonHungerSlider.value, 0);
@@ -169,7 +162,7 @@ public class MainSceneTests
         DataStorage.powerExp = 250;
         DataStorage.skillsLevelUpAmount = 3;
         Game.Server.Player.DuelMoves.Add(4);
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
 
         ui.ClickDragonPanelButton();
         Assert.True(ui.dragonInfoPanel.activeSelf && ui.dragonInfoPanel_1.activeSelf);
@@ -230,7 +223,7 @@ public class MainSceneTests
         DataStorage.crystalKindUsed[0] = true;
         Game.Server.Player.DuelMoves.Add(4);
         DataStorage.dragonsSimilarStageDatabaseID.Add(9);
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
 
         DataStorage.usedItemFromInventoryID = 4;
         DataStorage.usedItemFromInventoryAmount = 1;
@@ -297,7 +290,7 @@ public class MainSceneTests
         DataStorage.userEmeralds = 30;
         DataStorage.dragonEnergy = 73;
         DataStorage.dragonMood = 35;
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
 
         ui.ClickPurchaseWithEmeralds(1);
         Assert.Equal("REFILL ENERGY", ui.purchaseWithEmeraldsTitle.text);
@@ -374,7 +367,7 @@ public class MainSceneTests
         Hatched();
         DataStorage.dragonLives = 2;
         DataStorage.dragonIsSick = true;
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
 
         // The tick loses a heart below zero hunger.
         DataStorage.dragonHunger = 0.0001f;
@@ -439,7 +432,7 @@ public class MainSceneTests
         Game.Reset();
         Hatched();
         DataStorage.dragonLives = 1;
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
         DataStorage.dragonHunger = 0.0001f;
         Host.Run(1f);
         Assert.Equal("Your Dragon has lost all his hearts and pass away", ui.dragonLoseHeartDesc.text);
@@ -462,7 +455,7 @@ public class MainSceneTests
         DataStorage.dragonIsInjured = true;
         DataStorage.dragonMood = -50;
         DataStorage.displayDragonCureEventPanel = true;
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
 
         Host.Run(4.3f);
         Assert.False(ui.eventPanel.activeSelf);
@@ -493,7 +486,7 @@ public class MainSceneTests
         DataStorage.Inventory.Add(DataStorage.InventoryItems[0]);
         DataStorage.dataSuccessfullyLoaded[3] = true;
         Game.Server.Player.RandomKey = "key";
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
 
         // Requests keep failing: the connection stays marked lost until the splash scene loads.
         float start = Time.time;
@@ -524,7 +517,7 @@ public class MainSceneTests
         DataStorage.announcementDescription = "Double coins";
         DataStorage.speedSpecialBoost = true;
         DataStorage.specialBoostTimer = 125;
-        MainSceneUI ui = Load();
+        MainSceneUI ui = Game.LoadMain();
         Assert.True(ui.announcementPanel.activeSelf);
         Assert.Equal("Double coins", ui.announcementDescription.text);
         Assert.True(DataStorage.activateSpeedSpecialEffect);
@@ -593,7 +586,7 @@ public class MainSceneTests
         Assert.True(ui.inventoryItemsScript.inventoryContentPanel.activeSelf);
 
         // The announcement shows once a session.
-        Load();
+        Game.LoadMain();
         Assert.False(GameObject.Find("ScriptManager").GetComponent<MainSceneUI>().announcementPanel.activeSelf);
     }
 }
