@@ -123,6 +123,7 @@ public class BoardsTests
         Assert.True(notifications.receivedMultipleItemFromNotificationCrystalImage[1].activeSelf);
         Assert.False(notifications.receivedMultipleItemFromNotificationCrystalImage[0].activeSelf);
         Assert.Empty(Game.Server.Player.Notifications);
+        Assert.Equal(1280, Game.Server.Player.Coins);
         Host.Run(1.1f);
         Assert.Equal("Your dragon  was resting while you were away. He doesnt compete on any minigame.", notifications.minigameNotificationTitle.text);
         Assert.False(notifications.claimAllMinigamePrizesButton.activeSelf || notifications.minigameNotificationItemGO[0].activeSelf);

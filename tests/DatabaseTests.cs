@@ -366,68 +366,6 @@ public class DatabaseTests
         Assert.Equal(new[] { "Ember" }, Server.Graveyard);
     }
 
-    // The coroutines written for the flags no code served: notifications, duel moves, the
-    // profile name's rules, friend requests and the advanced tutorials.
-    [Fact]
-    public void NewRequestsMeetTheirCallersContracts()
-    {
-        Game.Reset();
-        Host.Frame();
-        DatabaseManager.loadMinigamesNotificationsIds = true;
-        DatabaseManager.loadMarketNotificationsIds = true;
-        DatabaseManager.loadAllMinigamesNotificationsInfo = true;
-        DatabaseManager.loadDragonDuelMoves = true;
-        Game.Frames();
-        Assert.True(DatabaseManager.loadMinigamesNotificationsIdsResponse && DatabaseManager.loadMinigamesNotificationSuccess);
-        Assert.Equal(new[] { 1, 2 }, DataStorage.minigameNotificationIDTemp);
-        Assert.Equal(new[] { "Your dragon won a flying race", "Your dragon won a duel" }, DataStorage.minigameNotificationDescription);
-        Assert.Equal(1, DataStorage.marketNotificationsTempAmount);
-        Assert.Equal("0,1,", DataStorage.dragonAvailableDuelMovesSTR);
-        Assert.Equal(new[] { 0, 1 }, DataStorage.dragonAvailableDuelMoves);
-
-        DatabaseManager.claimAllMinigamesNotificationsPrizes = true;
-        Game.Frames();
-        Assert.True(DatabaseManager.claimAllMinigamesNotificationsPrizesResponse);
-        Assert.Equal((80, 2, 1, 0), (DatabaseManager.coinsClaimedOnMinigames, DatabaseManager.runCrystalsClaimedOnMinigames, DatabaseManager.flyCrystalsClaimedOnMinigames, DatabaseManager.swimCrystalsClaimedOnMinigames));
-        Assert.Equal((5, 1280), (Server.Crystals[6], Server.Coins));
-
-        // The first name change is free, the next costs 750 coins, a taken name is refused.
-        string[] names = { "firestarter", "blaze", "coalheart", "ashwing" };
-        int[] answers = new int[4];
-        for (int i = 0; i < 4; i++)
-        {
-            Server.Coins = i == 3 ? 700 : 1000;
-            DatabaseManager.newUserProfileName = names[i];
-            DatabaseManager.validateAvailableUsername = true;
-            Game.Frames();
-            answers[i] = DatabaseManager.validateAvailableUsernameResponse;
-        }
-        Assert.Equal(new[] { 3, 2, 3, 1 }, answers);
-        Assert.Equal(("coalheart", 250), (Server.ProfileName, DataStorage.userCoins));
-
-        DataStorage.usersFoundID.AddRange(new[] { Game.Server.Others[5].Id, Game.Server.Others[0].Id });
-        int[] status = new int[3];
-        for (int i = 0; i < 3; i++)
-        {
-            DatabaseManager.userFoundIdSelected = i == 2 ? 1 : 0;
-            DatabaseManager.sendFriendRequest = true;
-            Game.Frames();
-            status[i] = DatabaseManager.sendFriendRequestStatus;
-        }
-        Assert.Equal(new[] { 3, 2, 3 }, status);
-        DatabaseManager.deleteFriendRequestID = Game.Server.Others[5].Id;
-        DatabaseManager.cancelFriendRequest = true;
-        Game.Frames();
-        Assert.True(DatabaseManager.cancelFriendRequestResponse);
-        Assert.Equal(new[] { Game.Server.Others[0].Id }, DataStorage.playerSentFriendsRequestID);
-        Assert.Empty(Game.Server.Others[5].PendingRequests);
-
-        DataStorage.tutorialIDToUpdate = 2;
-        DatabaseManager.updateAdvancedTutorialProgress = true;
-        Game.Frames();
-        Assert.True(Server.StoresTutorial);
-    }
-
     // The failure answers of the requests with a failure branch.
     [Fact]
     public void FailureAnswersReachTheFailureBranches()

@@ -54,6 +54,7 @@ public class MainSceneTests
         // The session ping and the duel moves from the server.
         Assert.NotNull(Game.Server.Player.LastLogin);
         Assert.Equal(Game.Server.Player.DuelMoves, DataStorage.dragonAvailableDuelMoves);
+        Assert.Equal("0,1,", DataStorage.dragonAvailableDuelMovesSTR);
 
         // A hatched dragon at tutorial step 17: no egg, free to move, the spawner hides itself.
         Hatched();

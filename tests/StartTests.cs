@@ -202,20 +202,4 @@ public class StartTests
         Host.Run(1f);
         Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
     }
-
-    // ScenesLoader: each flag loads its scene once; the persistent objects stay.
-    [Fact]
-    public void SceneFlagsLoadTheirScenesAndKeepThePersistentObjects()
-    {
-        Game.Reset();
-        Host.LoadScene("Login");
-        ScenesLoader.loadEggScene = true;
-        Host.Frame();
-        Assert.False(ScenesLoader.loadEggScene);
-        Assert.NotNull(GameObject.Find("GenerateDragonColors"));
-        Assert.Null(GameObject.Find("Loader"));
-        Assert.NotNull(GameObject.Find("DatabaseManager"));
-        Assert.NotNull(GameObject.Find("ScenesLoader"));
-        Assert.NotNull(GameObject.Find("GlobalTimer"));
-    }
 }

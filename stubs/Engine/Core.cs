@@ -26,7 +26,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         public static int GetInt(string key) => Host.prefs.TryGetValue(key, out int v) ? v : 0;
-        public static void SetInt(string key, int value) => Host.prefs[key] = value;
     }
 
     public static class Random

@@ -76,7 +76,6 @@ namespace UnityEngine
             random = new System.Random(0);
         }
 
-        public static void Seed(int seed) => random = new System.Random(seed);
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
         public static void RegisterPrefab(string path, Object asset)

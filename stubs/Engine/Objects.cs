@@ -211,8 +211,6 @@ namespace UnityEngine
         }
 
         internal Transform root => (object)m_parent == null ? this : m_parent.root;
-        public int childCount => m_children.Count;
-        public Transform GetChild(int index) => m_children[index];
 
         // Child by name or by "a/b" path below this transform (inactive ones too, as in Unity).
         public Transform Find(string n)

@@ -73,8 +73,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
+    // Only named by a using directive of the game's.
     public class UnityWebRequest
     {
-        public const string kHttpHeaderContentType = "Content-Type";
     }
 }
