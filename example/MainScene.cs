@@ -13,6 +13,8 @@ public static partial class Scenes
         {
             GameObject dragon = new GameObject(type);
             dragon.tag = "Player";
+            // The collider a ring's trigger meets.
+            dragon.AddComponent<Collider>();
             GameObject mesh = new GameObject("PlayerDragonSkinnedMesh");
             mesh.transform.SetParent(dragon.transform);
             mesh.AddComponent<SkinnedMeshRenderer>();

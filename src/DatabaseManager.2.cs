@@ -1114,7 +1114,7 @@ public partial class DatabaseManager : MonoBehaviour
         }
         string result = w.text.Trim();
         var hashedPassword = result.Split(','); 
-        bool passwordIsCorrect = BCrypt.Net.BCrypt.Verify(loginAccountPasswordValue, hashedPassword[0]);
+        bool passwordIsCorrect = !result.Contains("error") && BCrypt.Net.BCrypt.Verify(loginAccountPasswordValue, hashedPassword[0]);
         string result2 = result;
 
         if(passwordIsCorrect)

@@ -63,6 +63,7 @@ public partial class DatabaseManager : MonoBehaviour
         DataStorage.secondMatColor = d[5];
         DataStorage.thirdMatColor = d[6];
         DataStorage.fourthMatColor = d[7];
+        GenerateDragonColors.SetDragonMaterials();
         DataStorage.dragonEyeMaterialIndex = int.Parse(d[8]);
         DataStorage.dragonGender = int.Parse(d[9]);
         DataStorage.nature = int.Parse(d[10]);
@@ -494,15 +495,8 @@ public partial class DatabaseManager : MonoBehaviour
         }
         if (!www.text.Contains("error"))
         {
+            // The pending rows on screen keep their players until the list loads again.
             DataStorage.playerSentFriendsRequestID.Remove(id);
-            int pending = DataStorage.pendingFriendRequestID.IndexOf(id);
-            if (pending >= 0)
-            {
-                DataStorage.pendingFriendRequestID.RemoveAt(pending);
-                DataStorage.pendingFriendRequestCode.RemoveAt(pending);
-                DataStorage.pendingFriendRequestProfileName.RemoveAt(pending);
-                DataStorage.pendingFriendRequestPoints.RemoveAt(pending);
-            }
         }
         cancelFriendRequestResponse = true;
     }

@@ -692,6 +692,7 @@ public partial class DatabaseManager : MonoBehaviour
 		{
 			for(int i = 0; i < DataStorage.treeTypeID.Count; i++)
 			{
+				totalTimeOfflineAdded = DataStorage.minutesFromLastLogin * 60;
 				if(DataStorage.treeIsDead[i] == false)
 				{
 					if((totalTimeOfflineAdded + DataStorage.treeSecondsAlive[i]) >= (DataStorage.treeMinutesOfLive[DataStorage.treeTypeID[i] - 1] * 60))

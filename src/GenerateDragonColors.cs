@@ -77,7 +77,19 @@ public class GenerateDragonColors : MonoBehaviour
         DataStorage.thirdMatColor = thirdMatColor + "_" + thirdMatIndex; 
         DataStorage.fourthMatColor = fourthMatColor + "_" + fourthMatIndex;
 
+        SetDragonMaterials();
 
+        // Set last, once every colour string is stored in DataStorage.
+        DatabaseManager.saveDragonEggInitialData = true;
+
+    }
+
+    /// <summary>
+    /// The four colour strings and the two fixed materials into the selectedDragonMaterial slots
+    /// of the dragon's type; a loaded dragon gets its skin from here too.
+    /// </summary>
+    public static void SetDragonMaterials()
+    {
         //Cambiar material del dragon
         if (DataStorage.dragonType == 0)
         {
@@ -107,10 +119,6 @@ public class GenerateDragonColors : MonoBehaviour
             DataStorage.selectedDragonMaterial[4] = Resources.Load("Materials/5_3", typeof(Material)) as Material;
             DataStorage.selectedDragonMaterial[5] = Resources.Load("Materials/7_3", typeof(Material)) as Material;
         }
-
-        // Set last, once every colour string is stored in DataStorage.
-        DatabaseManager.saveDragonEggInitialData = true;
-
     }
 
 }

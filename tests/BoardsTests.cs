@@ -45,7 +45,7 @@ public class BoardsTests
         Assert.Equal("Aurorawing", boards.dragonLevelDragonName[0].text);
         Assert.Equal("Guest5000001", boards.dragonLevelUsername[0].text);
         Assert.Equal("12", boards.dragonLevelSkillLevel[0].text);
-        Assert.Equal("4816", boards.dragonLevelSkillPoints[0].text);
+        Assert.Equal("31216", boards.dragonLevelSkillPoints[0].text);
         // Twelfth: the own row below the ten with the server's rank.
         Assert.True(boards.dragonLevelSelfplayerGO.activeSelf);
         Assert.Equal("12", boards.dragonLevelSelfplayerPlace.text);
@@ -390,15 +390,28 @@ public class BoardsTests
         Assert.Equal("code: 5000001", account.friendsListCode[0].text);
         Assert.Equal("points: 900", account.friendsListPoints[0].text);
 
-        GameServer.Player cinder = Game.Server.Others[2];
-        player.PendingRequests.Add(cinder.Id);
-        cinder.SentRequests.Add(player.Id);
+        // Cinder's, Drako's and Frost's are pending: Cinder's declined, the row below still
+        // accepts Drako; Frost withdraws his before his row is accepted.
+        GameServer.Player[] senders = { Game.Server.Others[2], Game.Server.Others[3], Game.Server.Others[5] };
+        foreach (GameServer.Player sender in senders)
+        {
+            player.PendingRequests.Add(sender.Id);
+            sender.SentRequests.Add(player.Id);
+        }
         account.DisplayPendingFriendRequestPanel();
         Game.Frames();
         Assert.Equal("Cinder", account.pendingFriendRequestUserProfileName[0].text);
         account.ClickOnDeleteFriendRequest(0);
         Game.Frames();
-        Assert.Empty(player.PendingRequests);
-        Assert.Empty(cinder.SentRequests);
+        Assert.Empty(senders[0].SentRequests);
+        account.ClickOnConfirmFriendRequest(1);
+        Game.Frames();
+        Assert.Contains(senders[1].Id, player.Friends);
+        player.PendingRequests.Remove(senders[2].Id);
+        senders[2].SentRequests.Clear();
+        account.ClickOnConfirmFriendRequest(2);
+        Game.Frames();
+        Assert.Equal("An error occurred, please try again.", account.friendAddedResponseDescription.text);
+        Assert.Equal(new[] { aurora.Id.ToString(), senders[1].Id.ToString() }, DataStorage.friendID);
     }
 }

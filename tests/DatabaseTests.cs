@@ -13,13 +13,17 @@ public class DatabaseTests
 
     static DatabaseManager Manager => GameObject.Find("DatabaseManager").GetComponent<DatabaseManager>();
 
-    // D1: the session key, the six data sets, an hour offline applied, then the main scene.
+    // D1: the session key, the six data sets, an hour offline applied (to each of two trees),
+    // then the main scene with the loaded dragon (M1).
     [Fact]
     public void SessionLoadsTheDataSetsAppliesTheOfflineHourAndOpensTheMainScene()
     {
         Game.Reset();
         Host.Frame();
         Server.LastSaved = DateTime.Now.AddMinutes(-60).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        Server.TreeType[1] = 2;
+        Server.TreeSecondsAlive[1] = 1200;
+        Server.TreeSecondsToFruit[1] = 900;
         DataStorage.userID = Server.Id;
         DatabaseManager.createRandomKey = true;
 
@@ -36,10 +40,19 @@ public class DatabaseTests
         Assert.Equal(72, DataStorage.dragonEnergy);
         // The fruit due in 300 s, then one every 600 s, up to the tree's three.
         Assert.Equal((4200, 3, 300), (DataStorage.treeSecondsAlive[0], DataStorage.plantFruitsReady[0], DataStorage.plantTimeToProduceFruit[0]));
+        Assert.Equal(4800, DataStorage.treeSecondsAlive[1]);
         Assert.Equal("60 Minutes has passed since your last login", DataStorage.offlineNotificationDescription[0]);
         Host.Frame();
         Assert.Equal(77f, Server.Hunger, 3);
         Assert.Equal(72, Server.Energy);
+
+        // Ember (type 2) wears the loaded colours in the slots of its type; the panel shows the
+        // seeded nature and skill exp.
+        Host.Frame();
+        MainSceneUI ui = GameObject.Find("ScriptManager").GetComponent<MainSceneUI>();
+        Assert.Equal(new[] { "3_2", "1_2", "2_2", "4_2", "5_3", "7_3" }, GameObject.Find("Mouse/PlayerDragonSkinnedMesh").GetComponent<SkinnedMeshRenderer>().materials.Select(m => m.name));
+        ui.ClickDragonPanelButton();
+        Assert.Equal(("Nature : Strenght", "7 / 300"), (ui.dragonInfoPanelNature.text, ui.dragonInfoFlyPointsToNextLevel.text));
     }
 
     // D1 branch: a heart lost offline was the last one, so the dragon is buried and the egg scene opens.

@@ -489,19 +489,19 @@ public class MainSceneTests
         Game.Server.Player.RandomKey = "key";
         MainSceneUI ui = Game.LoadMain();
 
-        // Requests keep failing: the connection stays marked lost until the splash scene loads.
+        // The server stops answering: the check each second keeps the connection marked lost
+        // until the logout; it reaches the server again.
+        string server = DataStorage.server;
+        DataStorage.server = "http://127.0.0.1:1";
+        Assert.True(Host.RunUntil(() => ui.noInternetConnectionPanel.activeSelf, 1.1f));
         float start = Time.time;
-        while (GameObject.Find("ScriptManager") != null && Time.time - start < 20f)
-        {
-            DataStorage.internetConnectionStatus = false;
-            Host.Frame();
-            if (Time.time - start < 1f)
-            {
-                Assert.True(ui.noInternetConnectionPanel.activeSelf && DataStorage.freezeDragonMovement);
-                Assert.Equal("Please verify your connection to internet \n <color=#FF1A1AFF>Auto Log Out in 14 seconds.</color>", ui.noInternetConnectionDescription.text);
-            }
-        }
-        Assert.InRange(Time.time - start, 14f, 15.1f);
+        Assert.True(DataStorage.freezeDragonMovement);
+        Assert.Equal("Please verify your connection to internet \n <color=#FF1A1AFF>Auto Log Out in 14 seconds.</color>", ui.noInternetConnectionDescription.text);
+        Assert.True(Host.RunUntil(() => DatabaseManager.signOut, 16f));
+        Assert.InRange(Time.time - start, 14f, 14.1f);
+        DataStorage.server = server;
+        Game.Frames();
+        Assert.Null(GameObject.Find("ScriptManager"));
         Assert.False(DataStorage.isLogged);
         Assert.False(DataStorage.dataSuccessfullyLoaded[3]);
         Assert.Empty(DataStorage.Inventory);

@@ -106,7 +106,8 @@ public class StartTests
     }
 
     // S2: an empty username is refused; a wrong password fails the hash check, the right one the
-    // reply check, both with the error text; a passed check would start the session.
+    // reply check, an unknown username the server's answer, all with the error text; a passed
+    // check would start the session.
     [Fact]
     public void LoginNeedsAUsernameAndEndsInTheErrorAnswer()
     {
@@ -119,10 +120,14 @@ public class StartTests
         Assert.False(DatabaseManager.loginAccount);
         Assert.Equal("<color=#F95C5CFF>username input cannot be empty</color>", labels.loginErrorDisplay.text);
 
-        foreach (string password in new[] { "wrong", GameServer.Server.SeedPassword })
+        (string username, string password)[] logins =
+        {
+            (Game.Server.Player.Username, "wrong"), (Game.Server.Player.Username, GameServer.Server.SeedPassword), ("Guest1234567", "secret"),
+        };
+        foreach ((string username, string password) in logins)
         {
             labels.loginErrorDisplay.text = string.Empty;
-            splash.usernameInput.text = Game.Server.Player.Username;
+            splash.usernameInput.text = username;
             splash.passwordInput.text = password;
             splash.ClickOnLogin();
             Assert.True(Host.RunUntil(() => labels.loginErrorDisplay.text != string.Empty, 2f));

@@ -96,7 +96,7 @@ public class WorldTests
         Assert.Equal(new[] { false, true, false, false, false }, rings.Select(r => r.activeSelf));
         Assert.Equal(1.56908f, rings[0].transform.localScale.x, 4);
 
-        Collider dragon = Dragon.AddComponent<Collider>();
+        Collider dragon = Dragon.GetComponent<Collider>();
         Collider other = new GameObject("Log").AddComponent<Collider>();
         Host.SendMessage(rings[1], "OnTriggerEnter", other);
         Assert.True(rings[1].activeSelf);

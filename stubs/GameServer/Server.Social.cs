@@ -23,7 +23,7 @@ namespace GameServer
             handlers["/LoadSentFriendRequests.php"] = f => string.Concat(Player.SentRequests.Select(id => id + ","));
             handlers["/LoadPendingFriendRequests.php"] = f => Rows(Player.PendingRequests.Select(Find));
             handlers["/AddFriend.php"] = f => AcceptFriend(int.Parse(f["sendData"]));
-            handlers["/AddFriendFromDatabase.php"] = f => AcceptFriend(int.Parse(f["sendData"]));
+            handlers["/AddFriendFromDatabase.php"] = f => Player.PendingRequests.Contains(int.Parse(f["sendData"])) ? AcceptFriend(int.Parse(f["sendData"])) : "error";
             handlers["/SearchUserOnDatabase.php"] = SearchUsers;
             handlers["/SendFriendRequest.php"] = SendFriendRequest;
             handlers["/CancelFriendRequest.php"] = CancelFriendRequest;
@@ -109,7 +109,8 @@ namespace GameServer
         }
 
         // Accepts the request the player received: "id,code,name,points" of the new friend; a
-        // request the sender withdrew is "<id>,CANCELED".
+        // request the sender withdrew is "<id>,CANCELED" (to /AddFriend.php; /AddFriendFromDatabase.php,
+        // whose caller reads no such answer, is told "error").
         string AcceptFriend(int id)
         {
             Player other = Find(id);

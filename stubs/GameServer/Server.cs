@@ -141,7 +141,7 @@ namespace GameServer
             p.Colors = new[] { "1_" + level % 8, "2_" + level % 8, "3_" + level % 8, "4_" + level % 8 };
             p.Eyes = level % 4;
             p.Gender = level % 2;
-            p.Nature = level % 5;
+            p.Nature = level % 2;
             p.FavoriteFood = level % 7;
             p.BornDate = "1/3/2024";
             p.Lives = 3;
@@ -152,10 +152,11 @@ namespace GameServer
             p.Stamina = 50 + 5 * level;
             p.Level = level;
             p.FlyLevel = p.PowerLevel = p.RunLevel = p.SwimLevel = level;
-            p.FlyExp = 100 * level + 7;
-            p.PowerExp = 100 * level + 5;
-            p.RunExp = 100 * level + 3;
-            p.SwimExp = 100 * level + 1;
+            // The exp of the skill levels below (level L needs 100 * (L + 1)) and a few points.
+            p.FlyExp = 50 * level * (level + 1) + 7;
+            p.PowerExp = 50 * level * (level + 1) + 5;
+            p.RunExp = 50 * level * (level + 1) + 3;
+            p.SwimExp = 50 * level * (level + 1) + 1;
             p.TotalExp = p.FlyExp + p.PowerExp + p.RunExp + p.SwimExp;
         }
 
@@ -220,6 +221,7 @@ namespace GameServer
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
                 context.Response.StatusCode = status;
+                context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }
