@@ -17,6 +17,7 @@ public class BoardsTests
         DataStorage.userProfileName = player.ProfileName;
         DataStorage.userProfilePoints = player.Points;
         DataStorage.userCoins = player.Coins;
+        DataStorage.crystalAmount = player.Crystals.ToList();
         DataStorage.dragonStage = 1;
         DataStorage.dragonName = player.DragonName;
         DataStorage.dragonLevel = player.Level;
@@ -209,6 +210,14 @@ public class BoardsTests
         Assert.Equal(2, DataStorage.Inventory.Single(item => item.ItemID == 14).Amount);
         Assert.Equal(-1, Game.Server.Player.TaskStatus[7]);
         Assert.Equal(2, Game.Server.Player.ItemAmount[System.Array.IndexOf(Game.Server.Player.ItemID, 14)]);
+
+        // The server granted the same rewards, so a reload keeps the coins and crystals.
+        int[] crystals = DataStorage.crystalAmount.ToArray();
+        DatabaseManager.reloadCoinsData = true;
+        DatabaseManager.reloadCrystalsData = true;
+        Game.Frames();
+        Assert.Equal(1260, DataStorage.userCoins);
+        Assert.Equal(crystals, DataStorage.crystalAmount);
 
         // The icons toggle and hide themselves after five seconds.
         profile.ChangeUserProfileIconsStatus();

@@ -237,10 +237,25 @@ namespace GameServer
             return "success";
         }
 
+        // The coins of each daily task and, for tasks 4-6, the crystal slot of their three crystals
+        // (6 Run, 0 Fly, 9 Swim); tasks 7 and 11 give a crate, which the inventory upload carries.
+        static readonly int[] taskCoins = { 20, 20, 20, 35, 40, 40, 40, 0, 25, 25, 30, 0, 50, 25, 50 };
+        static readonly int[] taskCrystalSlots = { 6, 0, 9 };
+
+        // Status -1 collects the task: its reward is granted once.
         string UpdateDailyTaskStatus(Form f)
         {
             int[] status = Ints(f["sendData"]);
-            Player.TaskStatus[status[1]] = status[0];
+            int id = status[1];
+            if (status[0] == -1 && Player.TaskStatus[id] != -1)
+            {
+                Player.Coins += taskCoins[id];
+                if (id >= 4 && id <= 6)
+                {
+                    Player.Crystals[taskCrystalSlots[id - 4]] += 3;
+                }
+            }
+            Player.TaskStatus[id] = status[0];
             return "success";
         }
 
