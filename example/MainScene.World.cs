@@ -58,6 +58,8 @@ public static partial class Scenes
         // the fruit-ready canvas are left empty for the place to find.
         GameObject garden = new GameObject("Garden");
         TreePlantManager manager = garden.AddComponent<TreePlantManager>();
+        // Plants a tree bought on the market on the place the player picks.
+        garden.AddComponent<PlantATree>();
         manager.timerNeverInitialized = true;
         manager.plantPlaces = new TreePlantedInfo[15];
         for (int i = 0; i < 15; i++)

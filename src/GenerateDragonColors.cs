@@ -19,6 +19,20 @@ public class GenerateDragonColors : MonoBehaviour
 
     public int[] matIndex = new int[6];
 
+    /// <summary>
+    /// The egg the player picks (0 to 9, as InstantiateDragon names them) holds a new dragon of a
+    /// random type (0 Tiger, 1 Sea, 2 Mouse), at stage 0 with its three hearts.
+    /// </summary>
+    public void ClickOnEgg(int egg)
+    {
+        DataStorage.eggSelectedIndex = egg;
+        DataStorage.dragonType = Random.Range(0, 3);
+        DataStorage.dragonStage = 0;
+        DataStorage.dragonLives = 3;
+        DataStorage.dragonIsDead = false;
+        GenerateRandomCombination();
+    }
+
     public void GenerateRandomCombination()
     {
         //El primer material es el que se le asigna por el tipo de huevo

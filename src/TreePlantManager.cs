@@ -92,20 +92,15 @@ public class TreePlantManager : MonoBehaviour {
 
 	/// <summary>
 	/// Each live saved tree is put back grown on its plant place, with its type's values and the
-	/// saved seconds alive, time to the next fruit and fruits ready. Type n bears fruit item n-1,
-	/// whose name names the tree's prefab.
+	/// saved seconds alive, time to the next fruit and fruits ready.
 	/// </summary>
 	void PlantTreesFromDatabase(){
 		for (int a = 0; a < DataStorage.treeTypeID.Count; a++) {
 			if (DataStorage.treeTypeID [a] == 0 || DataStorage.treeIsDead [a]) {
 				continue;
 			}
-			int type = DataStorage.treeTypeID [a] - 1;
 			TreePlantedInfo place = plantPlaces [a];
-			place.treeName = DataStorage.InventoryItems [type].Name + " Tree";
-			place.secondsToProduceFruit = DataStorage.treeMinutesToProduceFruit [type] * 60;
-			place.secondsTimerForTreeToDie = DataStorage.treeMinutesOfLive [type] * 60;
-			place.fruitCapacity = DataStorage.treeMaxFruitsCapacity [type];
+			place.SetTreeType (DataStorage.treeTypeID [a]);
 			place.secondsOfTreeAlive = DataStorage.treeSecondsAlive [a];
 			place.secondsLeftToProduceNextFruit = DataStorage.plantTimeToProduceFruit [a];
 			place.instantiatedTree = Instantiate (Resources.Load ("Prefabs/Trees, Plants/" + place.treeName)) as GameObject;

@@ -102,6 +102,16 @@ public class TreePlantedInfo : MonoBehaviour {
 		selfObject.SetActive (false);
 	}
 
+	// The values of tree type typeID (1 to 7) on this place. Type n bears fruit item n-1, whose
+	// name names the tree's prefab.
+	public void SetTreeType(int typeID){
+		int type = typeID - 1;
+		treeName = DataStorage.InventoryItems [type].Name + " Tree";
+		secondsToProduceFruit = DataStorage.treeMinutesToProduceFruit [type] * 60;
+		secondsTimerForTreeToDie = DataStorage.treeMinutesOfLive [type] * 60;
+		fruitCapacity = DataStorage.treeMaxFruitsCapacity [type];
+	}
+
 	//NEW TREE
 	public void PlantTreeOnPlace(){
 		grid.SetActive (false);

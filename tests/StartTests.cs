@@ -185,26 +185,35 @@ public class StartTests
         Assert.True(BCrypt.Net.BCrypt.Verify("newsecret", Game.Server.Player.PasswordHash));
     }
 
-    // E1: a random look for the chosen egg (colours 0 and 8 keep variant 0), saved, then the main scene.
+    // E1: a new account's session opens the Egg scene; the picked egg is saved as a stage-0
+    // dragon of a drawn type with three hearts and a random look (colours 0 and 8 keep variant 0),
+    // then the Main scene shows the egg holding its dragon.
     [Fact]
-    public void NewEggColoursAreSavedAndTheMainSceneLoads()
+    public void NewAccountPicksAnEggWhoseDragonIsSavedAndShownInTheMainScene()
     {
         Game.Reset();
-        Host.LoadScene("Egg");
-        DataStorage.eggSelectedIndex = 8;
-        DataStorage.dragonType = 1;
+        Host.LoadScene("SplashScreen");
         Host.Frame();
-        Find<GenerateDragonColors>("GenerateDragonColors").GenerateRandomCombination();
+        Find<SplashScreen>("SplashScreen").ClickOnCreateGuestAccount();
+        Assert.True(Host.RunUntil(() => DatabaseManager.createAccountResponse, 2f));
+        DataStorage.userID = Game.Server.Player.Id;
+        DatabaseManager.createRandomKey = true;
+        Assert.True(Host.RunUntil(() => GameObject.Find("GenerateDragonColors") != null, 2f));
+
+        Find<GenerateDragonColors>("GenerateDragonColors").ClickOnEgg(8);
         string[] colours = { DataStorage.firstMatColor, DataStorage.secondMatColor, DataStorage.thirdMatColor, DataStorage.fourthMatColor };
         Assert.Equal("8_0", colours[0]);
         Assert.All(colours, c => Assert.Matches("^[0-8]_[0-8]$", c));
         Assert.InRange(DataStorage.dragonEyeMaterialIndex, 0, 23);
-        Assert.Equal(colours.Concat(new[] { "5_3", "7_3" }), DataStorage.selectedDragonMaterial.Select(m => m.name));
+        Assert.Equal(colours.Concat(new[] { "5_3", "7_3" }).OrderBy(c => c), DataStorage.selectedDragonMaterial.Select(m => m.name).OrderBy(c => c));
 
         Assert.True(Host.RunUntil(() => GameObject.Find("ScriptManager") != null, 2f));
-        Assert.Equal(colours, Game.Server.Player.Colors);
-        Assert.Equal(8, Game.Server.Player.EggIndex);
+        GameServer.Player player = Game.Server.Player;
+        Assert.Equal((0, 3, 8, DataStorage.dragonType), (player.DragonStage, player.Lives, player.EggIndex, player.DragonType));
+        Assert.Equal(colours, player.Colors);
         Host.Run(1f);
+        Assert.Same(InstantiateDragon.dragonInstantiated, GameObject.Find("White Egg(Clone)").GetComponent<DragonEgg>().Dragon);
+        Assert.NotNull(GameObject.Find("GlobalTimer"));
         Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
     }
 }

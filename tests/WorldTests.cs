@@ -233,26 +233,62 @@ public class WorldTests
         Assert.True(Game.Server.Player.StoresTutorial);
     }
 
-    // M13: a planted tree grows through its stages, bears fruit up to capacity and dies; live trees
-    // are saved every 120 s; the planting progress bar and its cancel.
+    // M13: a tree bought on the market shows the free places' grids; a cancel ends the choice,
+    // and a pick plants the next one with the progress bar and saves it. It grows through its
+    // stages, bears fruit up to capacity and dies; live trees are saved every 120 s.
     [Fact]
-    public void PlantedTreeGrowsBearsFruitDiesAndLiveTreesAreSaved()
+    public void BoughtTreeIsPlantedOnThePickedPlaceGrowsBearsFruitDiesAndIsSaved()
     {
         Game.Reset();
         LoadMain();
-        TreePlantedInfo apple = Object("PlantPlace_0").GetComponent<TreePlantedInfo>();
-        TreePlantedInfo apricot = Object("PlantPlace_1").GetComponent<TreePlantedInfo>();
-        // A quick tree: a fruit every 3 s, 15 s of life once grown.
+        MainSceneUI ui = Object("ScriptManager").GetComponent<MainSceneUI>();
+        PlantATree planting = Object("Garden").GetComponent<PlantATree>();
+        TreePlantedInfo[] places = Object("Garden").GetComponent<TreePlantManager>().plantPlaces;
+        void Buy(GameServer.Offer offer)
+        {
+            DataStorage.selectedOptionID = offer.Id;
+            DataStorage.selectedMarketItemType = offer.Kind;
+            DataStorage.selectedMarketItemID = offer.ItemID;
+            DataStorage.selectedMarketItemFromUserID = offer.SellerId;
+            DatabaseManager.gasPurchaseOnGlobalMarket = true;
+            Game.Frames();
+        }
+
+        Buy(Game.Server.Market[2]);
+        Assert.All(places, place => Assert.True(place.grid.activeSelf));
+        DataStorage.mobileVersion = true;
+        ui.mobileController.transform.SetParent(ui.mobileControllerPivot_2.transform);
+        ui.ClickOnCancelPlantTree();
+        Assert.True(InventoryItems.plantTreeOnPlace);
+        Assert.Same(ui.mobileControllerPivot_1.transform, ui.mobileController.transform.parent);
+        Host.Frame();
+        planting.ClickOnPlantPlace(2);
+        Game.Frames();
+        Assert.All(places, place => Assert.False(place.grid.activeSelf));
+        Assert.Empty(TreePlantManager.instantiatedTrees);
+        Assert.Equal(0, Game.Server.Player.TreeType[2]);
+
+        // An apple tree bought and picked for place 2, a quick one: a fruit every 3 s, 15 s of
+        // life once grown. An apricot tree grows on place 1.
+        Game.Server.Market.Add(new GameServer.Offer { Id = 9, SellerId = Game.Server.Others[5].Id, Kind = "tree", ItemID = 1, Amount = 1, Price = 100 });
+        Buy(Game.Server.Market.Last());
+        TreePlantedInfo apple = places[2], apricot = places[1];
+        apricot.PlantTreeOnPlace();
+        planting.ClickOnPlantPlace(2);
         apple.secondsToProduceFruit = 3;
         apple.secondsTimerForTreeToDie = 15;
-        apple.PlantTreeOnPlace();
-        apricot.PlantTreeOnPlace();
-        Assert.False(DataStorage.plantPlaceAvailable[0]);
+        Assert.Equal("Apple Tree", apple.treeName);
+        Assert.False(DataStorage.plantPlaceAvailable[2]);
+        Assert.All(places, place => Assert.False(place.grid.activeSelf));
         Host.Run(0.1f);
-        Assert.Equal(new[] { 0, 1 }, DatabaseManager.treeIDsToSave);
-        Assert.Equal(new[] { 3, 900 }, Game.Server.Player.TreeSecondsToFruit.Take(2));
+        Assert.Equal("Planting Tree", ui.plantTreeInstructions.text);
+        Assert.True(ui.plantTreeProgressBarPanel.activeSelf);
+        Assert.Equal(new[] { 1, 2 }, DatabaseManager.treeIDsToSave);
+        Assert.Equal((1, 900), (Game.Server.Player.TreeType[2], Game.Server.Player.TreeSecondsToFruit[1]));
+        Host.Run(2.5f);
+        Assert.Equal(1f, ui.plantTreeProgressBar.fillAmount);
 
-        Host.Run(11f);
+        Host.Run(8.5f);
         Assert.Equal(1, apple.currentTreeStage);
         Assert.Equal("Apple Tree(Clone)", apple.instantiatedTree.name);
         Assert.Same(apple.transform, apple.instantiatedTree.transform.parent);
@@ -261,19 +297,19 @@ public class WorldTests
         Assert.True(Host.RunUntil(() => apple.currentTreeStage == 2, 31f));
         Assert.InRange(apple.instantiatedTree.transform.localScale.x, 0.69f, 0.72f);
 
-        Assert.True(Host.RunUntil(() => DataStorage.plantFruitsReady[0] == 3, 10f));
+        Assert.True(Host.RunUntil(() => DataStorage.plantFruitsReady[2] == 3, 10f));
         Assert.DoesNotContain(false, apple.fruitsInstantiatePlace.Select(f => f.activeSelf));
         Assert.True(apple.fruitReadyCanvas.activeSelf);
         Host.Run(4f);
-        Assert.Equal(3, DataStorage.plantFruitsReady[0]);
+        Assert.Equal(3, DataStorage.plantFruitsReady[2]);
 
         Assert.True(Host.RunUntil(() => apple.treeIsDead, 12f));
         Assert.False(apple.gameObject.activeSelf);
-        Assert.True(DataStorage.plantPlaceAvailable[0]);
-        Assert.True(DataStorage.treeIsDead[0]);
-        Assert.Equal(0, DatabaseManager.deleteTreeID);
+        Assert.True(DataStorage.plantPlaceAvailable[2]);
+        Assert.True(DataStorage.treeIsDead[2]);
+        Assert.Equal(2, DatabaseManager.deleteTreeID);
         Host.Frame();
-        Assert.Equal(0, Game.Server.Player.TreeType[0]);
+        Assert.Equal(0, Game.Server.Player.TreeType[2]);
         Assert.True(apple.instantiatedTree == null);
 
         // The save of second 120 leaves the dead tree out.
@@ -282,21 +318,6 @@ public class WorldTests
         Assert.Equal(DataStorage.treeSecondsAlive[1], Game.Server.Player.TreeSecondsAlive[1]);
         Assert.InRange(Game.Server.Player.TreeSecondsAlive[1], 70, 80);
         Assert.DoesNotContain(apple, TreePlantManager.instantiatedTrees);
-
-        MainSceneUI ui = Object("ScriptManager").GetComponent<MainSceneUI>();
-        MainSceneUI.plantingTree = true;
-        Host.Frame();
-        Assert.Equal("Planting Tree", ui.plantTreeInstructions.text);
-        Assert.True(ui.plantTreeProgressBarPanel.activeSelf);
-        Host.Run(2.5f);
-        Assert.Equal(1f, ui.plantTreeProgressBar.fillAmount);
-
-        DataStorage.mobileVersion = true;
-        ui.mobileController.transform.SetParent(ui.mobileControllerPivot_2.transform);
-        ui.ClickOnCancelPlantTree();
-        Assert.True(InventoryItems.plantTreeOnPlace);
-        Assert.True(PlantATree.cancelPlantATree);
-        Assert.Same(ui.mobileControllerPivot_1.transform, ui.mobileController.transform.parent);
     }
 
     // M13: the scene start restores each live saved tree, grown, with its type's values and its save.
