@@ -23,7 +23,7 @@ namespace GameServer
             handlers["/LoadSentFriendRequests.php"] = f => string.Concat(Player.SentRequests.Select(id => id + ","));
             handlers["/LoadPendingFriendRequests.php"] = f => Rows(Player.PendingRequests.Select(Find));
             handlers["/AddFriend.php"] = f => AcceptFriend(int.Parse(f["sendData"]));
-            handlers["/AddFriendFromDatabase.php"] = f => Player.PendingRequests.Contains(int.Parse(f["sendData"])) ? AcceptFriend(int.Parse(f["sendData"])) : "error";
+            handlers["/AddFriendFromDatabase.php"] = f => { int id = int.Parse(f["sendData"]); return Player.PendingRequests.Contains(id) ? AcceptFriend(id) : "error"; };
             handlers["/SearchUserOnDatabase.php"] = SearchUsers;
             handlers["/SendFriendRequest.php"] = SendFriendRequest;
             handlers["/CancelFriendRequest.php"] = CancelFriendRequest;

@@ -153,10 +153,11 @@ namespace GameServer
             p.Level = level;
             p.FlyLevel = p.PowerLevel = p.RunLevel = p.SwimLevel = level;
             // The exp of the skill levels below (level L needs 100 * (L + 1)) and a few points.
-            p.FlyExp = 50 * level * (level + 1) + 7;
-            p.PowerExp = 50 * level * (level + 1) + 5;
-            p.RunExp = 50 * level * (level + 1) + 3;
-            p.SwimExp = 50 * level * (level + 1) + 1;
+            int levelsExp = 50 * level * (level + 1);
+            p.FlyExp = levelsExp + 7;
+            p.PowerExp = levelsExp + 5;
+            p.RunExp = levelsExp + 3;
+            p.SwimExp = levelsExp + 1;
             p.TotalExp = p.FlyExp + p.PowerExp + p.RunExp + p.SwimExp;
         }
 
