@@ -127,9 +127,8 @@ public class AccountProfile : MonoBehaviour
             {
                 //Name successfully changed, display again account panel
                 this.ClickOnCancelSaveProfileName();
-                // The name kept is the input field's original text, while the request sent the
-                // lowercased form.
-                DataStorage.userProfileName = accountProfileNameInputfield.text;
+                // The name kept is the lowercased form the request sent.
+                DataStorage.userProfileName = DatabaseManager.newUserProfileName;
                 accountProfileName.text = DataStorage.userProfileName;
             }
 
@@ -191,12 +190,16 @@ public class AccountProfile : MonoBehaviour
         }
 
         // idSelected is the row given to ClickOnCancelFriendRequest. The same cancel flag is used
-        // for pending-request deletions, which do not set it.
+        // for pending-request deletions, which do not set it, so the row swaps only when it holds
+        // the cancelled player.
         if (DatabaseManager.cancelFriendRequestResponse)
         {
             DatabaseManager.cancelFriendRequestResponse = false;
-            this.addFriendButton[this.idSelected].SetActive(true);
-            this.cancelFriendRequestButton[this.idSelected].SetActive(false);
+            if (this.idSelected < DataStorage.usersFoundID.Count && DataStorage.usersFoundID[this.idSelected] == DatabaseManager.deleteFriendRequestID)
+            {
+                this.addFriendButton[this.idSelected].SetActive(true);
+                this.cancelFriendRequestButton[this.idSelected].SetActive(false);
+            }
         }
 
         #endregion

@@ -34,13 +34,14 @@ public class CrystalStone : MonoBehaviour
     }
 
     /// <summary>
-    /// Repeated calls before the delayed reward runs each schedule another GetItemFromStone,
-    /// because destoyed is only set inside that method.
+    /// The first call at zero resistance schedules the one reward; destoyed stops repeated calls
+    /// before it runs from scheduling another.
     /// </summary>
     public void VerifyStatus()
     {
         if (flamableResitance <= 0 && !destoyed)
         {
+            destoyed = true;
             stoneGO.SetActive(false);
             explotionGO.SetActive(true);
             Invoke("GetItemFromStone",1f);

@@ -35,9 +35,9 @@ public partial class DatabaseManager : MonoBehaviour
 		DataStorage.plantTimeToProduceFruit[13] = 3100;
 		DataStorage.plantTimeToProduceFruit[14] = 3700;
 
-		foreach (int i in DataStorage.plantTimeToProduceFruit) {
-			Debug.Log ("Time Produce " + i);
-			if (seconds > i) {
+		for (int i = 0; i < DataStorage.plantTimeToProduceFruit.Count; i++) {
+			Debug.Log ("Time Produce " + DataStorage.plantTimeToProduceFruit [i]);
+			if (seconds > DataStorage.plantTimeToProduceFruit [i]) {
 				DataStorage.plantFruitsReady [0] = 1;
 				DataStorage.plantFruitsReady [i] = 1;
 				Debug.Log ("Fruits Ready " + i);
@@ -72,9 +72,9 @@ public partial class DatabaseManager : MonoBehaviour
 		DataStorage.plantTimeToProduceFruit[13] = 310;
 		DataStorage.plantTimeToProduceFruit[14] = 370;
 
-		foreach (int i in DataStorage.plantTimeToProduceFruit) {
-			Debug.Log ("Time Produce " + i);
-			if (seconds > i) {
+		for (int i = 0; i < DataStorage.plantTimeToProduceFruit.Count; i++) {
+			Debug.Log ("Time Produce " + DataStorage.plantTimeToProduceFruit [i]);
+			if (seconds > DataStorage.plantTimeToProduceFruit [i]) {
 				DataStorage.plantFruitsReady [0] = 1;
 				DataStorage.plantFruitsReady [i] = 1;
 				Debug.Log ("Fruits Ready " + i);
@@ -817,7 +817,7 @@ public partial class DatabaseManager : MonoBehaviour
         }
         string result = w.text.Trim();
         Debug.Log("Load Pending friend Request " + result);
-        if (result.Contains("error"))
+        if (result.Contains("error") || result == string.Empty)
         {
             loadPendingFriendRequests = true;
         }
@@ -982,7 +982,7 @@ public partial class DatabaseManager : MonoBehaviour
         string result = w.text.Trim();
         Debug.Log("SEARCH " + result);
 
-        if (result.Contains("error"))
+        if (result.Contains("error") || result == string.Empty)
         {
             searchUsersOnDatabaseResponse = true;
             searchUsersOnDatabaseStatus = false;
@@ -1048,18 +1048,18 @@ public partial class DatabaseManager : MonoBehaviour
             print(w.error);
         }
         string result = w.text.Trim();
-        var status = int.Parse(result.Substring(7, 1));
         string winStatus = result;
         string winText = "";
         string winStatusUsername = "";
 
-        if (result.Contains("error"))
+        if (result.Contains("error") || result.Length < 8)
         {
             createAccountResponse = true;
             createAccountStatus = false;
         }
         else
         {
+            var status = int.Parse(result.Substring(7, 1));
             string id = getUserId(result);
             key = validationKey;
 
@@ -1114,7 +1114,7 @@ public partial class DatabaseManager : MonoBehaviour
         }
         string result = w.text.Trim();
         var hashedPassword = result.Split(','); 
-        bool passwordIsCorrect = !result.Contains("error") && BCrypt.Net.BCrypt.Verify(loginAccountPasswordValue, hashedPassword[0]);
+        bool passwordIsCorrect = result != string.Empty && !result.Contains("error") && BCrypt.Net.BCrypt.Verify(loginAccountPasswordValue, hashedPassword[0]);
         string result2 = result;
 
         if(passwordIsCorrect)
@@ -1200,7 +1200,7 @@ public partial class DatabaseManager : MonoBehaviour
             print(w.error);
         }
         string result = w.text.Trim();
-        if (result.Contains("error"))
+        if (result.Contains("error") || result == string.Empty)
         {
             loadProfileResponse = true;
             loadProfileStatus = false;
@@ -1232,6 +1232,12 @@ public partial class DatabaseManager : MonoBehaviour
                     loadProfileStatus = true;
                 }
                 loadProfileResponse = true;
+            }
+            else
+            {
+                loadProfileResponse = true;
+                DataStorage.Verified_Data = true;
+                DataStorage.Sync_Database = false;
             }
         }
     }
@@ -1828,7 +1834,7 @@ public partial class DatabaseManager : MonoBehaviour
     int GetSecondsDiffFromLastLogin()
     {
         lastLoginTime = PlayerPrefs.GetInt("LastLoginTime");
-        epoch = (long)Mathf.FloorToInt((float)(System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1))).TotalMilliseconds);
+        epoch = (long)(System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1))).TotalMilliseconds;
 
         Debug.Log("localTime:" + epoch + " " + lastLoginTime);
         this.offlineSeconds = (int)((epoch - lastLoginTime)/1000);
@@ -2077,8 +2083,8 @@ public partial class DatabaseManager : MonoBehaviour
             DataStorage.userEmeralds = Int32.Parse(sd[4]) + offlineAdditionEmeralds;
             offlineHunger = DataStorage.playerHunger;
             offlineAdditionHunger = DataStorage.dragonActualHunger;
-            offlineAdditionEmeralds = DataStorage.userEmeralds;
-            offlineAdditionGems = DataStorage.userGems;
+            offlineAdditionEmeralds = 0;
+            offlineAdditionGems = 0;
             offlineHunger = DataStorage.playerHunger;
             DataStorage.personalPrincess = Boolean.Parse(sd[5]);
             DataStorage.personalDragon = Boolean.Parse(sd[6]);
@@ -2121,13 +2127,13 @@ public partial class DatabaseManager : MonoBehaviour
             DataStorage.doubleBundleRemaining = int.Parse(sd[16]);
             offlineHunger = DataStorage.playerHunger;
             offlineAdditionHunger = DataStorage.dragonActualHunger;
-            offlineAdditionEmeralds = DataStorage.userEmeralds;
-            offlineAdditionGems = DataStorage.userGems;
+            offlineAdditionEmeralds = 0;
+            offlineAdditionGems = 0;
             offlineHunger = DataStorage.playerHunger;
             DataStorage.onNewthemeSet();
             if(DataStorage.youtube_Reward == 1)
             {
-                GameObject.Find("YouTubeButton").SetActive(false);
+                GameObject.Find("YouTubeButton")?.SetActive(false);
             }
 
             DataStorage.dailyTasksID.Clear();
@@ -2158,6 +2164,7 @@ public partial class DatabaseManager : MonoBehaviour
             DataStorage.endHours.Clear();
             DataStorage.visitSchedules.Clear();
             DataStorage.visitMinios.Clear();
+            DataStorage.shortcutsUsedByDragon.Clear();
 
             DataStorage.noVisitsToday = sd[30].Length.ToString() + 1;
             int dateTimeSplit = (dailyTasksCount * 4) + 25;

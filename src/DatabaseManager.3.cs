@@ -22,7 +22,7 @@ public partial class DatabaseManager : MonoBehaviour
         }
         string responseText = randomKeyRequest.text.Trim();
         string[] responseSplit = responseText.Split(',');
-        if (responseText != string.Empty)
+        if (responseSplit.Length > 1)
         {
             char[] charactersOfRandomKey = responseSplit[0].ToCharArray();
             for (int i = 0; i < responseSplit[0].Length; i++)
@@ -285,7 +285,7 @@ public partial class DatabaseManager : MonoBehaviour
         }
         string responseText = createMarketRequest.text.Trim();
         Debug.Log("MARKET RESPONSE " + responseText);
-        bool flag2 = !responseText.Contains("error");
+        bool flag2 = responseText != string.Empty && !responseText.Contains("error");
         if (flag2)
         {
             bool offerOnMarketIsItem = DataStorage.offerOnMarketIsItem;
@@ -410,7 +410,7 @@ public partial class DatabaseManager : MonoBehaviour
         }
         string text = www.text.Trim();
         Debug.Log(text);
-        bool flag3 = text != "error";
+        bool flag3 = text != string.Empty && !text.Contains("error");
         if (flag3)
         {
             string[] userInventorySplit = text.Split(',');

@@ -44,7 +44,7 @@ public partial class DatabaseManager : MonoBehaviour {
 
         string collectMinigameNotificationPrizeResponseResult = www.text.Trim();
 
-        if (!collectMinigameNotificationPrizeResponseResult.Contains("error"))
+        if (collectMinigameNotificationPrizeResponseResult == "success")
         {
             DataStorage.userCoins += DataStorage.minigameNotificationCoinsAmount[DataStorage.selectedMinigameNotificationId];
             if(DataStorage.minigameNotificationCrystalID[DataStorage.selectedMinigameNotificationId] == 0)

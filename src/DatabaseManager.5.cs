@@ -109,7 +109,7 @@ public partial class DatabaseManager : MonoBehaviour {
         string res = web.text.Trim();
         Debug.Log("RESQUESt " + res);
 
-        if (!res.Contains("error") && res != null) {
+        if (!res.Contains("error") && res != string.Empty) {
             inventoryItemID.Clear();
             inventoryItemAmount.Clear();
             DataStorage.Inventory.Clear();

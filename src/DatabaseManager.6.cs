@@ -56,9 +56,8 @@ public partial class DatabaseManager : MonoBehaviour
         string responseFromServer = serverResponse.text.Trim();
 
         Debug.Log("RESPONSE "+responseFromServer);
-        // Any response containing "error" anywhere counts as failure; a transport error alone does
-        // not stop parsing.
-        if(!responseFromServer.Contains("error"))
+        // An empty response (a transport error) or one containing "error" anywhere counts as failure.
+        if(responseFromServer != string.Empty && !responseFromServer.Contains("error"))
         {
 
             if (DataStorage.offerOnMarketIsItem)
@@ -168,9 +167,8 @@ public partial class DatabaseManager : MonoBehaviour
         // the loop stops before it.
         ListDividend = responseFromServer.Split("/"[0]);
 
-        // Only the exact text "error" counts as failure; an empty reply yields no rows but still
-        // reports success.
-        if (responseFromServer != null && responseFromServer != "error")
+        // An empty reply (a transport error) or the exact text "error" counts as failure.
+        if (responseFromServer != string.Empty && responseFromServer != "error")
         {
             for (int i = 0; i < ListDividend.Length - 1; i++)
             {
@@ -225,7 +223,7 @@ public partial class DatabaseManager : MonoBehaviour
         string[] ListDividend;
         ListDividend = responseFromServer.Split("/"[0]);
 
-        if (responseFromServer != null && responseFromServer != "error")
+        if (responseFromServer != string.Empty && responseFromServer != "error")
         {
             for (int i = 0; i < ListDividend.Length - 1; i++)
             {

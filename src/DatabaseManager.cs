@@ -195,7 +195,7 @@ public partial class DatabaseManager : MonoBehaviour
 				DataStorage.userCoins = int.Parse(res);
 			}
 			Debug.Log("Coins " + res);
-			reloadCystalDataStatus = true;
+			reloadCoinsDataStatus = true;
 		}
 		else
 		{
@@ -252,7 +252,7 @@ public partial class DatabaseManager : MonoBehaviour
 		}
 
 		string res = w.text.Trim();
-		if(res != "error")
+		if(res != string.Empty && res != "error")
 		{
 			ScenesLoader.loadEggScene = true;
 		}
@@ -453,7 +453,7 @@ public partial class DatabaseManager : MonoBehaviour
 		}
 		
 		string res = w.text.Trim();
-		if(res != null && res != "error")
+		if(res != string.Empty && res != "error")
 		{
 			loadHighscoreStatus = 1;
 			string[] highscoreDragonData = res.Split('}');
@@ -504,7 +504,7 @@ public partial class DatabaseManager : MonoBehaviour
 		}
 		
 		string res = w.text.Trim();
-		if(res != null && res != "error")
+		if(res != string.Empty && res != "error")
 		{
 			UserInventory.loadAllUserHighscoreStatus = 1;
 			
@@ -564,7 +564,7 @@ public partial class DatabaseManager : MonoBehaviour
 		}
 		
 		string res = w.text.Trim();
-		if(res != null && res != "error")
+		if(res != string.Empty && res != "error")
 		{
 			playerRankOnLeaderboard = res;
 		}
@@ -590,7 +590,7 @@ public partial class DatabaseManager : MonoBehaviour
 		}
 		
 		string res = w.text.Trim();
-		if(res != null && res != "error")
+		if(res != string.Empty && res != "error")
 		{
 			playerRankOnLeaderboard = res;
 		}

@@ -117,6 +117,7 @@ public class Leaderboards : MonoBehaviour
 
         loadingPanel.SetActive(true);
         waitingForNewData = true;
+        waitingForUserNewData = false;
         // All buttons are re-enabled, then the current one is disabled. This marks the active tab
         // and blocks a repeat request for the board already shown.
         for (int a = 0; a < this.categoriesButtons.Length; a++)
@@ -183,6 +184,7 @@ public class Leaderboards : MonoBehaviour
 
         loadingPanel.SetActive(true);
         waitingForUserNewData = true;
+        waitingForNewData = false;
         for (int a = 0; a < this.categoriesButtons.Length; a++)
         {
             this.categoriesButtons[a].interactable = true;

@@ -1246,7 +1246,7 @@ public class MainSceneUI : MonoBehaviour
             crystalUsedPowerPointsToAdd.text = "+" + skillPointsToAdd;
             DataStorage.crystalKindUsed[3] = true;
         }else if(DataStorage.usedItemFromInventoryID == 5){ // POWER PANEL
-            timerToAddExp = 0.0222f/DataStorage.usedItemFromInventoryAmount;
+            timerToAddExp = 0.0222f;
             skillPointsToAdd = DataStorage.bigCrystalPointsToAdd * DataStorage.usedItemFromInventoryAmount;
             crystalUsedPowerPointsToAdd.text = "+" + skillPointsToAdd;
             DataStorage.crystalKindUsed[3] = true;
@@ -1478,6 +1478,9 @@ public class MainSceneUI : MonoBehaviour
         }else if(extra == 0.5f){//RED TEXT = LOW MOOD <= -60
             dragonLevelUpHealthPointsIncremented.text = "Health Points <color=#FF0000FF>+" + dragonLevelUpHealthPointsIncrementAmount + "</color>";
             dragonLevelUpStaminaPointsIncremented.text = "Stamina Points <color=#FF0000FF>+" + dragonLevelUpStaminaPointsIncrementAmount + "</color>";
+        }else{
+            dragonLevelUpHealthPointsIncremented.text = "Health Points +" + dragonLevelUpHealthPointsIncrementAmount;
+            dragonLevelUpStaminaPointsIncremented.text = "Stamina Points +" + dragonLevelUpStaminaPointsIncrementAmount;
         }
 
         dragonLevelUpActualHealth.text = "Health : " +  dragonLevelUpTempHealth + " -> " + (DataStorage.dragonHealth + dragonLevelUpHealthPointsIncrementAmount).ToString();

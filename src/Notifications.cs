@@ -292,9 +292,7 @@ public class Notifications : MonoBehaviour
 
         
 
-        // A completeTasksAmount of exactly 1 hides the main and daily icons here when nothing else
-        // is pending, yet the check below would treat 1 as showing the daily icon.
-        if (!DataStorage.getDailyFoodCrate && UserProfile.completeTasksAmount <= 1 && DataStorage.minigameNotificationIDTemp.Count <= 0 && DataStorage.marketNotificationsTempAmount <= 0)
+        if (!DataStorage.getDailyFoodCrate && UserProfile.completeTasksAmount <= 0 && DataStorage.minigameNotificationIDTemp.Count <= 0 && DataStorage.marketNotificationsTempAmount <= 0)
         {
             mainNotificationIcon.SetActive(false);
 
@@ -359,7 +357,7 @@ public class Notifications : MonoBehaviour
         }
 
      
-        for (int i = 0; i < DataStorage.offlineNotificationDescription.Count; i++)
+        for (int i = 0; i < DataStorage.offlineNotificationDescription.Count && i < offlineNotificationItemGO.Length; i++)
         {
             offlineNotificationItemGO[i].SetActive(true);
             offlineNotificationDescription[i].text = DataStorage.offlineNotificationDescription[i];

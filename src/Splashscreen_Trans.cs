@@ -29,7 +29,7 @@ public class Splashscreen_Trans : MonoBehaviour
         loginButtonTitle.text = "<color=" + DataStorage.normalColor + ">Login</color>";
         // The error line stays blank until SetErrorOnLogin writes to it.
         loginErrorDisplay.text = string.Empty;
-        dontHaveAccountTitle.text = "<color=" + DataStorage.specialColor + ">Remember Password</color>";
+        dontHaveAccountTitle.text = "<color=" + DataStorage.specialColor + ">Don't have an account?</color>";
     }
 
     //Login errors

@@ -65,6 +65,7 @@ public class TreePlantManager : MonoBehaviour {
 				instantiatedTrees [a].UpdateTreeTimer ();
 			} else {
 				instantiatedTrees.RemoveAt (a);
+				a--;
 				Debug.Log ("REMOVE");
 			}
 		}

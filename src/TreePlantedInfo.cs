@@ -122,6 +122,7 @@ public class TreePlantedInfo : MonoBehaviour {
 		startTreeGrowing = true;
 		currentTreeStage = 0;
 		stageTimer = 10;
+		secondsOfTreeAlive = 0;
 		secondsLeftToProduceNextFruit = secondsToProduceFruit;
 		plantPlaceAvailable = false;
 		DataStorage.plantPlaceAvailable [plantPlaceIndex] = false;
@@ -209,7 +210,7 @@ public class TreePlantedInfo : MonoBehaviour {
 
 			instantiatedTree.GetComponent<TreeInfo> ().treePlantedParent = this;
 			for (int a = 0; a < fruitCapacity; a++) {
-				fruitsInstantiatePlace.Add (GameObject.Find (instantiatedTree.name + "/InstantiatedPlaceFruit_" + a));
+				fruitsInstantiatePlace.Add (GameObject.Find (selfObject.transform.name + "/" + instantiatedTree.name + "/InstantiatedPlaceFruit_" + a));
 				fruitsInstantiatePlace [a].SetActive (false);
 			}
 			HideAllFruits ();

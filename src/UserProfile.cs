@@ -47,6 +47,8 @@ public class UserProfile : MonoBehaviour {
 
 
 		if (id == 0) {
+			DatabaseManager.updateDailyCrateDate = true;
+			DataStorage.getDailyFoodCrate = false;
 			AddCrateToInventory("Random Crate");
 		} else {
 
@@ -152,8 +154,6 @@ public class UserProfile : MonoBehaviour {
 			}
 
 			mainUI.DisplayReceivedItemPanel (0, itemID, 1);
-			DatabaseManager.updateDailyCrateDate = true;
-			DataStorage.getDailyFoodCrate = false;
 			DatabaseManager.reloadNotificationIcon = true;
 		}
 		DatabaseManager.updateUserInventory = true;
@@ -166,9 +166,11 @@ public class UserProfile : MonoBehaviour {
 
 
 
-		// With fewer than 15 task statuses, the database manager is asked to reload the task info.
+		// With fewer than 15 task statuses, the database manager is asked to reload the task info,
+		// whose answer calls this again.
 		if (DataStorage.dailyTasksStatus.Count < 15) {
 			DatabaseManager.loadDailyTaskInfo = true;
+			return;
 		}
 
 		int dailyTaskInt = 0;

@@ -108,6 +108,14 @@ public class BoardsTests
         Assert.Equal("Run Crystal", notifications.minigameNotificationCrystalIcon[0].sprite.name);
         Assert.Equal("Fly Crystal", notifications.minigameNotificationCrystalIcon[1].sprite.name);
 
+        // Nothing is granted while the server is unreachable.
+        string server = DataStorage.server;
+        DataStorage.server = "http://127.0.0.1:1";
+        notifications.ClickCollectMinigameNotification(0);
+        Game.Frames();
+        Assert.Equal(1200, DataStorage.userCoins);
+        DataStorage.server = server;
+
         // Collect the first prize: 50 coins and 2 run crystals.
         int runCrystals = DataStorage.crystalAmount[6];
         notifications.ClickCollectMinigameNotification(0);
@@ -140,6 +148,10 @@ public class BoardsTests
         Assert.Equal("Your dragon lose 5 Hunger Points", notifications.offlineNotificationDescription[1].text);
         Assert.True(notifications.offlineNotificationItemGO[1].activeSelf && !notifications.offlineNotificationItemGO[2].activeSelf);
         Assert.False(notifications.offlineNotificationsIndicator.activeSelf);
+        // More events than rows: the twenty rows show the first twenty.
+        DataStorage.offlineNotificationDescription.AddRange(Enumerable.Repeat("Your dragon restores 6 Energy Points", 20));
+        notifications.ChangeNotificationsCategory(2);
+        Assert.True(notifications.offlineNotificationItemGO[19].activeSelf);
 
         StoresPanel store = notifications.storesPanelScript;
         notifications.ChangeNotificationsCategory(1);
@@ -147,6 +159,17 @@ public class BoardsTests
         Assert.True(store.storePanelStatus && store.storeParentPanel.activeSelf);
         Assert.True(store.marketPanel.activeSelf && !store.storePanel.activeSelf);
         Assert.True(store.storeCategoryPanels[5].activeSelf && !store.storeCategoryPanels[0].activeSelf);
+
+        // The sales claimed, one claimable daily task alone keeps the main and daily icons on.
+        DatabaseManager.claimAllMarketSales = true;
+        Game.Frames();
+        DatabaseManager.loadMarketNotificationsIds = true;
+        Game.Frames();
+        DataStorage.dailyTasksProgress[0] = 3;
+        ui.ClickUserProfilePanel();
+        Host.Frame();
+        Assert.False(notifications.notificationsIcon.activeSelf);
+        Assert.True(notifications.mainNotificationIcon.activeSelf && notifications.dailyNotificationIcon.activeSelf);
     }
 
     // M24
@@ -178,16 +201,24 @@ public class BoardsTests
         Assert.Equal("Collect it to get a Crate with a random item inside.", profile.dailyCrateDescription.text);
         Assert.True(profile.collectDailyCrateButton.gameObject.activeSelf);
 
+        // The crate of task 7 leaves the daily crate to collect.
+        profile.ClickCollectDailyReward(8);
+        Game.Frames();
+        Assert.Equal(1, DataStorage.Inventory.Single(item => item.ItemID == 14).Amount);
+        Assert.Equal(-1, Game.Server.Player.TaskStatus[7]);
+        Assert.True(profile.collectDailyCrateButton.gameObject.activeSelf && Game.Server.Player.DailyCrate);
+
         // The daily crate.
         profile.ClickCollectDailyReward(0);
         Game.Frames();
-        Assert.Equal(1, DataStorage.Inventory.Single(item => item.ItemID == 14).Amount);
+        Assert.Equal(2, DataStorage.Inventory.Single(item => item.ItemID == 14).Amount);
+        Assert.Equal(2, Game.Server.Player.ItemAmount[System.Array.IndexOf(Game.Server.Player.ItemID, 14)]);
         Assert.StartsWith("You received <color=#ffff00ff>1</color> ", ui.receivedItemDescription.text);
         Assert.False(profile.collectDailyCrateButton.gameObject.activeSelf);
         Assert.StartsWith("Gives you a Crate with a random item inside. (wait until : ", profile.dailyCrateDescription.text);
         Assert.False(Game.Server.Player.DailyCrate);
 
-        // Coins (task 0), crystals (task 4) and a crate (task 7).
+        // Coins (task 0) and crystals (task 4).
         profile.ClickCollectDailyReward(1);
         Game.Frames();
         Assert.Equal(1220, DataStorage.userCoins);
@@ -205,12 +236,6 @@ public class BoardsTests
         Assert.Equal("You collected <color=#ffff00ff> 3 Run Crystals and 40 gold coins</color> from your daily task.", ui.receivedItemDescription.text);
         Assert.Equal("Run Crystal", ui.receivedItemImage.sprite.name);
 
-        profile.ClickCollectDailyReward(8);
-        Game.Frames();
-        Assert.Equal(2, DataStorage.Inventory.Single(item => item.ItemID == 14).Amount);
-        Assert.Equal(-1, Game.Server.Player.TaskStatus[7]);
-        Assert.Equal(2, Game.Server.Player.ItemAmount[System.Array.IndexOf(Game.Server.Player.ItemID, 14)]);
-
         // The server granted the same rewards, so a reload keeps the coins and crystals.
         int[] crystals = DataStorage.crystalAmount.ToArray();
         DatabaseManager.reloadCoinsData = true;
@@ -226,6 +251,13 @@ public class BoardsTests
         Assert.True(profile.userProfileIconsAnimator.GetBool("DisplayUserProfileIcons"));
         Host.Run(0.2f);
         Assert.False(profile.userProfileIconsAnimator.GetBool("DisplayUserProfileIcons"));
+
+        // A short task list is loaded again from the server before the panel shows it.
+        DataStorage.dailyTasksStatus.RemoveAt(14);
+        ui.ClickUserProfilePanel();
+        Game.Frames();
+        Assert.Equal(15, DataStorage.dailyTasksStatus.Count);
+        Assert.Equal("Complete", profile.dailyTasksCollectInfoButton[0].text);
     }
 
     // M25
@@ -278,8 +310,8 @@ public class BoardsTests
         account.accountProfileNameInputfield.text = "Skyfire";
         account.ClickOnSaveProfileName();
         Game.Frames();
-        Assert.Equal("Skyfire", DataStorage.userProfileName);
-        Assert.Equal("Skyfire", account.accountProfileName.text);
+        Assert.Equal("skyfire", DataStorage.userProfileName);
+        Assert.Equal("skyfire", account.accountProfileName.text);
         Assert.True(account.setAccountProfileNamePanel.activeSelf && !account.editAccountProfileNamePanel.activeSelf);
         Assert.Equal("skyfire", Game.Server.Player.ProfileName);
         Assert.Equal(1200, Game.Server.Player.Coins);
@@ -308,7 +340,7 @@ public class BoardsTests
         account.ClickOnSaveProfileName();
         Game.Frames();
         Assert.Equal("An error occurred, please try again", account.changeNameCostDescription.text);
-        Assert.Equal("Stormcrest", DataStorage.userProfileName);
+        Assert.Equal("stormcrest", DataStorage.userProfileName);
     }
 
     // M26

@@ -24,8 +24,12 @@ public class DatabaseTests
         Server.TreeType[1] = 2;
         Server.TreeSecondsAlive[1] = 1200;
         Server.TreeSecondsToFruit[1] = 900;
-        DataStorage.userID = Server.Id;
+        // An unknown account's key request is refused, and asked again until it is answered.
+        DataStorage.userID = 99;
         DatabaseManager.createRandomKey = true;
+        Game.Frames();
+        Assert.Equal(string.Empty, DataStorage.randomKey);
+        DataStorage.userID = Server.Id;
 
         Assert.True(Host.RunUntil(() => ScenesLoader.loadMainScene, 1f));
         Assert.Equal(Server.RandomKey, DataStorage.randomKey);
@@ -103,6 +107,7 @@ public class DatabaseTests
         Host.Frame();
         Server.ProfileSave[4] = "42";
         Server.ProfileSave[8] = "3";
+        Server.ProfileSave[11] = "1";
         DataStorage.profileID = Server.Id;
         DatabaseManager.loadProfile = true;
         Game.Frames();
@@ -113,7 +118,13 @@ public class DatabaseTests
         DatabaseManager.saveProfile = true;
         Game.Frames();
         Assert.True(DatabaseManager.saveProfileResponse);
-        Assert.Equal(("9", "True,True,True,True"), (Server.ProfileSave[0], Server.ProfileSave[10]));
+        Assert.Equal(("9", "42", "True,True,True,True"), (Server.ProfileSave[0], Server.ProfileSave[4], Server.ProfileSave[10]));
+
+        // Loaded again: the saved emeralds come back.
+        DatabaseManager.loadProfile = true;
+        Game.Frames();
+        Assert.True(DatabaseManager.loadProfileStatus);
+        Assert.Equal(42, DataStorage.userEmeralds);
 
         DatabaseManager.getNewsFromServer = true;
         Assert.True(Host.RunUntil(() => DatabaseManager.newsReady, 1f));
@@ -314,6 +325,7 @@ public class DatabaseTests
         DatabaseManager.reloadCoinsData = DatabaseManager.reloadEmeraldsData = DatabaseManager.reloadCrystalsData = true;
         Game.Frames();
         Assert.Equal((1165, 12, 5), (DataStorage.userCoins, DataStorage.userEmeralds, DataStorage.crystalAmount[9]));
+        Assert.True(DatabaseManager.reloadCoinsDataStatus);
         Assert.Equal((4, 3), (Server.DuelsPlayed, Server.DuelsWon));
     }
 
@@ -433,6 +445,32 @@ public class DatabaseTests
         Game.Frames();
         Assert.False(DatabaseManager.inventoryItemRequestResponse);
         Assert.True(DatabaseManager.inventoryReloadedFromDatabase);
+        Assert.Equal(new[] { 0, 14 }, DataStorage.Inventory.Select(i => i.ItemID));
+
+        // A profile never saved is answered, without data.
+        Server.ProfileSaves = 0;
+        DataStorage.profileID = Server.Id;
+        DatabaseManager.loadProfile = true;
+        Game.Frames();
+        Assert.True(DatabaseManager.loadProfileResponse && !DatabaseManager.loadProfileStatus);
+        Assert.False(DataStorage.Sync_Database);
+
+        // The server unreachable: the empty answers end in the failure branches, the inventory kept.
+        DataStorage.server = "http://127.0.0.1:1";
+        DataStorage.offerOnMarketIsItem = true;
+        DatabaseManager.createMarketOffer = true;
+        DatabaseManager.deleteOfferFromMarket = true;
+        DatabaseManager.purchaseOnGlobalMarketRequest = true;
+        DatabaseManager.itemPurchaseOnStoreRequest = true;
+        DatabaseManager.loadProfile = true;
+        DatabaseManager.searchUsersOnDatabase = true;
+        DatabaseManager.loadPendingFriendRequests = true;
+        Game.Frames();
+        Assert.True(DatabaseManager.createMarketOfferResponse && DatabaseManager.deleteOfferFromMarketResponse && DatabaseManager.purchaseOnGlobalMarketResponse);
+        Assert.True(DatabaseManager.itemPurchaseOnStoreResponse && DatabaseManager.loadProfileResponse && DatabaseManager.searchUsersOnDatabaseResponse);
+        Assert.False(DatabaseManager.createMarketOfferSuccess || DatabaseManager.deleteOfferFromMarketSuccess || DatabaseManager.purchaseOnGlobalMarketSuccess);
+        Assert.False(DatabaseManager.itemPurchaseOnStoreSuccess || DatabaseManager.loadProfileStatus || DatabaseManager.searchUsersOnDatabaseStatus);
+        Assert.False(DatabaseManager.loadPendingFriendRequestResponse);
         Assert.Equal(new[] { 0, 14 }, DataStorage.Inventory.Select(i => i.ItemID));
     }
 }

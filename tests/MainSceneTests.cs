@@ -280,6 +280,13 @@ public class MainSceneTests
         Assert.Equal(new[] { 4, 7, 10 }, DataStorage.dragonsSimilarStageDatabaseID);
         Host.Run(2f);
         Assert.False(ui.crystalUsedPanel.activeSelf);
+
+        // The next level-up at an ordinary mood (x1) shows its gains uncoloured.
+        DataStorage.dragonMood = 30;
+        DataStorage.skillsLevelUpAmount = 4;
+        DataStorage.displayDragonLevelUpPanel = true;
+        Host.Frame();
+        Assert.Equal(("Health Points +20", "Stamina Points +10"), (ui.dragonLevelUpHealthPointsIncremented.text, ui.dragonLevelUpStaminaPointsIncremented.text));
     }
 
     // M7

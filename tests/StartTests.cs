@@ -97,6 +97,7 @@ public class StartTests
         Assert.StartsWith("<color=#FFD800FF>", labels.gameTitle.text);
         Assert.Equal("<color=#FFFFFFFF>Username</color>", labels.loginUsernamePlaceholder.text);
         Assert.Equal("<color=#F95C5CFF>Forgot your password?</color>", labels.forgotPasswordTitle.text);
+        Assert.Equal("<color=#F95C5CFF>Don't have an account?</color>", labels.dontHaveAccountTitle.text);
         Assert.Equal(string.Empty, labels.loginErrorDisplay.text);
 
         labels.SetErrorOnLogin(1);
@@ -135,6 +136,15 @@ public class StartTests
         }
         Assert.False(DatabaseManager.createRandomKey);
 
+        // The server unreachable: the empty answer ends in the same error text.
+        string server = DataStorage.server;
+        DataStorage.server = "http://127.0.0.1:1";
+        labels.loginErrorDisplay.text = string.Empty;
+        splash.ClickOnLogin();
+        Assert.True(Host.RunUntil(() => labels.loginErrorDisplay.text != string.Empty, 2f));
+        Assert.Equal("Username or password is incorrect, please try again", labels.loginErrorDisplay.text);
+        DataStorage.server = server;
+
         DataStorage.loginID = Game.Server.Player.Id;
         DatabaseManager.loginAccountStatus = true;
         DatabaseManager.loginAccountResponse = true;
@@ -159,6 +169,12 @@ public class StartTests
         Assert.StartsWith("Guest", name);
         Assert.Equal(name, Game.Server.Player.Username);
         Assert.True(BCrypt.Net.BCrypt.Verify("dragon", Game.Server.Player.PasswordHash));
+
+        // The server unreachable: the request ends unsuccessful.
+        DataStorage.server = "http://127.0.0.1:1";
+        splash.ClickOnCreateGuestAccount();
+        Assert.True(Host.RunUntil(() => DatabaseManager.createAccountResponse, 2f));
+        Assert.False(DatabaseManager.createAccountStatus);
     }
 
     // S4: the recovery key sent, a wrong and the right code checked, the new password stored.

@@ -318,6 +318,22 @@ public class WorldTests
         Assert.Equal(DataStorage.treeSecondsAlive[1], Game.Server.Player.TreeSecondsAlive[1]);
         Assert.InRange(Game.Server.Player.TreeSecondsAlive[1], 70, 80);
         Assert.DoesNotContain(apple, TreePlantManager.instantiatedTrees);
+
+        // While another apple tree bears fruit on place 3, an apple tree bought for the place the
+        // dead one left shows its fruits on its own model and lives its own lifetime.
+        Game.Server.Market.Add(new GameServer.Offer { Id = 10, SellerId = Game.Server.Others[5].Id, Kind = "tree", ItemID = 1, Amount = 1, Price = 100 });
+        Buy(Game.Server.Market.Last());
+        places[3].SetTreeType(1);
+        places[3].secondsToProduceFruit = 1;
+        places[3].PlantTreeOnPlace();
+        Assert.True(Host.RunUntil(() => DataStorage.plantFruitsReady[3] > 0, 45f));
+        planting.ClickOnPlantPlace(2);
+        apple.secondsTimerForTreeToDie = 15;
+        Assert.True(Host.RunUntil(() => apple.currentTreeStage == 1, 11f));
+        Assert.Same(apple.instantiatedTree.transform, apple.fruitsInstantiatePlace[0].transform.parent);
+        Assert.True(Host.RunUntil(() => apple.currentTreeStage == 2, 31f));
+        Host.Run(2f);
+        Assert.False(apple.treeIsDead);
     }
 
     // M13: the scene start restores each live saved tree, grown, with its type's values and its save.

@@ -24,7 +24,9 @@ namespace GameServer
         public string SoundVolume = "1";
         public int Music, Sounds, MusicVolume, TutorialCompletedSteps, Protection, BundlesMultiplier, DoubleBundleTimer, TouchedEggs;
         public bool StoresTutorial, Button1Used;
-        // The 18 fields of the last profile save (/SaveProfileDatabase2.php), as sent.
+        // The 18 fields of the last profile save (/SaveProfileDatabase2.php), as sent, and the
+        // number of saves.
+        public int ProfileSaves = 1;
         public string[] ProfileSave = { "0", "0", "1", "0", "0", "False", "False", "False", "1", "1", "True,True,True,True", "0", "1", "0", "False", "False", "0", "0" };
 
         // Dragon (the 39 fields of /LoadDragonData.php); stage -1 is no live dragon.

@@ -126,7 +126,7 @@ namespace GameServer
             string data = string.Join("|", s[0], s[1], s[2], s[3], s[4], s[5], s[6], s[7], s[8], s[9], "", "", "", "",
                 s[11], s[12], s[13], s[14], s[15], "0", "0", "0", "0", "0", "0",
                 (int)now.DayOfWeek + 1, now.ToString("yyyy-MM-dd"), now.Hour, now.Minute, "0", "0", "0", "0", "");
-            return Hex(Player.Id + "," + Player.SessionKey + ",1," + data);
+            return Hex(Player.Id + "," + Player.SessionKey + "," + Player.ProfileSaves + "," + data);
         }
 
         // Save_Info_1: "<profile id>,<session key>,<18 '|' fields>" (field 10 holds commas).
@@ -143,6 +143,7 @@ namespace GameServer
                 return "error";
             }
             Player.ProfileSave = save;
+            Player.ProfileSaves++;
             return "success";
         }
 
