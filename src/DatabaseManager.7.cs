@@ -52,6 +52,8 @@ public partial class DatabaseManager : MonoBehaviour
         string text = www.text.Trim();
         if (text == string.Empty || text == "error")
         {
+            // The loading watchdog asks again, as often as it fails.
+            Invoke("DisplayErrorOnLoading", 20f);
             yield break;
         }
         string[] d = text.Split(',');

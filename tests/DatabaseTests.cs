@@ -79,7 +79,8 @@ public class DatabaseTests
         Assert.Equal((0, -1), (Server.Lives, Server.DragonStage));
     }
 
-    // D1 branch: the dragon data set fails, so loading waits until the 20 s watchdog loads it again.
+    // D1 branch: the dragon data set fails, so loading waits until the 20 s watchdog loads it
+    // again, and again after a second failure.
     [Fact]
     public void LoadingWatchdogLoadsAFailedDragonDataSetAgain()
     {
@@ -92,9 +93,12 @@ public class DatabaseTests
         Host.Run(5f);
         Assert.Equal(new[] { false, true, true, true, true, true }, DataStorage.dataSuccessfullyLoaded);
         Assert.False(ScenesLoader.loadMainScene);
+        Assert.True(Host.RunUntil(() => DatabaseManager.errorLoadingAccount, 16f));
+        Host.Frame();
+        Assert.False(DataStorage.dataSuccessfullyLoaded[0]);
 
         Server.Colors = colors;
-        Assert.True(Host.RunUntil(() => ScenesLoader.loadMainScene, 16f));
+        Assert.True(Host.RunUntil(() => ScenesLoader.loadMainScene, 21f));
         Assert.True(DatabaseManager.errorLoadingAccount);
         Assert.Equal("Ember", DataStorage.dragonName);
     }
