@@ -32,16 +32,16 @@ public partial class DatabaseManager : MonoBehaviour
         // codedMinute it sets.
         CreateRandomKeyBasedOnTime();
 
-        WWWForm purchaseOnGlobalMarketDocs = new WWWForm();
-        purchaseOnGlobalMarketDocs.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
-        purchaseOnGlobalMarketDocs.AddField("sendData_0", formString[0]);
+        WWWForm purchaseOnGlobalMarketForm = new WWWForm();
+        purchaseOnGlobalMarketForm.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        purchaseOnGlobalMarketForm.AddField("sendData_0", formString[0]);
         if(DataStorage.offerOnMarketIsItem)
         {
-            purchaseOnGlobalMarketDocs.AddField("sendData_1", "1");
+            purchaseOnGlobalMarketForm.AddField("sendData_1", "1");
         }
-        else { purchaseOnGlobalMarketDocs.AddField("sendData_1", "0"); }
+        else { purchaseOnGlobalMarketForm.AddField("sendData_1", "0"); }
         
-        WWW serverResponse = new WWW(DataStorage.server + "/PurchaseOnGlobalMarket.php", purchaseOnGlobalMarketDocs);
+        WWW serverResponse = new WWW(DataStorage.server + "/PurchaseOnGlobalMarket.php", purchaseOnGlobalMarketForm);
 
         while (!serverResponse.isDone)
         {
@@ -72,18 +72,18 @@ public partial class DatabaseManager : MonoBehaviour
 
                 // Expects at least 40 comma-separated integers as 20 id/amount pairs; fewer values
                 // or a non-integer makes indexing or int.Parse throw and leaves the flags unset.
-                string[] strSkillPoints = responseFromServer.Split(","[0]);
+                string[] strInventoryItem = responseFromServer.Split(","[0]);
                 for (int i = 0; i < 40; i++)
                 {
                     // Even indexes are item ids, odd indexes their amounts, so list position i in
                     // both lists refers to the same slot.
                     if (i % 2 == 0)
                     {
-                        inventoryItemID.Add(int.Parse(strSkillPoints[i]));
+                        inventoryItemID.Add(int.Parse(strInventoryItem[i]));
                     }
                     else
                     {
-                        inventoryItemAmount.Add(int.Parse(strSkillPoints[i]));
+                        inventoryItemAmount.Add(int.Parse(strInventoryItem[i]));
                     }
                 }
                 for (int i = 0; i < 20; i++)
@@ -149,11 +149,11 @@ public partial class DatabaseManager : MonoBehaviour
 
         CreateRandomKeyBasedOnTime();
 
-        WWWForm loadDragonScoreDocs = new WWWForm();
-        loadDragonScoreDocs.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
-        loadDragonScoreDocs.AddField("sendData", DataStorage.leaderboardSearchValue);
+        WWWForm loadDragonScoreForm = new WWWForm();
+        loadDragonScoreForm.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        loadDragonScoreForm.AddField("sendData", DataStorage.leaderboardSearchValue);
 
-        WWW serverResponse = new WWW(DataStorage.server + "/LoadDragonHighscore.php", loadDragonScoreDocs);
+        WWW serverResponse = new WWW(DataStorage.server + "/LoadDragonHighscore.php", loadDragonScoreForm);
 
         while (!serverResponse.isDone)
         {
@@ -162,23 +162,23 @@ public partial class DatabaseManager : MonoBehaviour
 
         string responseFromServer = serverResponse.text.Trim();
 
-        string[] ListDividend;
+        string[] rows;
         // Rows end with "/", so the last split element is the empty text after the final slash and
         // the loop stops before it.
-        ListDividend = responseFromServer.Split("/"[0]);
+        rows = responseFromServer.Split("/"[0]);
 
         // An empty reply (a transport error) or the exact text "error" counts as failure.
         if (responseFromServer != string.Empty && responseFromServer != "error")
         {
-            for (int i = 0; i < ListDividend.Length - 1; i++)
+            for (int i = 0; i < rows.Length - 1; i++)
             {
-                string[] ListDivisible;
+                string[] rowFields;
                 // Each row must have at least four comma-separated fields, or indexing throws.
-                ListDivisible = ListDividend[i].Split(","[0]);
-                DataStorage.leaderboardDragonName.Add(ListDivisible[0]);
-                DataStorage.leaderboardDragonSkillLevel.Add(ListDivisible[1]);
-                DataStorage.leaderboardDragonPointsLevel.Add(ListDivisible[2]);
-                DataStorage.leaderboardDragonLevelUsername.Add(ListDivisible[3]);
+                rowFields = rows[i].Split(","[0]);
+                DataStorage.leaderboardDragonName.Add(rowFields[0]);
+                DataStorage.leaderboardDragonSkillLevel.Add(rowFields[1]);
+                DataStorage.leaderboardDragonPointsLevel.Add(rowFields[2]);
+                DataStorage.leaderboardDragonLevelUsername.Add(rowFields[3]);
             }
             leaderboardInfoStatus = 1;
         }
@@ -207,11 +207,11 @@ public partial class DatabaseManager : MonoBehaviour
 
         CreateRandomKeyBasedOnTime();
 
-        WWWForm loadUserScoreDocs = new WWWForm();
-        loadUserScoreDocs.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
-        loadUserScoreDocs.AddField("sendData", DataStorage.leaderboardSearchValue);
+        WWWForm loadUserScoreForm = new WWWForm();
+        loadUserScoreForm.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
+        loadUserScoreForm.AddField("sendData", DataStorage.leaderboardSearchValue);
 
-        WWW serverResponse = new WWW(DataStorage.server + "/LoadUserHighscore.php", loadUserScoreDocs);
+        WWW serverResponse = new WWW(DataStorage.server + "/LoadUserHighscore.php", loadUserScoreForm);
 
         while (!serverResponse.isDone)
         {
@@ -220,18 +220,18 @@ public partial class DatabaseManager : MonoBehaviour
 
         string responseFromServer = serverResponse.text.Trim();
 
-        string[] ListDividend;
-        ListDividend = responseFromServer.Split("/"[0]);
+        string[] rows;
+        rows = responseFromServer.Split("/"[0]);
 
         if (responseFromServer != string.Empty && responseFromServer != "error")
         {
-            for (int i = 0; i < ListDividend.Length - 1; i++)
+            for (int i = 0; i < rows.Length - 1; i++)
             {
-                string[] ListDivisible;
+                string[] rowFields;
                 // Each row needs at least two comma-separated fields: points, then username.
-                ListDivisible = ListDividend[i].Split(","[0]);
-                DataStorage.leaderboardDragonPointsLevel.Add(ListDivisible[0]);
-                DataStorage.leaderboardDragonLevelUsername.Add(ListDivisible[1]);
+                rowFields = rows[i].Split(","[0]);
+                DataStorage.leaderboardDragonPointsLevel.Add(rowFields[0]);
+                DataStorage.leaderboardDragonLevelUsername.Add(rowFields[1]);
             }
             leaderboardInfoStatus = 1;
         }

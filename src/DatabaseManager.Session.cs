@@ -112,7 +112,7 @@ public partial class DatabaseManager : MonoBehaviour
         createRandomKey, crystalPurchaseOnStoreRequest, deleteOfferFromMarket,
         deleteOfferFromMarketResponse, deleteOfferFromMarketSuccess, deleteTreeInfo,
         dragonForDuelsuccessfulyLoaded, errorLoadingAccount, errorUsingCrystals, errorUsingItem,
-        forceToLoadOpponents, gasPurchaseOnGlobalMarket, getActualPlayerRankOnLeaderboard,
+        forceToLoadOpponents, purchaseOnGlobalMarket, getActualPlayerRankOnLeaderboard,
         getActualPlayerUserRankOnLeaderboard, incrementUserProfileAmount,
         inventoryCrystalRequest, inventoryCrystalRequestResponse, inventoryItemRequest,
         inventoryItemRequestResponse, inventoryReloadedFromDatabase, isCreatingRandomKey,
@@ -557,7 +557,7 @@ public partial class DatabaseManager : MonoBehaviour
             StartCoroutine(PurchaseOnGlobalMarketTask());
         }
 
-        if (gasPurchaseOnGlobalMarket)
+        if (purchaseOnGlobalMarket)
         {
             StartCoroutine(PurchaseOnGlobalMarket());
         }
@@ -1209,11 +1209,11 @@ public partial class DatabaseManager : MonoBehaviour
         }
         else
         {
-            string Url_Pass = DecodeBase64("base64", result);
-            string[] result2 = Url_Pass.Split(new char[] { ',' });
+            string Decoded_Text = DecodeBase64("base64", result);
+            string[] result2 = Decoded_Text.Split(new char[] { ',' });
             if (int.Parse(result2[2]) > 0)
             {
-                RetriveHardSaveDataCore(Url_Pass);
+                RetriveHardSaveDataCore(Decoded_Text);
                 if (DataStorage.windowData == "SEND_SESSION_CHECK_ERROR")
                 {
                     DataStorage.New_Profile = false;
@@ -1250,10 +1250,10 @@ public partial class DatabaseManager : MonoBehaviour
             DataStorage.Sync_Database = true;
             DataStorage.Verified_Data = false;
             Dragons_Save_DATA();
-            string Url_Words = DataStorage.profileID.ToString() + "," + key + "," + DataStorage.hardSaveData;
+            string Save_Info = DataStorage.profileID.ToString() + "," + key + "," + DataStorage.hardSaveData;
             form = new WWWForm();
             form.AddField("player_ID_Saving_Data", DataStorage.profileID);
-            form.AddField("Save_Info_1", Url_Words);
+            form.AddField("Save_Info_1", Save_Info);
 
             WWW w = new WWW(DataStorage.server + "/SaveProfileDatabase2.php", form);
             yield return w;
@@ -1280,22 +1280,22 @@ public partial class DatabaseManager : MonoBehaviour
         }
     }
 
-    float limitToJump;
+    float framesToWait;
     public IEnumerator GetNews()
     {
         print("Begingin corotine to get news from server");
         newsReady = false;
         if(GetComponent<App_Info>() != null)
         {
-            limitToJump = 5;
+            framesToWait = 5;
         }
         else
         {
-            limitToJump = 15;
+            framesToWait = 15;
         }
             
 
-        for(float i = 0; i < limitToJump; i++)
+        for(float i = 0; i < framesToWait; i++)
         {
             yield return null;
         }
@@ -1354,15 +1354,15 @@ public partial class DatabaseManager : MonoBehaviour
         }
     }
 
-    async void Show_News_Text_Need_Security(string url)
+    async void Show_News_Text_Need_Security(string encodedNews)
     {
         windowManager.counterForNewsLoadAttempt = 0;
         windowManager.continueWithResult = false;
         windowManager.titleText.fontSize = 108;
-        string Url_Pass = DecodeBase64("base64", url);
-        string[] result2 = Url_Pass.Split(new char[] { ',' });
+        string Decoded_Text = DecodeBase64("base64", encodedNews);
+        string[] result2 = Decoded_Text.Split(new char[] { ',' });
 
-        int Total_Segments = GetSegmentsNameText(Url_Pass);
+        int Total_Segments = GetSegmentsNameText(Decoded_Text);
 
         if (result2[6] != "0")
         {
@@ -1842,7 +1842,7 @@ public partial class DatabaseManager : MonoBehaviour
         return offlineSeconds;
     }
 
-    public bool digitsOnly(string text)
+    public bool lettersOnly(string text)
     {
         return text.Trim().All(char.IsLetter);
     }
@@ -2327,7 +2327,7 @@ public partial class DatabaseManager : MonoBehaviour
     private string decodeBase64(string msg)
     {
         string str = Helper.FromBinary(Helper.Base64Decode(msg, "0123456789abcdef"), "1", 8);
-        return this.fillBoxes(str);
+        return this.removeUnacceptableTags(str);
     }
 
     public int GetSegmentsNameText(string base64String)
@@ -2353,7 +2353,7 @@ public partial class DatabaseManager : MonoBehaviour
         return 0;
     }
 
-    private string fillBoxes(string str)
+    private string removeUnacceptableTags(string str)
     {
         for (int i = 0; i < this.unacceptable.Length; i++)
         {

@@ -397,7 +397,7 @@ public partial class DatabaseManager : MonoBehaviour
 	
 	public IEnumerator PurchaseOnGlobalMarket()
 	{
-		gasPurchaseOnGlobalMarket = false;
+		purchaseOnGlobalMarket = false;
 		CreateRandomKeyBasedOnTime();
 		
 		WWWForm newForm = new WWWForm();
@@ -435,7 +435,7 @@ public partial class DatabaseManager : MonoBehaviour
 		}
 		else
 		{
-			gasPurchaseOnGlobalMarket = true;
+			purchaseOnGlobalMarket = true;
 		}
 	}
 

@@ -270,7 +270,7 @@ public class DatabaseTests
         DataStorage.selectedOptionID = 3;
         DataStorage.selectedMarketItemType = "tree";
         DataStorage.selectedMarketItemFromUserID = Game.Server.Others[4].Id;
-        DatabaseManager.gasPurchaseOnGlobalMarket = true;
+        DatabaseManager.purchaseOnGlobalMarket = true;
         Game.Frames();
         Assert.True(DataStorage.isSelectingPlantPosition);
         Assert.Equal(880, DataStorage.userCoins);

@@ -250,7 +250,7 @@ public class WorldTests
             DataStorage.selectedMarketItemType = offer.Kind;
             DataStorage.selectedMarketItemID = offer.ItemID;
             DataStorage.selectedMarketItemFromUserID = offer.SellerId;
-            DatabaseManager.gasPurchaseOnGlobalMarket = true;
+            DatabaseManager.purchaseOnGlobalMarket = true;
             Game.Frames();
         }
 
