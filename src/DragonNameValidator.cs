@@ -11,7 +11,7 @@ public class DragonNameValidator : MonoBehaviour
     public static bool validateNameResponse;
     public static bool validateStatus;
     public static bool validateDragonName;
-    string name;
+    string lowerName;
     List<string> nameRestrictions = new List<string>();
 
     /// <summary>
@@ -56,10 +56,10 @@ public class DragonNameValidator : MonoBehaviour
     {
         validateDragonName = false;
         validateNameResponse = true;
-        name = DataStorage.dragonName.ToLower();
+        lowerName = DataStorage.dragonName.ToLower();
         for (int i = 0; i < nameRestrictions.Count; i++)
         {
-            if (name.Contains(nameRestrictions[i]))
+            if (lowerName.Contains(nameRestrictions[i]))
             {
                 validateNameResponse = false;
             }
@@ -75,10 +75,10 @@ public class DragonNameValidator : MonoBehaviour
     public bool ValidateUsername(string username)
     {
         bool resp = true;
-        name = username.ToLower();
+        lowerName = username.ToLower();
         for (int i = 0; i < nameRestrictions.Count; i++)
         {
-            if (name.Contains(nameRestrictions[i]))
+            if (lowerName.Contains(nameRestrictions[i]))
             {
                 resp = false;
             }

@@ -8,7 +8,7 @@ public class FlyTarget : MonoBehaviour
 {
     public GameObject thisGO;
     public int points;
-    Vector3 originalSize;
+    Vector3 currentSize;
     Vector3 newSize;
     int times;
     public bool startResize;
@@ -20,7 +20,7 @@ public class FlyTarget : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        originalSize = this.transform.localScale;
+        currentSize = this.transform.localScale;
     }
 
     public void StartResize()
@@ -37,9 +37,9 @@ public class FlyTarget : MonoBehaviour
         if(times < 4)
         {
             Debug.Log("NEW SIZE");
-            newSize = new Vector3(originalSize.x - 0.3f, originalSize.y, originalSize.z - 0.3f);
-            originalSize = newSize;
-            thisGO.transform.localScale = originalSize;
+            newSize = new Vector3(currentSize.x - 0.3f, currentSize.y, currentSize.z - 0.3f);
+            currentSize = newSize;
+            thisGO.transform.localScale = currentSize;
             times += 1;
             Invoke("Resize",1f);
         }
@@ -58,8 +58,8 @@ public class FlyTarget : MonoBehaviour
         Debug.Log("RESTART");
         CancelInvoke("Resize");
         times = 0;
-        originalSize = realSize;
-        thisGO.transform.localScale = originalSize;
+        currentSize = realSize;
+        thisGO.transform.localScale = currentSize;
         if (nextTarget != null)
         {
             nextTarget.SetActive(true);

@@ -9,7 +9,7 @@ public class GenerateRandomItemsOnWorld : MonoBehaviour
     public GameObject[] crystalStones;
     public GameObject[] mushrooms;
     public GameObject[] mushroomGrownPlace;
-    int randomRange;
+    int mushroomIndex;
     // Start is called before the first frame update
     void Start()
     {
@@ -32,12 +32,12 @@ public class GenerateRandomItemsOnWorld : MonoBehaviour
             // are hidden.
             if (Random.Range(0, 101) >= 90)
             {
-                randomRange = Random.Range(0, mushrooms.Length);
-                GameObject trees = Instantiate(mushrooms[randomRange], mushroomGrownPlace[i].transform.position, Quaternion.Euler(new Vector3(0, 0, 0)));
-                trees.transform.parent = mushroomGrownPlace[i].transform;
+                mushroomIndex = Random.Range(0, mushrooms.Length);
+                GameObject mushroom = Instantiate(mushrooms[mushroomIndex], mushroomGrownPlace[i].transform.position, Quaternion.Euler(new Vector3(0, 0, 0)));
+                mushroom.transform.parent = mushroomGrownPlace[i].transform;
                 // The mushroom index doubles as its reward ID, so array order in mushrooms defines
                 // which item is given.
-                mushroomGrownPlace[i].GetComponent<PickUpMushroom>().mushroomID = randomRange;
+                mushroomGrownPlace[i].GetComponent<PickUpMushroom>().mushroomID = mushroomIndex;
             }
             else
             {

@@ -13,7 +13,7 @@ public class InstantiateDragon : MonoBehaviour
     GameObject eggInstantiated;
     public static GameObject dragonInstantiated;
     public SkinnedMeshRenderer dragonEggMesh;
-    GameObject dragonGo;
+    GameObject dragonMeshGo;
     string dragonType;
     GameObject dragonEyes;
     SkinnedMeshRenderer dragonMesh;
@@ -188,15 +188,15 @@ public class InstantiateDragon : MonoBehaviour
 
     /// <summary>
     /// Applies the chosen skin materials and the eye material numbered by dragonEyeMaterialIndex;
-    /// the path lookup must succeed, as dragonGo is used without a null check.
+    /// the path lookup must succeed, as dragonMeshGo is used without a null check.
     /// </summary>
     void SetDragonMaterial()
     {
-        if (dragonGo == null)
+        if (dragonMeshGo == null)
         {
-            dragonGo = GameObject.Find(dragonType + "/PlayerDragonSkinnedMesh");
+            dragonMeshGo = GameObject.Find(dragonType + "/PlayerDragonSkinnedMesh");
         }
-        dragonMesh = dragonGo.GetComponent<SkinnedMeshRenderer>();
+        dragonMesh = dragonMeshGo.GetComponent<SkinnedMeshRenderer>();
         if (dragonMesh != null)
         {
             dragonMesh.materials = DataStorage.selectedDragonMaterial;

@@ -704,23 +704,23 @@ public class MainSceneUI : MonoBehaviour
         if(DataStorage.dragonLives == 3){
             refillHeartDescription.text = "<color=#FF0000FF>Your dragon already had three hearts</color>";
         }else{
-            string genre;
+            string pronoun;
             //EL DRAKON SE REVIVIO
             for(int i = 0 ; i < 3 ; i++){
                 refillHeartsFrames[i].sprite = Resources.Load<Sprite>("UI/Sprites/HeartIconFrame");
                 heartsToRefillIcon[i].SetActive(false);
             }
             if(DataStorage.dragonGender == 0){
-                genre = "her";
+                pronoun = "her";
             }else{
-                genre = "his";
+                pronoun = "his";
             }
             
             // 1 heart means the second heart is being restored; otherwise it is the third.
             if(DataStorage.dragonLives == 1){
-                refillHeartDescription.text = "Your dragon recover " + genre + " SECOND heart.";
+                refillHeartDescription.text = "Your dragon recover " + pronoun + " SECOND heart.";
             }else{
-                refillHeartDescription.text = "Your dragon recover " + genre + " THIRD heart.";
+                refillHeartDescription.text = "Your dragon recover " + pronoun + " THIRD heart.";
             }
 
             // The count is raised before drawing. The loop below fills only the hearts owned
@@ -755,10 +755,10 @@ public class MainSceneUI : MonoBehaviour
         // The pet reaction waits 1 s for the info panel to slide out.
         Invoke("HideDragonPanel",1f);
         dragonInfoPanelStatus = false;
-        Invoke("GendPetInformation",1f);
+        Invoke("PlayPetReaction",1f);
     }
 
-    private void GendPetInformation(){
+    private void PlayPetReaction(){
         // The first six pets play the pet animation; after that the confused animation plays.
         if(DataStorage.dragonPetTimes <= 5){
             DragonMood.displayPetAnimation = true;
@@ -1122,9 +1122,9 @@ public class MainSceneUI : MonoBehaviour
     /// <summary>
     /// The three pages wrap around: left from 0 goes to 2, right from 2 goes to 0.
     /// </summary>
-    public void ChangeDragonProfilePanels(int id){ //-1 = left , 1 = right
+    public void ChangeDragonProfilePanels(int direction){ //-1 = left , 1 = right
         abandonDragonPanel.SetActive(false);
-        if(id == -1){
+        if(direction == -1){
             dragonInfoPanelIndex--;
         }else{
             dragonInfoPanelIndex++;
@@ -1431,7 +1431,7 @@ public class MainSceneUI : MonoBehaviour
         }
         
         // The inventory is closed 1.5 s later so its close animation can play first.
-        Invoke("ClickCloseInventoryPanelButton",1.5f);
+        Invoke("HideInventoryPanel",1.5f);
         dragonInfoPanel.SetActive(false);
         // The level-up panel waits 3 s so the celebration animation can finish first.
         Invoke("DisplayDragonLevelUpPanelTimer", 3f); //ANIM CELEBRATION LAST 3 SECONDS
@@ -1665,7 +1665,7 @@ public class MainSceneUI : MonoBehaviour
         }
     }
 
-    private void ClickCloseInventoryPanelButton(){//USED ON DRAGON LEVEL UP
+    private void HideInventoryPanel(){//USED ON DRAGON LEVEL UP
         inventoryItemPanel.SetActive(false);
     }
 

@@ -42,14 +42,14 @@ public class ThrowObject : MonoBehaviour
 		float target_Distance = Vector3.Distance (Projectile.position, Target.position);
 
 		//Calculate the velocity
-		float projectile_Velocity = target_Distance / (Mathf.Sin (2 * firingAngle * Mathf.Deg2Rad) / gravity);
+		float projectile_VelocitySquared = target_Distance / (Mathf.Sin (2 * firingAngle * Mathf.Deg2Rad) / gravity);
 
 		//Extract the X Y components of the velocity
-		float Vx = Mathf.Sqrt (projectile_Velocity) * Mathf.Cos (firingAngle * Mathf.Deg2Rad);
-		// projectile_Velocity holds the squared launch speed, hence the square roots. At 45
+		float Vx = Mathf.Sqrt (projectile_VelocitySquared) * Mathf.Cos (firingAngle * Mathf.Deg2Rad);
+		// projectile_VelocitySquared holds the squared launch speed, hence the square roots. At 45
 		// degrees and gravity 9.8, a distance of 10 gives 98, a speed of about 9.9 and Vx = Vy ≈
 		// 7.0, so the flight lasts about 1.43 s.
-		float Vy = Mathf.Sqrt (projectile_Velocity) * Mathf.Sin (firingAngle * Mathf.Deg2Rad);
+		float Vy = Mathf.Sqrt (projectile_VelocitySquared) * Mathf.Sin (firingAngle * Mathf.Deg2Rad);
 
 		//Calculate the flight duration
 		float flightDuration = target_Distance / Vx;

@@ -173,28 +173,28 @@ public class UserProfile : MonoBehaviour {
 			return;
 		}
 
-		int dailyTaskInt = 0;
+		int usedCrystalKinds = 0;
 
 		// The count is rebuilt from scratch on every call, never adjusted incrementally.
 		completeTasksAmount = 0; //calculated each time reset to 0
 
 		// Task 13 progress stores which crystal kinds 0–3 were used, one decimal digit each, with
-		// kind 0 in the thousands. For example, kinds 0 and 2 give 1010 and a dailyTaskInt of 2.
+		// kind 0 in the thousands. For example, kinds 0 and 2 give 1010 and a usedCrystalKinds of 2.
 		DataStorage.dailyTasksProgress [13] = 0;
 		if (DataStorage.crystalKindUsed [0]) {
-			dailyTaskInt++;
+			usedCrystalKinds++;
 			DataStorage.dailyTasksProgress [13] += 1000;
 		}
 		if (DataStorage.crystalKindUsed [1]) {
-			dailyTaskInt++;
+			usedCrystalKinds++;
 			DataStorage.dailyTasksProgress [13] += 100;
 		}
 		if (DataStorage.crystalKindUsed [2]) {
-			dailyTaskInt++;
+			usedCrystalKinds++;
 			DataStorage.dailyTasksProgress [13] += 10;
 		}
 		if (DataStorage.crystalKindUsed [3]) {
-			dailyTaskInt++;
+			usedCrystalKinds++;
 			DataStorage.dailyTasksProgress [13] += 1;
 		}
 
@@ -231,7 +231,7 @@ public class UserProfile : MonoBehaviour {
 
 		//Crystal Task handler
 
-		if (dailyTaskGoals [13] <= dailyTaskInt) {
+		if (dailyTaskGoals [13] <= usedCrystalKinds) {
 			completeTasksAmount++;
 			dailyTasksCollectButton [13].gameObject.SetActive (true);
 			dailyTasksCollectButton [13].interactable = true;
@@ -239,7 +239,7 @@ public class UserProfile : MonoBehaviour {
 			dailyTasksCollectButton [13].gameObject.SetActive (false);
 		}
 
-		dailyTasksProgressDisplay [13].text = (dailyTaskInt) + " / " + dailyTaskGoals [13];
+		dailyTasksProgressDisplay [13].text = (usedCrystalKinds) + " / " + dailyTaskGoals [13];
 
 		// The loop above labelled every task "Collect", so collected ones are relabelled here.
 		for (int a = 0; a < DataStorage.dailyTasksStatus.Count; a++) {
