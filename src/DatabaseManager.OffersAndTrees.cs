@@ -14,8 +14,7 @@ public partial class DatabaseManager : MonoBehaviour
         DataStorage.randomKey = string.Empty;
         WWWForm form = new WWWForm();
         form.AddField("user_id", DataStorage.userID);
-        string server = DataStorage.server;
-        WWW randomKeyRequest = new WWW(server + "/CreateRandomKey.php", form);
+        WWW randomKeyRequest = new WWW(DataStorage.server + "/CreateRandomKey.php", form);
         while (!randomKeyRequest.isDone)
         {
             yield return new WaitForEndOfFrame();
@@ -53,8 +52,7 @@ public partial class DatabaseManager : MonoBehaviour
         string[] inventoryData = new string[20];
         for (int k = 0; k < 20; k++)
         {
-            bool flag = k < DataStorage.Inventory.Count;
-            if (flag)
+            if (k < DataStorage.Inventory.Count)
             {
                 inventoryData[k] = DataStorage.Inventory[k].ItemID.ToString().Length.ToString() + DataStorage.Inventory[k].Amount.ToString().Length.ToString();
             }
@@ -68,23 +66,19 @@ public partial class DatabaseManager : MonoBehaviour
         {
             for (int j = 0; j < 20; j++)
             {
-                bool flag2 = i < 3;
-                if (flag2)
+                if (i < 3)
                 {
                     inventoryData[j] += glyphs[Random.Range(0, glyphs.Length)];
                 }
-                bool flag3 = j < DataStorage.Inventory.Count;
-                if (flag3)
+                if (j < DataStorage.Inventory.Count)
                 {
-                    bool flag4 = i == 3;
-                    if (flag4)
+                    if (i == 3)
                     {
                         inventoryData[j] = inventoryData[j] + DataStorage.Inventory[j].ItemID.ToString();
                     }
                     else
                     {
-                        bool flag5 = i == 4;
-                        if (flag5)
+                        if (i == 4)
                         {
                             inventoryData[j] = inventoryData[j] + DataStorage.Inventory[j].Amount.ToString();
                         }
@@ -92,15 +86,13 @@ public partial class DatabaseManager : MonoBehaviour
                 }
                 else
                 {
-                    bool flag6 = i == 3;
-                    if (flag6)
+                    if (i == 3)
                     {
                         inventoryData[j] += glyphs[Random.Range(0, glyphs.Length)];
                     }
                     else
                     {
-                        bool flag7 = i == 4;
-                        if (flag7)
+                        if (i == 4)
                         {
                             inventoryData[j] += glyphs[Random.Range(0, glyphs.Length)];
                         }
@@ -115,8 +107,7 @@ public partial class DatabaseManager : MonoBehaviour
         {
             wwwform.AddField("sendData_" + n, inventoryData[n]);
         }
-        string server = DataStorage.server;
-        WWW www = new WWW(server + "/UpdateUserInventory.php", wwwform);
+        WWW www = new WWW(DataStorage.server + "/UpdateUserInventory.php", wwwform);
         while (!www.isDone)
         {
             yield return new WaitForEndOfFrame();
@@ -133,8 +124,7 @@ public partial class DatabaseManager : MonoBehaviour
         Debug.Log("MOOD " + DataStorage.dragonMood);
         for (int i = 0; i < 9; i++)
         {
-            bool flag = i == 4;
-            if (flag)
+            if (i == 4)
             {
                 dragonData[0] = dragonData[0] + DataStorage.dragonHunger.ToString() + DataStorage.dragonEnergy.ToString();
                 dragonData[1] = dragonData[1] + DataStorage.dragonMood.ToString() + DataStorage.userProfilePoints.ToString();
@@ -153,16 +143,14 @@ public partial class DatabaseManager : MonoBehaviour
         wwwform.AddField("sendData_0", dragonData[0]);
         wwwform.AddField("sendData_1", dragonData[1]);
         wwwform.AddField("sendData_2", dragonData[2]);
-        string server = DataStorage.server;
-        WWW updateDragonRequest = new WWW(server + "/UpdateDragonVariables.php", wwwform);
+        WWW updateDragonRequest = new WWW(DataStorage.server + "/UpdateDragonVariables.php", wwwform);
         while (!updateDragonRequest.isDone)
         {
             yield return new WaitForEndOfFrame();
         }
         string responseText = updateDragonRequest.text.Trim();
         Debug.Log(responseText + " Updating Hunger & energy");
-        bool flag2 = !responseText.Contains("success");
-        if (flag2)
+        if (!responseText.Contains("success"))
         {
             StartCoroutine(UpdateDragonVariables());
         }
@@ -173,15 +161,13 @@ public partial class DatabaseManager : MonoBehaviour
         incrementUserProfileAmount = false;
         CreateRandomKeyBasedOnTime();
         string[] cachedSendData = new string[2];
-        bool flag = DatabaseManager.profileAmountIDToIncrement == 0;
-        if (flag)
+        if (DatabaseManager.profileAmountIDToIncrement == 0)
         {
             cachedSendData[0] = DataStorage.minigamesPlayedAmount.ToString().Length.ToString() + DatabaseManager.profileAmountIDToIncrement.ToString().Length.ToString();
             cachedSendData[1] = DataStorage.minigamesWonAmount.ToString().Length.ToString();
             for (int i = 0; i < 9; i++)
             {
-                bool flag2 = i == 4;
-                if (flag2)
+                if (i == 4)
                 {
                     cachedSendData[0] = cachedSendData[0] + DataStorage.minigamesPlayedAmount.ToString() + DatabaseManager.profileAmountIDToIncrement.ToString();
                     cachedSendData[1] += DataStorage.minigamesWonAmount.ToString();
@@ -195,15 +181,13 @@ public partial class DatabaseManager : MonoBehaviour
         }
         else
         {
-            bool flag3 = DatabaseManager.profileAmountIDToIncrement == 1;
-            if (flag3)
+            if (DatabaseManager.profileAmountIDToIncrement == 1)
             {
                 cachedSendData[0] = DataStorage.duelsPlayedAmount.ToString().Length.ToString() + DatabaseManager.profileAmountIDToIncrement.ToString().Length.ToString();
                 cachedSendData[1] = DataStorage.duelsWonAmount.ToString().Length.ToString();
                 for (int j = 0; j < 9; j++)
                 {
-                    bool flag4 = j == 4;
-                    if (flag4)
+                    if (j == 4)
                     {
                         cachedSendData[0] = cachedSendData[0] + DataStorage.duelsPlayedAmount.ToString() + DatabaseManager.profileAmountIDToIncrement.ToString();
                         cachedSendData[1] += DataStorage.duelsWonAmount.ToString();
@@ -221,14 +205,12 @@ public partial class DatabaseManager : MonoBehaviour
         wwwform.AddField("sendData_0", cachedSendData[0]);
         wwwform.AddField("sendData_1", cachedSendData[1]);
         Debug.Log("SEND DATA " + cachedSendData[0] + " " + cachedSendData[1]);
-        string server = DataStorage.server;
-        WWW www = new WWW(server + "/IncrementUserProfileAmount.php", wwwform);
+        WWW www = new WWW(DataStorage.server + "/IncrementUserProfileAmount.php", wwwform);
         while (!www.isDone)
         {
             yield return new WaitForEndOfFrame();
         }
-        bool flag5 = www.error != null;
-        if (flag5)
+        if (www.error != null)
         {
             Debug.LogError(www.error);
         }
@@ -243,16 +225,11 @@ public partial class DatabaseManager : MonoBehaviour
 
         string[] offerData = new string[3];
         Debug.Log("SENDING " + DataStorage.offerOnMarketItemID);
-        offerData[0] = string.Concat(new string[]
-        {
-            DataStorage.offerOnMarketItemID.ToString().Length.ToString(),
-            DataStorage.offerOnMarketItemAmount.ToString().Length.ToString()
-        });
+        offerData[0] = DataStorage.offerOnMarketItemID.ToString().Length.ToString() + DataStorage.offerOnMarketItemAmount.ToString().Length.ToString();
         offerData[1] = DataStorage.offerOnMarketItemPricePerUnit.ToString().Length.ToString();
         for (int i = 0; i < 9; i++)
         {
-            bool flag = i == 4;
-            if (flag)
+            if (i == 4)
             {
                 offerData[0] = offerData[0] + DataStorage.offerOnMarketItemID.ToString() + DataStorage.offerOnMarketItemAmount.ToString();
                 offerData[1] = offerData[1] + DataStorage.offerOnMarketItemPricePerUnit.ToString();
@@ -277,19 +254,16 @@ public partial class DatabaseManager : MonoBehaviour
         wwwform.AddField("sendData1", offerData[0]);
         wwwform.AddField("sendData2", offerData[1]);
         wwwform.AddField("sendData3", offerData[2]);
-        string server = DataStorage.server;
-        WWW createMarketRequest = new WWW(server + "/CreateItemMarketOffer.php", wwwform);
+        WWW createMarketRequest = new WWW(DataStorage.server + "/CreateItemMarketOffer.php", wwwform);
         while (!createMarketRequest.isDone)
         {
             yield return new WaitForEndOfFrame();
         }
         string responseText = createMarketRequest.text.Trim();
         Debug.Log("MARKET RESPONSE " + responseText);
-        bool flag2 = responseText != string.Empty && !responseText.Contains("error");
-        if (flag2)
+        if (responseText != string.Empty && !responseText.Contains("error"))
         {
-            bool offerOnMarketIsItem = DataStorage.offerOnMarketIsItem;
-            if (offerOnMarketIsItem)
+            if (DataStorage.offerOnMarketIsItem)
             {
                 Debug.Log("UPDATE ITEM INVENTORY");
                 this.inventoryItemID.Clear();
@@ -298,8 +272,7 @@ public partial class DatabaseManager : MonoBehaviour
                 string[] userInventorySplit = responseText.Split(',');
                 for (int k = 0; k < 40; k++)
                 {
-                    bool flag3 = k % 2 == 0;
-                    if (flag3)
+                    if (k % 2 == 0)
                     {
                         this.inventoryItemID.Add(int.Parse(userInventorySplit[k]));
                     }
@@ -311,8 +284,7 @@ public partial class DatabaseManager : MonoBehaviour
                 for (int m = 0; m < 20; m++)
                 {
                     Item item = new Item();
-                    bool flag4 = this.inventoryItemID[m] >= 0 && this.inventoryItemAmount[m] != 0;
-                    if (flag4)
+                    if (this.inventoryItemID[m] >= 0 && this.inventoryItemAmount[m] != 0)
                     {
                         item.ItemID = this.inventoryItemID[m];
                         item.Name = DataStorage.InventoryItems[this.inventoryItemID[m]].Name;
@@ -351,8 +323,7 @@ public partial class DatabaseManager : MonoBehaviour
         string newTreeInfo = DataStorage.treePlantedID.ToString().Length.ToString() + DataStorage.treePlantedPlaceIndex.ToString().Length.ToString();
         for (int d = 0; d < 9; d++)
         {
-            bool flag = d == 4;
-            if (flag)
+            if (d == 4)
             {
                 newTreeInfo += DataStorage.treePlantedID.ToString() + DataStorage.treePlantedPlaceIndex.ToString();
             }
@@ -365,8 +336,7 @@ public partial class DatabaseManager : MonoBehaviour
         WWWForm wwwform = new WWWForm();
         wwwform.AddField("randomKey", this.codedHour + this.codedMinute + DataStorage.randomKey);
         wwwform.AddField("sendData", newTreeInfo);
-        string server = DataStorage.server;
-        WWW createNewTreeRequest = new WWW(server + "/CreateNewTree.php", wwwform);
+        WWW createNewTreeRequest = new WWW(DataStorage.server + "/CreateNewTree.php", wwwform);
         while (!createNewTreeRequest.isDone)
         {
             yield return new WaitForEndOfFrame();
@@ -383,8 +353,7 @@ public partial class DatabaseManager : MonoBehaviour
         string marketOfferAmount = DataStorage.ownMarketOfferID.ToString().Length.ToString();
         for (int c = 0; c < 9; c++)
         {
-            bool flag = c == 4;
-            if (flag)
+            if (c == 4)
             {
                 marketOfferAmount += DataStorage.ownMarketOfferID.ToString();
             }
@@ -397,25 +366,21 @@ public partial class DatabaseManager : MonoBehaviour
         WWWForm wwwform = new WWWForm();
         wwwform.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
         wwwform.AddField("sendData", marketOfferAmount);
-        string server = DataStorage.server;
-        WWW www = new WWW(server + "/DeleteOfferFromMarket.php", wwwform);
+        WWW www = new WWW(DataStorage.server + "/DeleteOfferFromMarket.php", wwwform);
         while (!www.isDone)
         {
             yield return new WaitForEndOfFrame();
         }
-        bool flag2 = www.error != null;
-        if (flag2)
+        if (www.error != null)
         {
             Debug.LogError(www.error);
         }
         string text = www.text.Trim();
         Debug.Log(text);
-        bool flag3 = text != string.Empty && !text.Contains("error");
-        if (flag3)
+        if (text != string.Empty && !text.Contains("error"))
         {
             string[] userInventorySplit = text.Split(',');
-            bool offerOnMarketIsItem = DataStorage.offerOnMarketIsItem;
-            if (offerOnMarketIsItem)
+            if (DataStorage.offerOnMarketIsItem)
             {
                 Debug.Log("UPDATE ITEM INVENTORY");
                 inventoryItemID.Clear();
@@ -475,8 +440,7 @@ public partial class DatabaseManager : MonoBehaviour
         string deleteTreeData = DatabaseManager.deleteTreeID.ToString().Length.ToString();
         for (int c = 0; c < 9; c++)
         {
-            bool flag = c == 4;
-            if (flag)
+            if (c == 4)
             {
                 deleteTreeData += DatabaseManager.deleteTreeID.ToString();
             }
@@ -489,14 +453,12 @@ public partial class DatabaseManager : MonoBehaviour
         WWWForm wwwform = new WWWForm();
         wwwform.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
         wwwform.AddField("sendData", deleteTreeData);
-        string server = DataStorage.server;
-        WWW www = new WWW(server + "/DeleteTreeInfo.php", wwwform);
+        WWW www = new WWW(DataStorage.server + "/DeleteTreeInfo.php", wwwform);
         while (!www.isDone)
         {
             yield return new WaitForEndOfFrame();
         }
-        bool flag2 = www.error != null;
-        if (flag2)
+        if (www.error != null)
         {
             Debug.LogError(www.error);
         }
@@ -509,15 +471,13 @@ public partial class DatabaseManager : MonoBehaviour
         CreateRandomKeyBasedOnTime();
         WWWForm wwwform = new WWWForm();
         wwwform.AddField("randomKey", codedHour + codedMinute + DataStorage.randomKey);
-        string server = DataStorage.server;
-        WWW www = new WWW(server + "/LoadCrystalData.php", wwwform);
+        WWW www = new WWW(DataStorage.server + "/LoadCrystalData.php", wwwform);
         while (!www.isDone)
         {
             yield return new WaitForEndOfFrame();
         }
         string text = www.text.Trim();
-        bool flag = text != string.Empty && text != "error";
-        if (flag)
+        if (text != string.Empty && text != "error")
         {
             string[] array = text.Split(',');
             for (int i = 0; i < 12; i++)
