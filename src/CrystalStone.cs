@@ -55,8 +55,7 @@ public class CrystalStone : MonoBehaviour
         DataStorage.purchaseOnShopTotal = 0;
         // Integer Random.Range excludes the upper bound, so the amount is 0 to 3, and 0 still
         // shows the panel and grants mood and points.
-        int randomAmount = Random.Range(0,4);
-        DataStorage.itemSelectedOnShopAmount = randomAmount;
+        DataStorage.itemSelectedOnShopAmount = Random.Range(0,4);
         DataStorage.itemSelectedOnShopID = crystalID;
         DatabaseManager.crystalPurchaseOnStoreRequest = true;
         string itemName = string.Empty;

@@ -2330,11 +2330,11 @@ public partial class DatabaseManager : MonoBehaviour
         return this.removeUnacceptableTags(str);
     }
 
-    public int GetSegmentsNameText(string base64String)
+    public int GetSegmentsNameText(string decodedText)
     {
         try
         {
-            string[] array = base64String.Split(new char[]
+            string[] array = decodedText.Split(new char[]
             {
                 ','
             });

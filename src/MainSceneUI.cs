@@ -479,7 +479,7 @@ public class MainSceneUI : MonoBehaviour
                 }else if(purchaseWithEmeraldsID == 1){ //Restore Energy
                     // Energy refill raises mood by one tenth of the missing energy. For example,
                     // energy 40 gives +6 mood.
-                    DataStorage.dragonMood += (int)((100 - DataStorage.dragonEnergy)/10);
+                    DataStorage.dragonMood += ((100 - DataStorage.dragonEnergy)/10);
                     resultsOnPurchaseDescription.text = "Your Dragon<color=#ffff00ff> Energy is now full</color>";
                     DataStorage.dragonEnergy = 100;
                 }else if(purchaseWithEmeraldsID == 2){ //Satisfy Hunger (Full stomach)
@@ -917,7 +917,6 @@ public class MainSceneUI : MonoBehaviour
 
     public void GetDate(){ //Guardar fecha de cuando se reviviro el dragon
         DateTime date;
-        date = new DateTime();
         date = System.DateTime.Now;
         day = date.Day;
         month = date.Month;
@@ -1459,13 +1458,13 @@ public class MainSceneUI : MonoBehaviour
         // example, strength with 4 skill level-ups at mood 70 gives (int)(20 * 1) * 1.5 = 30
         // health and 15 stamina.
         if(DataStorage.nature == 0){ //Strenght
-            Debug.Log((int)(20  * (DataStorage.skillsLevelUpAmount/ 4)) + " / AGREGADO");
-            dragonLevelUpHealthPointsIncrementAmount = (int)((int)(20  * (DataStorage.skillsLevelUpAmount/ 4)) * extra);
-            dragonLevelUpStaminaPointsIncrementAmount = (int)((int)(10 * (DataStorage.skillsLevelUpAmount/ 4)) * extra);
+            Debug.Log((20 * (DataStorage.skillsLevelUpAmount/ 4)) + " / AGREGADO");
+            dragonLevelUpHealthPointsIncrementAmount = (int)((20 * (DataStorage.skillsLevelUpAmount/ 4)) * extra);
+            dragonLevelUpStaminaPointsIncrementAmount = (int)((10 * (DataStorage.skillsLevelUpAmount/ 4)) * extra);
         }else if(DataStorage.nature == 1){ //Speed
-            Debug.Log((int)(20  * (DataStorage.skillsLevelUpAmount/ 4)) + " / AGREGADO");
-            dragonLevelUpHealthPointsIncrementAmount = (int)((int)(10 * (DataStorage.skillsLevelUpAmount/ 4)) * extra);
-            dragonLevelUpStaminaPointsIncrementAmount = (int)((int)(20 * (DataStorage.skillsLevelUpAmount/ 4)) * extra); //20 * multiplier
+            Debug.Log((20 * (DataStorage.skillsLevelUpAmount/ 4)) + " / AGREGADO");
+            dragonLevelUpHealthPointsIncrementAmount = (int)((10 * (DataStorage.skillsLevelUpAmount/ 4)) * extra);
+            dragonLevelUpStaminaPointsIncrementAmount = (int)((20 * (DataStorage.skillsLevelUpAmount/ 4)) * extra); //20 * multiplier
         }
 
 
@@ -1732,13 +1731,13 @@ public class MainSceneUI : MonoBehaviour
             purchaseWithEmeraldsTitle.text = "REFILL ENERGY";
             // Energy costs 1 emerald per 10 missing points, truncated, with a minimum of 1. For
             // example, energy 73 costs 2, and energy 95 costs 1.
-            temp = (int)((100 - DataStorage.dragonEnergy)/10);
+            temp = ((100 - DataStorage.dragonEnergy)/10);
             if(temp == 0){
                 temp = 1;
             }
             purchaseWithEmeraldsDescription.text = "Refill Energy <color=#ffff00ff>("+(100 - DataStorage.dragonEnergy)+" points)</color> for <color=#ffff00ff>" + temp + "</color> Emeralds?";
             emeraldsToPurchaseAmount = temp;
-            itemAmountToPurchaseWithEmeralds = 100 - (int)DataStorage.dragonEnergy;
+            itemAmountToPurchaseWithEmeralds = 100 - DataStorage.dragonEnergy;
         }else if(id == 2){ //Hunger
             purchaseWithEmeraldsTitle.text = "ELIMINATE HUNGER";
             purchaseWithEmeraldsDescription.text = "Satisfy your Dragon <color=#ffff00ff> Hunger</color> for <color=#ffff00ff>5</color> Emeralds?";

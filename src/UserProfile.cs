@@ -134,7 +134,7 @@ public class UserProfile : MonoBehaviour {
 
 			int itemPlace = -1;
 			for (int a = 0; a < DataStorage.Inventory.Count; a++) {
-				if (DataStorage.Inventory [a].ItemID == 14) {
+				if (DataStorage.Inventory [a].ItemID == itemID) {
 					itemPlace = a;
 				}
 			}
