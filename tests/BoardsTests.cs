@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// M22-M26: leaderboards, notifications, daily tasks, account and friends in the Main scene
+/// Leaderboards, notifications, daily tasks, account and friends in the Main scene
 /// built by example's Scenes, against the backend stand-in.
 /// </summary>
 public class BoardsTests
@@ -29,7 +29,6 @@ public class BoardsTests
         return Game.LoadMain();
     }
 
-    // M22
     [Fact]
     public void BoardsShowTheTopTenWithThePlayerHighlightedOrRankedBelow()
     {
@@ -83,7 +82,6 @@ public class BoardsTests
         Assert.False(boards.categoriesButtons[9].interactable);
     }
 
-    // M23
     [Fact]
     public void NotificationsShowIconsListPrizesCollectClaimAllAndOpenTheMarket()
     {
@@ -172,7 +170,6 @@ public class BoardsTests
         Assert.True(notifications.mainNotificationIcon.activeSelf && notifications.dailyNotificationIcon.activeSelf);
     }
 
-    // M24
     [Fact]
     public void DailyTasksShowTheirStateAndEachRewardKindIsCollected()
     {
@@ -260,7 +257,6 @@ public class BoardsTests
         Assert.Equal("Complete", profile.dailyTasksCollectInfoButton[0].text);
     }
 
-    // M25
     [Fact]
     public void AccountShowsItsFieldsAndProfileNameChangesFollowTheirRules()
     {
@@ -268,7 +264,7 @@ public class BoardsTests
         DataStorage.userEmail = "player@example.com";
         DataStorage.accountDateCreated = "2024-03-01";
         DataStorage.duelsWonAmount = 4;
-        MainSceneUI ui = Load();
+        Load();
         AccountProfile account = GameObject.Find("ScriptManager").GetComponent<AccountProfile>();
         account.DisplayAccountPanel();
         Assert.True(account.accountProfilePanel.activeSelf && account.accountPanel.activeSelf && !account.friendsPanel.activeSelf);
@@ -343,12 +339,11 @@ public class BoardsTests
         Assert.Equal("stormcrest", DataStorage.userProfileName);
     }
 
-    // M26
     [Fact]
     public void FriendsAreSearchedInvitedCancelledAcceptedAndDeclined()
     {
         Game.Reset();
-        MainSceneUI ui = Load();
+        Load();
         AccountProfile account = GameObject.Find("ScriptManager").GetComponent<AccountProfile>();
         GameServer.Player player = Game.Server.Player, aurora = Game.Server.Others[0], blaze = Game.Server.Others[1];
         account.DisplayFriendsPanel();

@@ -5,34 +5,34 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Jobs D1-D5: DatabaseManager's requests, started by their flags, against the backend stand-in.
+// DatabaseManager's requests, started by their flags, against the backend stand-in.
 // Each test runs the first frame before raising flags, as DatabaseManager.Start clears some.
 public class DatabaseTests
 {
-    static Player Server => Game.Server.Player;
+    static Player ServerPlayer => Game.Server.Player;
 
     static DatabaseManager Manager => GameObject.Find("DatabaseManager").GetComponent<DatabaseManager>();
 
-    // D1: the session key, the six data sets, an hour offline applied (to each of two trees),
-    // then the main scene with the loaded dragon (M1).
+    // The session key, the six data sets, an hour offline applied (to each of two trees),
+    // then the main scene with the loaded dragon.
     [Fact]
     public void SessionLoadsTheDataSetsAppliesTheOfflineHourAndOpensTheMainScene()
     {
         Game.Reset();
         Host.Frame();
-        Server.LastSaved = DateTime.Now.AddMinutes(-60).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-        Server.TreeType[1] = 2;
-        Server.TreeSecondsAlive[1] = 1200;
-        Server.TreeSecondsToFruit[1] = 900;
+        ServerPlayer.LastSaved = DateTime.Now.AddMinutes(-60).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        ServerPlayer.TreeType[1] = 2;
+        ServerPlayer.TreeSecondsAlive[1] = 1200;
+        ServerPlayer.TreeSecondsToFruit[1] = 900;
         // An unknown account's key request is refused, and asked again until it is answered.
         DataStorage.userID = 99;
         DatabaseManager.createRandomKey = true;
         Game.Frames();
         Assert.Equal(string.Empty, DataStorage.randomKey);
-        DataStorage.userID = Server.Id;
+        DataStorage.userID = ServerPlayer.Id;
 
         Assert.True(Host.RunUntil(() => ScenesLoader.loadMainScene, 1f));
-        Assert.Equal(Server.RandomKey, DataStorage.randomKey);
+        Assert.Equal(ServerPlayer.RandomKey, DataStorage.randomKey);
         Assert.Equal(0, DataStorage.clientServerDiffMinutes);
         Assert.All(DataStorage.dataSuccessfullyLoaded, Assert.True);
         Assert.Equal(("Ember", "Banana", 1200, "The spring festival starts today"), (DataStorage.dragonName, DataStorage.dragonFavoriteFoodName, DataStorage.userCoins, DataStorage.announcementDescription));
@@ -47,8 +47,8 @@ public class DatabaseTests
         Assert.Equal(4800, DataStorage.treeSecondsAlive[1]);
         Assert.Equal("60 Minutes has passed since your last login", DataStorage.offlineNotificationDescription[0]);
         Host.Frame();
-        Assert.Equal(77f, Server.Hunger, 3);
-        Assert.Equal(72, Server.Energy);
+        Assert.Equal(77f, ServerPlayer.Hunger, 3);
+        Assert.Equal(72, ServerPlayer.Energy);
 
         // Ember (type 2) wears the loaded colours in the slots of its type; the panel shows the
         // seeded nature and skill exp.
@@ -59,36 +59,36 @@ public class DatabaseTests
         Assert.Equal(("Nature : Strenght", "7 / 300"), (ui.dragonInfoPanelNature.text, ui.dragonInfoFlyPointsToNextLevel.text));
     }
 
-    // D1 branch: a heart lost offline was the last one, so the dragon is buried and the egg scene opens.
+    // A heart lost offline was the last one, so the dragon is buried and the egg scene opens.
     [Fact]
     public void DragonStarvedOfflineGoesToTheGraveyardAndTheEggSceneOpens()
     {
         Game.Reset();
         Host.Frame();
-        Server.LastSaved = DateTime.Now.AddMinutes(-60).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-        Server.Lives = 1;
-        Server.Hunger = 1;
-        DataStorage.userID = Server.Id;
+        ServerPlayer.LastSaved = DateTime.Now.AddMinutes(-60).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        ServerPlayer.Lives = 1;
+        ServerPlayer.Hunger = 1;
+        DataStorage.userID = ServerPlayer.Id;
         DatabaseManager.createRandomKey = true;
 
         Assert.True(Host.RunUntil(() => ScenesLoader.loadEggScene, 1f));
         Assert.False(ScenesLoader.loadMainScene);
         Assert.True(DataStorage.dragonIsDead);
-        Assert.Equal(new[] { "Ember" }, Server.Graveyard);
+        Assert.Equal(new[] { "Ember" }, ServerPlayer.Graveyard);
         Host.Frame();
-        Assert.Equal((0, -1), (Server.Lives, Server.DragonStage));
+        Assert.Equal((0, -1), (ServerPlayer.Lives, ServerPlayer.DragonStage));
     }
 
-    // D1 branch: the dragon data set fails, so loading waits until the 20 s watchdog loads it
+    // The dragon data set fails, so loading waits until the 20 s watchdog loads it
     // again, and again after a second failure.
     [Fact]
     public void LoadingWatchdogLoadsAFailedDragonDataSetAgain()
     {
         Game.Reset();
         Host.Frame();
-        string[] colors = Server.Colors;
-        Server.Colors = null;
-        DataStorage.userID = Server.Id;
+        string[] colors = ServerPlayer.Colors;
+        ServerPlayer.Colors = null;
+        DataStorage.userID = ServerPlayer.Id;
         DatabaseManager.createRandomKey = true;
         Host.Run(5f);
         Assert.Equal(new[] { false, true, true, true, true, true }, DataStorage.dataSuccessfullyLoaded);
@@ -97,22 +97,22 @@ public class DatabaseTests
         Host.Frame();
         Assert.False(DataStorage.dataSuccessfullyLoaded[0]);
 
-        Server.Colors = colors;
+        ServerPlayer.Colors = colors;
         Assert.True(Host.RunUntil(() => ScenesLoader.loadMainScene, 21f));
         Assert.True(DatabaseManager.errorLoadingAccount);
         Assert.Equal("Ember", DataStorage.dragonName);
     }
 
-    // D2: the profile blob (hex) into DataStorage, the save back, and the news.
+    // The profile blob (hex) into DataStorage, the save back, and the news.
     [Fact]
     public void ProfileLoadsAndSavesAndTheNewsReachTheNewsComponent()
     {
         Game.Reset();
         Host.Frame();
-        Server.ProfileSave[4] = "42";
-        Server.ProfileSave[8] = "3";
-        Server.ProfileSave[11] = "1";
-        DataStorage.profileID = Server.Id;
+        ServerPlayer.ProfileSave[4] = "42";
+        ServerPlayer.ProfileSave[8] = "3";
+        ServerPlayer.ProfileSave[11] = "1";
+        DataStorage.profileID = ServerPlayer.Id;
         DatabaseManager.loadProfile = true;
         Game.Frames();
         Assert.True(DatabaseManager.loadProfileResponse && DatabaseManager.loadProfileStatus);
@@ -122,7 +122,7 @@ public class DatabaseTests
         DatabaseManager.saveProfile = true;
         Game.Frames();
         Assert.True(DatabaseManager.saveProfileResponse);
-        Assert.Equal(("9", "42", "True,True,True,True"), (Server.ProfileSave[0], Server.ProfileSave[4], Server.ProfileSave[10]));
+        Assert.Equal(("9", "42", "True,True,True,True"), (ServerPlayer.ProfileSave[0], ServerPlayer.ProfileSave[4], ServerPlayer.ProfileSave[10]));
 
         // Loaded again: the saved emeralds come back.
         DatabaseManager.loadProfile = true;
@@ -136,14 +136,14 @@ public class DatabaseTests
         Assert.Equal((1, "Welcome back!\nNew trees grow in the garden."), (news.status, news.content));
     }
 
-    // D3: LoadTimedTasks keeps the first task with time left, LoadNewTimedTasks the last one.
+    // LoadTimedTasks keeps the first task with time left, LoadNewTimedTasks the last one.
     [Fact]
     public void TimedTasksLoadTheFirstTaskWithTimeLeftOrTheLastTask()
     {
         Game.Reset();
         Host.Frame();
-        Server.TimedTasks.Insert(0, new TimedTask { Id = 2, TimeToRefreshAgain = 60 });
-        Server.TimedTasks.Add(new TimedTask { Id = 5, Paid = true, TimeLeftToPlay = 300, TimeToRefreshAgain = 900, TotalTimeToPlay = 300 });
+        ServerPlayer.TimedTasks.Insert(0, new TimedTask { Id = 2, TimeToRefreshAgain = 60 });
+        ServerPlayer.TimedTasks.Add(new TimedTask { Id = 5, Paid = true, TimeLeftToPlay = 300, TimeToRefreshAgain = 900, TotalTimeToPlay = 300 });
         DatabaseManager.loadTimedTaskFromDatabase = true;
         Game.Frames();
         Assert.Equal((3, false, 600, 3600, 600), (DataStorage.dailyTaskTimedID, DataStorage.dailyTaskTimedPaid, DataStorage.dailyTaskTimedTimeLeftToPlay, DataStorage.dailyTaskTimedTimeToRefreshAgain, DataStorage.dailyTaskTimedTotalTimeToPlay));
@@ -153,7 +153,7 @@ public class DatabaseTests
         Assert.Equal((5, true, 300), (DataStorage.dailyTaskTimedID, DataStorage.dailyTaskTimedPaid, DataStorage.dailyTaskTimedTimeLeftToPlay));
     }
 
-    // D4: the saves Update starts when DataStorage values change, decoded from their glyph frames.
+    // The saves Update starts when DataStorage values change, decoded from their glyph frames.
     [Fact]
     public void DataStorageChangesAreSavedOnTheServer()
     {
@@ -186,18 +186,18 @@ public class DatabaseTests
         DataStorage.keyName = "Apple";
         Game.Frames();
 
-        Assert.Equal((1, 0, 40), (Server.Music, Server.Sounds, Server.MusicVolume));
-        Assert.Equal((12, 3, 2), (Server.TutorialStep, Server.TutorialCompletedSteps, Server.Protection));
-        Assert.Equal((2, 77, 2, true), (Server.Lives, Server.Emeralds, Server.TouchedEggs, Server.Button1Used));
-        Assert.Equal((2, 11), (Server.Template, Server.Modifiers[5]));
+        Assert.Equal((1, 0, 40), (ServerPlayer.Music, ServerPlayer.Sounds, ServerPlayer.MusicVolume));
+        Assert.Equal((12, 3, 2), (ServerPlayer.TutorialStep, ServerPlayer.TutorialCompletedSteps, ServerPlayer.Protection));
+        Assert.Equal((2, 77, 2, true), (ServerPlayer.Lives, ServerPlayer.Emeralds, ServerPlayer.TouchedEggs, ServerPlayer.Button1Used));
+        Assert.Equal((2, 11), (ServerPlayer.Template, ServerPlayer.Modifiers[5]));
         // A ten-digit timer has a two-digit length in the frame.
-        Assert.Equal((true, 1700028795), (Server.Sick, Server.SickTimer));
-        Assert.Equal((2, 30), (Server.BundlesMultiplier, Server.DoubleBundleTimer));
-        Assert.Equal((55.5f, 3, "Apple"), (Server.Hunger, Server.RandomFood, Server.KeyName));
+        Assert.Equal((true, 1700028795), (ServerPlayer.Sick, ServerPlayer.SickTimer));
+        Assert.Equal((2, 30), (ServerPlayer.BundlesMultiplier, ServerPlayer.DoubleBundleTimer));
+        Assert.Equal((55.5f, 3, "Apple"), (ServerPlayer.Hunger, ServerPlayer.RandomFood, ServerPlayer.KeyName));
         Assert.False(DatabaseManager.updateBundleMultiplier);
     }
 
-    // D4: the saves other scripts raise by flag.
+    // The saves other scripts raise by flag.
     [Fact]
     public void SaveFlagsStoreTheDragonInventoryTutorialFeedbackAndEndTheSession()
     {
@@ -215,26 +215,26 @@ public class DatabaseTests
         DatabaseManager.saveDragonStatsProgress = true;
         DataStorage.Inventory.Add(new Item { ItemID = 3, Amount = 17 });
         DatabaseManager.updateUserInventory = true;
-        Server.LastLogin = "2020-01-01 00:00:00";
+        ServerPlayer.LastLogin = "2020-01-01 00:00:00";
         DatabaseManager.updateLastAccountSessionActivity = true;
         DataStorage.tutorialStep = 16;
         DatabaseManager.saveTutorialProgress = true;
         Settings.feedbackContent = "More trees please";
         DatabaseManager.saveFeedback = true;
-        Server.RandomKey = DataStorage.randomKey = "5a5a";
+        ServerPlayer.RandomKey = DataStorage.randomKey = "5a5a";
         DatabaseManager.signOut = true;
         Game.Frames();
 
-        Assert.Equal((33.25f, 44, 55, 66, 1234), (Server.Hunger, Server.Energy, Server.Mood, Server.Points, Server.SecondsOnline));
-        Assert.Equal((4, 450, 5, 450), (Server.FlyLevel, Server.FlyExp, Server.Level, Server.TotalExp));
-        Assert.Equal((3, 17, -1), (Server.ItemID[0], Server.ItemAmount[0], Server.ItemID[1]));
-        Assert.NotEqual("2020-01-01 00:00:00", Server.LastLogin);
-        Assert.Equal(16, Server.TutorialStep);
+        Assert.Equal((33.25f, 44, 55, 66, 1234), (ServerPlayer.Hunger, ServerPlayer.Energy, ServerPlayer.Mood, ServerPlayer.Points, ServerPlayer.SecondsOnline));
+        Assert.Equal((4, 450, 5, 450), (ServerPlayer.FlyLevel, ServerPlayer.FlyExp, ServerPlayer.Level, ServerPlayer.TotalExp));
+        Assert.Equal((3, 17, -1), (ServerPlayer.ItemID[0], ServerPlayer.ItemAmount[0], ServerPlayer.ItemID[1]));
+        Assert.NotEqual("2020-01-01 00:00:00", ServerPlayer.LastLogin);
+        Assert.Equal(16, ServerPlayer.TutorialStep);
         Assert.Equal(new[] { "More trees please" }, Game.Server.Feedback);
-        Assert.Equal(("", ""), (Server.RandomKey, DataStorage.randomKey));
+        Assert.Equal(("", ""), (ServerPlayer.RandomKey, DataStorage.randomKey));
     }
 
-    // D5: market offers out, back and bought, a tree bought on the other market, sales claimed.
+    // Market offers out, back and bought, a tree bought on the other market, sales claimed.
     [Fact]
     public void MarketOffersAreMadeWithdrawnBoughtAndTheirSalesClaimed()
     {
@@ -248,7 +248,7 @@ public class DatabaseTests
         Game.Frames();
         Offer offer = Game.Server.Market.Last();
         Assert.True(DatabaseManager.createMarketOfferSuccess);
-        Assert.Equal((Server.Id, 2, 7), (offer.SellerId, offer.Amount, offer.Price));
+        Assert.Equal((ServerPlayer.Id, 2, 7), (offer.SellerId, offer.Amount, offer.Price));
         Assert.Equal(3, DataStorage.Inventory[0].Amount);
 
         DataStorage.ownMarketOfferID = offer.Id;
@@ -263,7 +263,7 @@ public class DatabaseTests
         Game.Frames();
         Assert.True(DatabaseManager.purchaseOnGlobalMarketSuccess);
         Assert.Equal("Banana x2", DataStorage.Inventory.Select(i => i.Name + " x" + i.Amount).Last());
-        Assert.Equal((1180, 5), (Server.Coins, DataStorage.userProfilePoints));
+        Assert.Equal((1180, 5), (ServerPlayer.Coins, DataStorage.userProfilePoints));
 
         Host.LoadScene("Main");
         MarketScript screen = MarketScript.instance;
@@ -281,10 +281,10 @@ public class DatabaseTests
 
         DatabaseManager.claimAllMarketSales = true;
         Game.Frames();
-        Assert.Equal((40, 920, 920), (DataStorage.selectedMarketNotificationCoinsAmount, DataStorage.userCoins, Server.Coins));
+        Assert.Equal((40, 920, 920), (DataStorage.selectedMarketNotificationCoinsAmount, DataStorage.userCoins, ServerPlayer.Coins));
     }
 
-    // D5: items and crystals used, bought and reloaded; duel reward and counters.
+    // Items and crystals used, bought and reloaded; duel reward and counters.
     [Fact]
     public void InventoryAndCrystalsAreUsedBoughtAndReloaded()
     {
@@ -295,13 +295,13 @@ public class DatabaseTests
         DatabaseManager.inventoryItemRequest = true;
         Game.Frames();
         Assert.True(DatabaseManager.inventoryItemRequestResponse);
-        Assert.Equal((4, 4), (Server.ItemAmount[0], DataStorage.Inventory[0].Amount));
+        Assert.Equal((4, 4), (ServerPlayer.ItemAmount[0], DataStorage.Inventory[0].Amount));
 
         DataStorage.usedItemFromInventoryID = 6;
         DataStorage.usedItemFromInventoryAmount = 2;
         DatabaseManager.inventoryCrystalRequest = true;
         Game.Frames();
-        Assert.Equal((1, 1), (Server.Crystals[6], DataStorage.crystalAmount[6]));
+        Assert.Equal((1, 1), (ServerPlayer.Crystals[6], DataStorage.crystalAmount[6]));
 
         DataStorage.itemSelectedOnShopID = 2;
         DataStorage.itemSelectedOnShopAmount = 3;
@@ -314,7 +314,7 @@ public class DatabaseTests
         DataStorage.itemSelectedOnShopID = 9;
         DatabaseManager.crystalPurchaseOnStoreRequest = true;
         Game.Frames();
-        Assert.Equal((3, 1140), (DataStorage.crystalAmount[9], Server.Coins));
+        Assert.Equal((3, 1140), (DataStorage.crystalAmount[9], ServerPlayer.Coins));
 
         DataStorage.coinsWonOnDuelReward = 25;
         DataStorage.crystalWonOnDuelRewardType = 9;
@@ -325,15 +325,15 @@ public class DatabaseTests
         DataStorage.duelsWonAmount = 3;
         DatabaseManager.incrementUserProfileAmount = true;
         Game.Frames();
-        Server.Emeralds = 12;
+        ServerPlayer.Emeralds = 12;
         DatabaseManager.reloadCoinsData = DatabaseManager.reloadEmeraldsData = DatabaseManager.reloadCrystalsData = true;
         Game.Frames();
         Assert.Equal((1165, 12, 5), (DataStorage.userCoins, DataStorage.userEmeralds, DataStorage.crystalAmount[9]));
         Assert.True(DatabaseManager.reloadCoinsDataStatus);
-        Assert.Equal((4, 3), (Server.DuelsPlayed, Server.DuelsWon));
+        Assert.Equal((4, 3), (ServerPlayer.DuelsPlayed, ServerPlayer.DuelsWon));
     }
 
-    // D5: opponents at the minigame stage, one duel opponent's points, the trees saved.
+    // Opponents at the minigame stage, one duel opponent's points, the trees saved.
     [Fact]
     public void OpponentsLoadAndTreesArePlantedSavedAndDeleted()
     {
@@ -357,7 +357,7 @@ public class DatabaseTests
         DatabaseManager.deleteTreeID = 0;
         DatabaseManager.deleteTreeInfo = true;
         Game.Frames();
-        Assert.Equal((0, 2), (Server.TreeType[0], Server.TreeType[3]));
+        Assert.Equal((0, 2), (ServerPlayer.TreeType[0], ServerPlayer.TreeType[3]));
 
         DataStorage.treeSecondsAlive[3] = 125;
         DataStorage.plantTimeToProduceFruit[3] = 475;
@@ -366,10 +366,10 @@ public class DatabaseTests
         DatabaseManager.treeIDsToSave.AddRange(new[] { 3, 12 });
         DatabaseManager.updateTreeInfo = true;
         Game.Frames();
-        Assert.Equal((125, 475, 1, 10), (Server.TreeSecondsAlive[3], Server.TreeSecondsToFruit[3], Server.TreeFruits[3], Server.TreeSecondsAlive[12]));
+        Assert.Equal((125, 475, 1, 10), (ServerPlayer.TreeSecondsAlive[3], ServerPlayer.TreeSecondsToFruit[3], ServerPlayer.TreeFruits[3], ServerPlayer.TreeSecondsAlive[12]));
     }
 
-    // D5: the public coroutines no flag starts run when started.
+    // The public coroutines no flag starts run when started.
     [Fact]
     public void PublicCoroutinesWithoutAFlagRunWhenStarted()
     {
@@ -392,7 +392,7 @@ public class DatabaseTests
         Assert.Equal(("crate", 14, 120), (offer.Kind, offer.ItemID, offer.Price));
 
         manager.StartCoroutine(manager.CreateDragonOnGraveyard());
-        Assert.Equal(new[] { "Ember" }, Server.Graveyard);
+        Assert.Equal(new[] { "Ember" }, ServerPlayer.Graveyard);
     }
 
     // The failure answers of the requests with a failure branch.
@@ -405,7 +405,7 @@ public class DatabaseTests
         DatabaseManager.loadProfile = true;
         Game.Server.News = null;
         DatabaseManager.getNewsFromServer = true;
-        Server.TimedTasks.Clear();
+        ServerPlayer.TimedTasks.Clear();
         DatabaseManager.loadTimedTaskFromDatabase = true;
         Assert.True(Host.RunUntil(() => DatabaseManager.newsReady, 1f));
         Assert.True(DatabaseManager.loadProfileResponse);
@@ -424,7 +424,7 @@ public class DatabaseTests
         DatabaseManager.deleteOfferFromMarket = true;
         DataStorage.idOfMarketPurchase = 2;
         DataStorage.itemSelectedOnMarketAmount = 4;
-        Server.Coins = 99;
+        ServerPlayer.Coins = 99;
         DatabaseManager.purchaseOnGlobalMarketRequest = true;
         DataStorage.itemSelectedOnShopID = 2;
         DataStorage.purchaseOnShopTotal = 100;
@@ -441,7 +441,7 @@ public class DatabaseTests
         Assert.True(DatabaseManager.itemPurchaseOnStoreResponse && !DatabaseManager.itemPurchaseOnStoreSuccess);
         Assert.True(DatabaseManager.errorUsingCrystals && !DatabaseManager.inventoryCrystalRequestResponse);
         Assert.True(DatabaseManager.purchaseWithEmeraldsResponse && !DatabaseManager.purchaseWithEmeraldsSuccess);
-        Assert.Equal((99, 30, 2), (Server.Coins, Server.Emeralds, Server.Crystals[0]));
+        Assert.Equal((99, 30, 2), (ServerPlayer.Coins, ServerPlayer.Emeralds, ServerPlayer.Crystals[0]));
 
         // An item the server does not hold: "error on amount", and the inventory is reloaded.
         DataStorage.Inventory.Add(new Item { ItemID = 7, Amount = 1 });
@@ -452,8 +452,8 @@ public class DatabaseTests
         Assert.Equal(new[] { 0, 14 }, DataStorage.Inventory.Select(i => i.ItemID));
 
         // A profile never saved is answered, without data.
-        Server.ProfileSaves = 0;
-        DataStorage.profileID = Server.Id;
+        ServerPlayer.ProfileSaves = 0;
+        DataStorage.profileID = ServerPlayer.Id;
         DatabaseManager.loadProfile = true;
         Game.Frames();
         Assert.True(DatabaseManager.loadProfileResponse && !DatabaseManager.loadProfileStatus);

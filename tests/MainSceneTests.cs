@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// M1-M11: the Main scene built by example's Scenes, run through the engine's frames and the
+/// The Main scene built by example's Scenes, run through the engine's frames and the
 /// handlers its buttons call.
 /// </summary>
 public class MainSceneTests
@@ -22,12 +22,11 @@ public class MainSceneTests
         DataStorage.announcementAlreadyDisplayed = true;
     }
 
-    static string Sprite(Image image)
+    static string SpriteName(Image image)
     {
         return image.sprite.name;
     }
 
-    // M1
     [Fact]
     public void SpawnPlacesTheDragonAndForStageZeroItsEgg()
     {
@@ -67,7 +66,6 @@ public class MainSceneTests
         Assert.Null(GameObject.Find("InstantiateDragon"));
     }
 
-    // M2
     [Fact]
     public void NamingRejectsAnUnsuitableNameAndAcceptsAValidOne()
     {
@@ -107,7 +105,7 @@ public class MainSceneTests
         Assert.NotEmpty(DataStorage.dragonsSimilarStageDatabaseID);
     }
 
-    // M3 in the scene and M4: the tick's values reach the bars every half second.
+    // The tick's values reach the bars every half second.
     [Fact]
     public void BarsShowTheVitalsCoinsAndMoodBand()
     {
@@ -128,7 +126,7 @@ public class MainSceneTests
         Assert.True(ui.dragonEnergyTimerPanel.activeSelf);
         Assert.Equal("04:59", ui.dragonEnergyTimerAmount.text);
         Assert.Equal(1f, ui.dragonEnergyTimerSlider.value);
-        Assert.Equal("Mood_4", Sprite(ui.dragonMoodImageTop));
+        Assert.Equal("Mood_4", SpriteName(ui.dragonMoodImageTop));
         Assert.Equal("Overjoyed", DataStorage.dragonMoodDesc_1);
         Assert.Equal(70f, ui.dragonMoodSliderTop.value);
 
@@ -137,7 +135,7 @@ public class MainSceneTests
         {
             DataStorage.dragonMood = mood;
             Host.Run(0.5f);
-            Assert.Equal(icon, Sprite(ui.dragonMoodImageTop));
+            Assert.Equal(icon, SpriteName(ui.dragonMoodImageTop));
             Assert.Equal(desc, DataStorage.dragonMoodDesc_1);
         }
         DataStorage.dragonEnergy = 100;
@@ -145,7 +143,6 @@ public class MainSceneTests
         Assert.False(ui.dragonEnergyTimerPanel.activeSelf);
     }
 
-    // M5
     [Fact]
     public void DragonPanelShowsTheDragonAndItsPagesWrap()
     {
@@ -170,8 +167,8 @@ public class MainSceneTests
         Assert.True(ui.dragonInfoPanelAnimator.GetBool("DisplayDragonPanel"));
         Assert.Equal("Smaug", ui.dragonInfoPanelName.text);
         Assert.True(ui.dragonInfoPanelGenderIcon[1].activeSelf);
-        Assert.Equal("HeartIcon", Sprite(ui.dragonInfoPanelHeartIcon[1]));
-        Assert.Equal("HeartIconFrame", Sprite(ui.dragonInfoPanelHeartIcon[2]));
+        Assert.Equal("HeartIcon", SpriteName(ui.dragonInfoPanelHeartIcon[1]));
+        Assert.Equal("HeartIconFrame", SpriteName(ui.dragonInfoPanelHeartIcon[2]));
         Assert.Equal("50%", ui.dragonInfoPanelHungerPercentage.text);
         Assert.Equal("Nature : Speed", ui.dragonInfoPanelNature.text);
         Assert.Equal("80%", ui.dragonInfoPanelEnergyPercentage.text);
@@ -204,7 +201,7 @@ public class MainSceneTests
         Assert.False(ui.dragonInfoPanel.activeSelf);
     }
 
-    // M6: a power crystal whose drip levels the power skill, the fourth skill level-up.
+    // A power crystal whose drip levels the power skill, the fourth skill level-up.
     [Fact]
     public void CrystalLevelsASkillAndTheDragonToTheConfirmedStats()
     {
@@ -289,7 +286,6 @@ public class MainSceneTests
         Assert.Equal(("Health Points +20", "Stamina Points +10"), (ui.dragonLevelUpHealthPointsIncremented.text, ui.dragonLevelUpStaminaPointsIncremented.text));
     }
 
-    // M7
     [Fact]
     public void EmeraldPurchasesApplyTheirResultAndRefuseWhatCannotBeBought()
     {
@@ -367,7 +363,6 @@ public class MainSceneTests
         Assert.Equal(50, DataStorage.dragonEnergy);
     }
 
-    // M8
     [Fact]
     public void HeartsAreLostAndRefilledAndTheDragonPettedAndAbandoned()
     {
@@ -381,8 +376,8 @@ public class MainSceneTests
         DataStorage.dragonHunger = 0.0001f;
         Host.Run(1f);
         Assert.True(ui.dragonLoseHeartPanel.activeSelf);
-        Assert.Equal("HeartIcon", Sprite(ui.dragonLoseHeartIcons[0]));
-        Assert.Equal("HeartIconFrame", Sprite(ui.dragonLoseHeartIcons[1]));
+        Assert.Equal("HeartIcon", SpriteName(ui.dragonLoseHeartIcons[0]));
+        Assert.Equal("HeartIconFrame", SpriteName(ui.dragonLoseHeartIcons[1]));
         Assert.Equal("Your Dragon has lost one of its hearts because he was very sick. If he lose his 3 Hearts he will die.", ui.dragonLoseHeartDesc.text);
         Assert.False(DataStorage.dragonIsSick);
         Assert.True(DataStorage.freezeDragonMovement);
@@ -394,8 +389,8 @@ public class MainSceneTests
         Host.Frame();
         Assert.Equal("Your dragon recover her SECOND heart.", ui.refillHeartDescription.text);
         Assert.Equal(2, DataStorage.dragonLives);
-        Assert.Equal("HeartIcon", Sprite(ui.refillHeartsFrames[0]));
-        Assert.Equal("HeartIconFrame", Sprite(ui.refillHeartsFrames[1]));
+        Assert.Equal("HeartIcon", SpriteName(ui.refillHeartsFrames[0]));
+        Assert.Equal("HeartIconFrame", SpriteName(ui.refillHeartsFrames[1]));
         Host.Run(0.5f);
         Assert.True(ui.heartsToRefillIcon[1].activeSelf);
         Assert.Equal(2, Game.Server.Player.Lives);
@@ -433,7 +428,7 @@ public class MainSceneTests
         Assert.Equal(-1, Game.Server.Player.DragonStage);
     }
 
-    // M8: the last heart lost ends in the egg scene.
+    // The last heart lost ends in the egg scene.
     [Fact]
     public void LastHeartLostShowsThePassingAndLeavesForTheEggScene()
     {
@@ -444,14 +439,13 @@ public class MainSceneTests
         DataStorage.dragonHunger = 0.0001f;
         Host.Run(1f);
         Assert.Equal("Your Dragon has lost all his hearts and pass away", ui.dragonLoseHeartDesc.text);
-        Assert.Equal("HeartIconFrame", Sprite(ui.dragonLoseHeartIcons[0]));
+        Assert.Equal("HeartIconFrame", SpriteName(ui.dragonLoseHeartIcons[0]));
         ui.ClickContinueOnDragonLoseHeartButton();
         Assert.True(ui.dragonLoseHeartPanel.activeSelf);
         Host.Run(0.1f);
         Assert.Null(GameObject.Find("ScriptManager"));
     }
 
-    // M9
     [Fact]
     public void EventPanelsShowOneAtATimeInTheirOrderAfterFiveSeconds()
     {
@@ -485,7 +479,6 @@ public class MainSceneTests
         Assert.False(ui.eventPanel.activeSelf);
     }
 
-    // M10
     [Fact]
     public void LostConnectionCountsDownFifteenSecondsToLogOut()
     {
@@ -515,7 +508,6 @@ public class MainSceneTests
         Assert.Equal("", Game.Server.Player.RandomKey);
     }
 
-    // M11
     [Fact]
     public void PanelsOpenAndCloseAsTheirButtonsAsk()
     {
@@ -578,7 +570,7 @@ public class MainSceneTests
 
         ui.DisplayReceivedItemPanel(0, 2, 3);
         Assert.Equal("You received <color=#ffff00ff>3</color> Bananas", ui.receivedItemDescription.text);
-        Assert.Equal("Banana", Sprite(ui.receivedItemImage));
+        Assert.Equal("Banana", SpriteName(ui.receivedItemImage));
         ui.ClickDisableReceivedItemPanel();
         Assert.False(ui.receivedItemPanel.activeSelf);
 

@@ -10,7 +10,7 @@ public class StartTests
         return GameObject.Find(name).GetComponent<T>();
     }
 
-    // L1: the server's version against the build's; the loading sprite cycles until they match.
+    // The server's version against the build's; the loading sprite cycles until they match.
     [Fact]
     public void VersionCheckLoadsTheSplashScreenOrShowsTheUpgradePanel()
     {
@@ -43,7 +43,7 @@ public class StartTests
         }
     }
 
-    // L2: without a connection the check waits behind the panel until a retry finds the server.
+    // Without a connection the check waits behind the panel until a retry finds the server.
     [Fact]
     public void NoConnectionPanelWaitsUntilARetryReachesTheServer()
     {
@@ -67,7 +67,7 @@ public class StartTests
         Assert.True(DataStorage.internetConnectionStatus);
     }
 
-    // L3: the upgrade buttons open the server's download link and the store page.
+    // The upgrade buttons open the server's download link and the store page.
     [Fact]
     public void UpgradeLinksOpenTheDownloadLinkAndTheStore()
     {
@@ -86,7 +86,7 @@ public class StartTests
         Assert.StartsWith("OpenURL: https://play.google.com/store/apps/details?id=", opened[1]);
     }
 
-    // S1: the login labels in the DataStorage colours; only error 0 has a message.
+    // The login labels in the DataStorage colours; only error 0 has a message.
     [Fact]
     public void LoginLabelsTakeTheColoursAndTheEmptyUsernameError()
     {
@@ -106,7 +106,7 @@ public class StartTests
         Assert.Equal("<color=#F95C5CFF>username input cannot be empty</color>", labels.loginErrorDisplay.text);
     }
 
-    // S2: an empty username is refused; a wrong password fails the hash check, the right one the
+    // An empty username is refused; a wrong password fails the hash check, the right one the
     // reply check, an unknown username the server's answer, all with the error text; a passed
     // check would start the session.
     [Fact]
@@ -123,7 +123,7 @@ public class StartTests
 
         (string username, string password)[] logins =
         {
-            (Game.Server.Player.Username, "wrong"), (Game.Server.Player.Username, GameServer.Server.SeedPassword), ("Guest1234567", "secret"),
+            (Game.Server.Player.Username, "wrong"), (Game.Server.Player.Username, GameServer.Server.SeedPassword), ("Guest1234567", GameServer.Server.SeedPassword),
         };
         foreach ((string username, string password) in logins)
         {
@@ -153,7 +153,7 @@ public class StartTests
         Assert.True(DatabaseManager.createRandomKey);
     }
 
-    // S3: a guest account with the entered password, its Guest name shown.
+    // A guest account with the entered password, its Guest name shown.
     [Fact]
     public void GuestAccountIsCreatedWithTheHashedPassword()
     {
@@ -177,7 +177,7 @@ public class StartTests
         Assert.False(DatabaseManager.createAccountStatus);
     }
 
-    // S4: the recovery key sent, a wrong and the right code checked, the new password stored.
+    // The recovery key sent, a wrong and the right code checked, the new password stored.
     [Fact]
     public void RecoveryRequestsAnswerOneOrMinusTwoOnAWrongCode()
     {
@@ -201,7 +201,7 @@ public class StartTests
         Assert.True(BCrypt.Net.BCrypt.Verify("newsecret", Game.Server.Player.PasswordHash));
     }
 
-    // E1: a new account's session opens the Egg scene; the picked egg is saved as a stage-0
+    // A new account's session opens the Egg scene; the picked egg is saved as a stage-0
     // dragon of a drawn type with three hearts and a random look (colours 0 and 8 keep variant 0),
     // then the Main scene shows the egg holding its dragon.
     [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 public class VitalsTests
 {
-    // M3: the one-second vitals tick of the persistent GlobalTimer, run through the engine's frames.
+    // The one-second vitals tick of the persistent GlobalTimer, run through the engine's frames.
     [Fact]
     public void TickDrainsHungerLosesAHeartBelowZeroAndRestoresEnergyEveryFiveMinutes()
     {

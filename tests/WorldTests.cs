@@ -7,14 +7,14 @@ using Xunit;
 public class WorldTests
 {
     // The main scene after its first frame (the dragon spawned at the origin).
-    static void LoadMain()
+    static void LoadMainFirstFrame()
     {
         Host.LoadScene("Main");
         Host.Frame();
     }
 
     // A scene object by name, inactive ones too.
-    static GameObject Object(string name)
+    static GameObject SceneObject(string name)
     {
         return Host.SceneObjects.First(g => g.name == name);
     }
@@ -26,13 +26,13 @@ public class WorldTests
         return new PointerEventData { position = new Vector2(x, y) };
     }
 
-    // M15: zero resistance lights the fire once (+1 point), smoke follows, and it burns out after fireLife.
+    // Zero resistance lights the fire once (+1 point), smoke follows, and it burns out after fireLife.
     [Fact]
     public void FlamableObjectCatchesFireAtZeroResistanceAndBurnsOut()
     {
         Game.Reset();
-        LoadMain();
-        FlamableObject bush = Object("FlamableBush_0").GetComponent<FlamableObject>();
+        LoadMainFirstFrame();
+        FlamableObject bush = SceneObject("FlamableBush_0").GetComponent<FlamableObject>();
         bush.flamableResitance = 5f;
         bush.VerifyStatus();
         Assert.False(bush.fireGo.activeSelf);
@@ -55,14 +55,14 @@ public class WorldTests
         Assert.False(bush.smokeGO.activeSelf);
     }
 
-    // M16: one coin pile for the coin tier, and the coin count only with the dragon within 5 units.
+    // One coin pile for the coin tier, and the coin count only with the dragon within 5 units.
     [Fact]
     public void GoldChestShowsThePileOfTheCoinTierAndTheCountNearby()
     {
         Game.Reset();
         DataStorage.userCoins = 10;
-        LoadMain();
-        GoldChest chest = Object("GoldChest").GetComponent<GoldChest>();
+        LoadMainFirstFrame();
+        GoldChest chest = SceneObject("GoldChest").GetComponent<GoldChest>();
         int[] coins = { 10, 11, 100, 200, 500 };
         for (int tier = 0; tier < coins.Length; tier++)
         {
@@ -78,13 +78,13 @@ public class WorldTests
         Assert.Equal("500", chest.chestUserCoins.text);
     }
 
-    // M17: the first ring shows, shrinks after 5 s and hands on when shrunk or passed by the Player.
+    // The first ring shows, shrinks after 5 s and hands on when shrunk or passed by the Player.
     [Fact]
     public void RingsShrinkAndHandOnWhenTimedOutOrPassed()
     {
         Game.Reset();
-        LoadMain();
-        FlyTargetManager manager = Object("FlyTargets").GetComponent<FlyTargetManager>();
+        LoadMainFirstFrame();
+        FlyTargetManager manager = SceneObject("FlyTargets").GetComponent<FlyTargetManager>();
         GameObject[] rings = manager.targetsAtFlyRoute_0;
         manager.activateMinigame = true;
         Host.Frame();
@@ -111,13 +111,13 @@ public class WorldTests
         Assert.False(rings[4].activeSelf);
     }
 
-    // M18: after 1.5 s the projectile flies an arc onto DataStorage.throwObjectTarget, 10 units away.
+    // After 1.5 s the projectile flies an arc onto DataStorage.throwObjectTarget, 10 units away.
     [Fact]
     public void ProjectileFliesAnArcToTheThrowTarget()
     {
         Game.Reset();
-        LoadMain();
-        GameObject projectile = Object("ThrownObject");
+        LoadMainFirstFrame();
+        GameObject projectile = SceneObject("ThrownObject");
         Vector3 start = projectile.transform.position;
         projectile.SetActive(true);
         Host.Run(1.4f);
@@ -130,13 +130,13 @@ public class WorldTests
         Assert.True(Vector3.Distance(projectile.transform.position, DataStorage.throwObjectTarget.transform.position) < 0.5f);
     }
 
-    // M19: press, drag and release on both joysticks; input is clamped to the background radius (100).
+    // Press, drag and release on both joysticks; input is clamped to the background radius (100).
     [Fact]
     public void JoysticksClampTheirInputAndClearItOnRelease()
     {
         Game.Reset();
-        LoadMain();
-        FixedJoystick fixedStick = Object("FixedJoystick").GetComponent<FixedJoystick>();
+        LoadMainFirstFrame();
+        FixedJoystick fixedStick = SceneObject("FixedJoystick").GetComponent<FixedJoystick>();
         fixedStick.OnPointerDown(Pointer(200f, 150f));
         Assert.Equal(new Vector2(0.5f, 0f), fixedStick.inputVector);
         Assert.Equal(new Vector2(50f, 0f), fixedStick.handle.anchoredPosition);
@@ -149,7 +149,7 @@ public class WorldTests
         Assert.Equal(Vector2.zero, fixedStick.handle.anchoredPosition);
         Assert.Equal(0f, DataStorage.verticalJoysticValue);
 
-        FloatingJoystick floating = Object("FloatingJoystick").GetComponent<FloatingJoystick>();
+        FloatingJoystick floating = SceneObject("FloatingJoystick").GetComponent<FloatingJoystick>();
         Assert.False(floating.background.gameObject.activeSelf);
         floating.OnPointerDown(Pointer(400f, 300f));
         Assert.True(floating.background.gameObject.activeSelf);
@@ -165,12 +165,12 @@ public class WorldTests
         Assert.Equal(0f, DataStorage.horizontalJoystickValue);
     }
 
-    // M20: each animation flag plays its action on the dragon once; flags raised together play in order.
+    // Each animation flag plays its action on the dragon once; flags raised together play in order.
     [Fact]
     public void AnimationFlagsPlayTheirActionsOnTheDragon()
     {
         Game.Reset();
-        LoadMain();
+        LoadMainFirstFrame();
         Animal animal = Dragon.GetComponent<Animal>();
         (System.Action raise, int action)[] flags =
         {
@@ -196,14 +196,14 @@ public class WorldTests
         Assert.False(DragonAnimations.startDragonDigAnimation);
     }
 
-    // M21: the mini-game tutorial opened by the minigames button steps through 5 panels, the store one
+    // The mini-game tutorial opened by the minigames button steps through 5 panels, the store one
     // through 6; each end saves its id.
     [Fact]
     public void TutorialsStepThroughTheirPanelsAndSaveTheirId()
     {
         Game.Reset();
-        LoadMain();
-        MainSceneUI ui = Object("ScriptManager").GetComponent<MainSceneUI>();
+        LoadMainFirstFrame();
+        MainSceneUI ui = SceneObject("ScriptManager").GetComponent<MainSceneUI>();
         AdvancedTutorial tutorial = ui.advancedTutorialScript;
         ui.ClickMinigamesPanelButton();
         Assert.True(tutorial.minigamesTutorialPanels[0].activeSelf);
@@ -233,17 +233,17 @@ public class WorldTests
         Assert.True(Game.Server.Player.StoresTutorial);
     }
 
-    // M13: a tree bought on the market shows the free places' grids; a cancel ends the choice,
+    // A tree bought on the market shows the free places' grids; a cancel ends the choice,
     // and a pick plants the next one with the progress bar and saves it. It grows through its
     // stages, bears fruit up to capacity and dies; live trees are saved every 120 s.
     [Fact]
     public void BoughtTreeIsPlantedOnThePickedPlaceGrowsBearsFruitDiesAndIsSaved()
     {
         Game.Reset();
-        LoadMain();
-        MainSceneUI ui = Object("ScriptManager").GetComponent<MainSceneUI>();
-        PlantATree planting = Object("Garden").GetComponent<PlantATree>();
-        TreePlantedInfo[] places = Object("Garden").GetComponent<TreePlantManager>().plantPlaces;
+        LoadMainFirstFrame();
+        MainSceneUI ui = SceneObject("ScriptManager").GetComponent<MainSceneUI>();
+        PlantATree planting = SceneObject("Garden").GetComponent<PlantATree>();
+        TreePlantedInfo[] places = SceneObject("Garden").GetComponent<TreePlantManager>().plantPlaces;
         void Buy(GameServer.Offer offer)
         {
             DataStorage.selectedOptionID = offer.Id;
@@ -336,7 +336,7 @@ public class WorldTests
         Assert.False(apple.treeIsDead);
     }
 
-    // M13: the scene start restores each live saved tree, grown, with its type's values and its save.
+    // The scene start restores each live saved tree, grown, with its type's values and its save.
     [Fact]
     public void LiveSavedTreesAreRestoredGrownOnTheirPlaces()
     {
@@ -348,9 +348,9 @@ public class WorldTests
         DataStorage.plantFruitsReady[0] = 2;
         DataStorage.treeIsDead[1] = true;
         DataStorage.treeIsDead[2] = true;
-        LoadMain();
+        LoadMainFirstFrame();
         Assert.False(DataStorage.plantTreesFromDatabase);
-        TreePlantedInfo banana = Object("PlantPlace_0").GetComponent<TreePlantedInfo>();
+        TreePlantedInfo banana = SceneObject("PlantPlace_0").GetComponent<TreePlantedInfo>();
         Assert.Equal(new[] { banana }, TreePlantManager.instantiatedTrees);
         Assert.Equal("Banana Tree(Clone)", banana.instantiatedTree.name);
         Assert.Same(banana, banana.instantiatedTree.GetComponent<TreeInfo>().treePlantedParent);
@@ -358,7 +358,7 @@ public class WorldTests
         Assert.Equal(new[] { 1200, 86400, 4 }, new[] { banana.secondsToProduceFruit, banana.secondsTimerForTreeToDie, banana.fruitCapacity });
         Assert.Equal(new[] { true, true, false, false }, banana.fruitsInstantiatePlace.Select(f => f.activeSelf));
         Assert.True(banana.fruitReadyCanvas.activeSelf);
-        Assert.Equal(0, Object("PlantPlace_2").GetComponent<TreePlantedInfo>().currentTreeStage);
+        Assert.Equal(0, SceneObject("PlantPlace_2").GetComponent<TreePlantedInfo>().currentTreeStage);
 
         Host.Run(1f);
         Assert.Equal(49, DataStorage.plantTimeToProduceFruit[0]);
@@ -368,7 +368,7 @@ public class WorldTests
         Assert.True(banana.fruitsInstantiatePlace[2].activeSelf);
     }
 
-    // M12: a click near a grown tree opens its panel; collecting (full-inventory rule) takes the fruits
+    // A click near a grown tree opens its panel; collecting (full-inventory rule) takes the fruits
     // through a free store request and saves the tree; walking away closes the panel.
     [Fact]
     public void TreePanelShowsTheTreeCollectsItsFruitsAndClosesFarAway()
@@ -378,9 +378,9 @@ public class WorldTests
         DataStorage.treeSecondsAlive[0] = 21600;
         DataStorage.plantTimeToProduceFruit[0] = 425;
         DataStorage.plantFruitsReady[0] = 2;
-        LoadMain();
-        MainSceneUI ui = Object("ScriptManager").GetComponent<MainSceneUI>();
-        TreePlantedInfo apple = Object("PlantPlace_0").GetComponent<TreePlantedInfo>();
+        LoadMainFirstFrame();
+        MainSceneUI ui = SceneObject("ScriptManager").GetComponent<MainSceneUI>();
+        TreePlantedInfo apple = SceneObject("PlantPlace_0").GetComponent<TreePlantedInfo>();
         GameObject tree = apple.instantiatedTree;
         Dragon.transform.position = tree.transform.position + new Vector3(1.2f, 0f, 0f);
         Host.SendMessage(tree, "OnMouseDown");
@@ -434,20 +434,20 @@ public class WorldTests
         Assert.False(TreePlantManager.treeIsSelected);
     }
 
-    // M14: random pickups hide when spawning is off, else grow by chance; a stone at zero resistance
+    // Random pickups hide when spawning is off, else grow by chance; a stone at zero resistance
     // explodes and gives crystals, a mushroom within 0.85 units is picked up (full-inventory rule).
     [Fact]
     public void StonesAndMushroomsGiveTheirItemsThroughTheServer()
     {
         Game.Reset();
-        LoadMain();
-        Assert.False(Object("RandomItemsOnWorld").activeSelf);
+        LoadMainFirstFrame();
+        Assert.False(SceneObject("RandomItemsOnWorld").activeSelf);
 
         Game.Reset();
         DataStorage.allowRandomSpawnInWorld = true;
-        LoadMain();
-        MainSceneUI ui = Object("ScriptManager").GetComponent<MainSceneUI>();
-        GenerateRandomItemsOnWorld generator = Object("RandomItemsOnWorld").GetComponent<GenerateRandomItemsOnWorld>();
+        LoadMainFirstFrame();
+        MainSceneUI ui = SceneObject("ScriptManager").GetComponent<MainSceneUI>();
+        GenerateRandomItemsOnWorld generator = SceneObject("RandomItemsOnWorld").GetComponent<GenerateRandomItemsOnWorld>();
         foreach (GameObject spot in generator.mushroomGrownPlace)
         {
             string mushroom = "Mushroom " + (spot.GetComponent<PickUpMushroom>().mushroomID + 1) + "(Clone)";
@@ -455,7 +455,7 @@ public class WorldTests
         }
         Assert.All(Host.SceneObjects.Where(g => g.name.StartsWith("Crystal Stone")), g => Assert.Equal(12f, g.transform.position.y));
 
-        CrystalStone stone = ((GameObject)UnityEngine.Object.Instantiate(generator.crystalStones[1], Vector3.zero, Quaternion.identity)).GetComponent<CrystalStone>();
+        CrystalStone stone = UnityEngine.Object.Instantiate(generator.crystalStones[1], Vector3.zero, Quaternion.identity).GetComponent<CrystalStone>();
         Host.Frame();
         stone.flamableResitance = 0f;
         stone.VerifyStatus();
