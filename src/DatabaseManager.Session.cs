@@ -1048,9 +1048,6 @@ public partial class DatabaseManager : MonoBehaviour
             print(w.error);
         }
         string result = w.text.Trim();
-        string winStatus = result;
-        string winText = "";
-        string winStatusUsername = "";
 
         if (result.Contains("error") || result.Length < 8)
         {
@@ -1113,13 +1110,13 @@ public partial class DatabaseManager : MonoBehaviour
             print(w.error);
         }
         string result = w.text.Trim();
-        var hashedPassword = result.Split(','); 
-        bool passwordIsCorrect = result != string.Empty && !result.Contains("error") && BCrypt.Net.BCrypt.Verify(loginAccountPasswordValue, hashedPassword[0]);
+        var loginReply = result.Split(','); 
+        bool passwordIsCorrect = result != string.Empty && !result.Contains("error") && BCrypt.Net.BCrypt.Verify(loginAccountPasswordValue, loginReply[0]);
         string result2 = result;
 
         if(passwordIsCorrect)
         {
-            result = hashedPassword[1];
+            result = loginReply[1];
             result2 = result;
         }
         else
@@ -1164,7 +1161,6 @@ public partial class DatabaseManager : MonoBehaviour
                     {
                         print(w2.error);
                     }
-                    string result4 = w2.text.Trim();
                     DataStorage.loginID = int.Parse(id);
                     key = validationKey;
                     loginAccountResponse = true;
