@@ -1062,7 +1062,6 @@ public partial class DatabaseManager : MonoBehaviour
 
             if (id != "0")
             {
-                form = null;
                 form = new WWWForm();
                 form.AddField("userName", username);
                 form.AddField("code", id);
@@ -1147,7 +1146,6 @@ public partial class DatabaseManager : MonoBehaviour
 
                 if (id != "-1")
                 {
-                    form = null;
                     form = new WWWForm();
                     form.AddField("userName", loginAccountNameValue);
                     form.AddField("code", id);

@@ -285,8 +285,6 @@ public partial class DatabaseManager : MonoBehaviour {
         // LoadOpponentHealthPointsForDuel //
         DataStorage.opponentDragonForDuelAvailableDuelMoves.Clear();
 
-        otherPlayerUserID = string.Empty;
-
         otherPlayerUserID = DataStorage.dragonsForMinigamesDatabaseID[id].ToString().Length.ToString();
         CreateRandomUserIdCode();
         otherPlayerUserID += DataStorage.dragonsForMinigamesDatabaseID[id].ToString();
